@@ -1,0 +1,50 @@
+namespace bbs.Module
+{
+	using System;
+	using System.Data;
+	using System.Data.SqlClient;
+	using System.Web.UI.WebControls;
+	
+	/// <summary>
+	///		friendlink 的摘要说明。
+	/// </summary>
+	public class friendlink : System.Web.UI.UserControl
+	{
+		protected System.Web.UI.WebControls.DataList DataList1;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// 在此处放置用户代码以初始化页面
+			this.DataList();
+		}
+		public void DataList()
+		{
+			string strlinkID=Request.QueryString["TopicID"];
+			bbs.Components.FriendLink linkdb = new bbs.Components.FriendLink();
+			DataSet dataset=linkdb.GetLink();
+			DataList1.DataSource=dataset;
+			DataList1.DataBind();
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Drawing;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+namespace bbs.Components
+{
+	/// <summary>
+	/// Login 的摘要说明。
+	/// </summary>
+	public class Login : System.Web.UI.Page
+	{
+		protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator1;
+		protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator2;
+		protected System.Web.UI.HtmlControls.HtmlGenericControl FONT1;
+		protected System.Web.UI.HtmlControls.HtmlInputText LoginName;
+		protected System.Web.UI.WebControls.RadioButtonList Sex;
+		protected System.Web.UI.WebControls.RegularExpressionValidator RegularExpressionValidator3;
+		protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator3;
+		protected System.Web.UI.HtmlControls.HtmlInputText email;
+		protected System.Web.UI.WebControls.RegularExpressionValidator RegularExpressionValidator4;
+		protected System.Web.UI.WebControls.CompareValidator CompareValidator1;
+		protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator5;
+		protected System.Web.UI.WebControls.RangeValidator RangeValidator1;
+		protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator6;
+		protected System.Web.UI.WebControls.Image face;
+		protected System.Web.UI.WebControls.DropDownList myDrop;
+		protected System.Web.UI.WebControls.Button submit;
+		protected System.Web.UI.WebControls.TextBox txtLoginName;
+		protected System.Web.UI.WebControls.TextBox txtPWD;
+		protected System.Web.UI.WebControls.TextBox txtCOD;
+		protected System.Web.UI.WebControls.Image Image1;
+		protected System.Web.UI.WebControls.Button btnLogin;
+		protected System.Web.UI.HtmlControls.HtmlInputText pwd;
+		protected System.Web.UI.HtmlControls.HtmlInputText againpwd;
+		protected System.Web.UI.HtmlControls.HtmlInputText qq;
+		protected System.Web.UI.WebControls.RegularExpressionValidator RegularExpressionValidator1;
+		protected System.Web.UI.WebControls.CustomValidator CustomValidator1;
+		protected System.Web.UI.WebControls.RegularExpressionValidator RegularExpressionValidator2;
+		protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator4;
+		protected System.Web.UI.WebControls.Button Button1;
+		protected System.Web.UI.WebControls.Button btnCancel;
+		protected System.Web.UI.HtmlControls.HtmlInputText home;
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// 在此处放置用户代码以初始化页面
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.btnLogin.Click += new System.EventHandler(this.btnLogin_Click);
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+		private void btnLogin_Click(object sender, System.EventArgs e) 
+		{
+			ViewState["validatenum"]=Session["validatenum"];
+			if (IsValid)
+			{
+				UsersDB objUsers = new UsersDB();
+				bool li=objUsers.Login(txtLoginName.Text, txtPWD.Text);
+				if (li==true && txtCOD.Text.Trim()== ViewState["validatenum"].ToString())
+				{
+					//把用户信息保存在Session中
+					Session["UserID"] = objUsers.GetUserID(txtLoginName.Text);
+					Session["UserName"] = txtLoginName.Text;
+					Session["IsAdmin"] = objUsers.GetAdmin(txtLoginName.Text);
+					Response.Redirect("../default.aspx");
+					
+				}
+				else
+				{
+					JScript.Alert("登败失败,请重新输入");
+					
+				}
+			}
+		}
+
+		private void btnCancel_Click(object sender, System.EventArgs e)
+		{
+			Response.Redirect("../default.aspx");
+		}
+
+	}
+}

@@ -1,0 +1,47 @@
+namespace bbs
+{
+	using System;
+	using System.Data.SqlClient;
+	using System.Web.UI.WebControls;
+	
+	/// <summary>
+	///		WebUserControl1 的摘要说明。
+	/// </summary>
+	public class WebUserControl1 : System.Web.UI.UserControl
+	{
+		protected System.Web.UI.WebControls.Repeater myrep;
+			
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			this.DataList();
+		}
+
+		public void DataList()
+		{
+			bbs.Components.FunctionDB fundb=new bbs.Components.FunctionDB();
+			
+			myrep.DataSource=fundb.GetFunctionList();
+			myrep.DataBind();
+		}
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,56 @@
+namespace bbs.Admin
+{
+	using System;
+	using System.Data;
+	using System.Web;
+	using System.Web.UI.WebControls;
+	using System.Web.UI.HtmlControls;
+
+	public class FunctionList : System.Web.UI.Page
+	{
+
+		protected System.Web.UI.WebControls.HyperLink HyperLink1;
+		protected System.Web.UI.WebControls.HyperLink HyperLink2;
+		protected System.Web.UI.WebControls.DataGrid dgrTopicList;
+	
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			bbs.Components.UsersDB.AdminLogin();
+			if (!IsPostBack) 
+					DataList();
+		}
+		protected override void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		设计器支持所需的方法 - 不要使用代码编辑器修改
+		///		此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.dgrTopicList.DeleteCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.dgrTopicList_DeleteCommand);
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		public void DataList()
+		{	
+			bbs.Components.FunctionDB fn=new bbs.Components.FunctionDB();
+			DataSet ds=fn.GetFunctionList();
+			this.dgrTopicList.DataSource=ds;
+			this.dgrTopicList.DataBind();
+		}
+
+		private void dgrTopicList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
+		{
+			bbs.Components.FunctionDB fn=new bbs.Components.FunctionDB();
+			string FNID=e.Item.Cells[0].Text.ToString();
+			fn.DeleteFunction(FNID);
+			DataList();
+		}
+	}
+}

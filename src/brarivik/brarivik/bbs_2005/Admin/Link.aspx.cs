@@ -1,0 +1,62 @@
+namespace bbs.Admin
+{
+	using System;
+	using System.Data;
+	using System.Web;
+	using System.Web.UI.WebControls;
+	using System.Web.UI.HtmlControls;
+
+	public class Link : System.Web.UI.Page
+	{
+		protected System.Web.UI.WebControls.HyperLink HyperLink2;
+		protected System.Web.UI.WebControls.HyperLink HyperLink1;
+		protected System.Web.UI.WebControls.DataGrid dgrTopicList;
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			bbs.Components.UsersDB.AdminLogin();
+			if (!IsPostBack) 
+				DataList();
+		}
+		public void DataList()
+		{			
+			bbs.Components.FriendLink fl=new bbs.Components.FriendLink();
+			DataSet ds=fl.GetLink();
+			this.dgrTopicList.DataSource=ds;
+			this.dgrTopicList.DataBind();
+		}
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		设计器支持所需的方法 - 不要使用代码编辑器修改
+		///		此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.dgrTopicList.PageIndexChanged += new System.Web.UI.WebControls.DataGridPageChangedEventHandler(this.dgrTopicList_PageIndexChanged);
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+		private void dgrTopicList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
+		{
+			bbs.Components.FriendLink fl=new bbs.Components.FriendLink();
+			string linkid=e.Item.Cells[0].Text.ToString();
+			fl.DeleteLink(linkid);
+			DataList();
+		}
+
+		private void dgrTopicList_PageIndexChanged(object source, System.Web.UI.WebControls.DataGridPageChangedEventArgs e)
+		{
+			this.dgrTopicList.CurrentPageIndex=e.NewPageIndex;
+			DataList();
+		}
+	}
+}

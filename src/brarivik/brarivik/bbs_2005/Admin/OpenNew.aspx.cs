@@ -1,0 +1,58 @@
+namespace bbs.Admin
+{
+	using System;
+	using System.Web;
+	using System.Web.UI.WebControls;
+	using System.Web.UI.HtmlControls;
+
+	public class OpenNew : System.Web.UI.Page
+	{
+		protected System.Web.UI.WebControls.HyperLink HyperLink1;
+		protected System.Web.UI.WebControls.Button Button1;
+		protected System.Web.UI.WebControls.Button submit;
+		protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator2;
+		protected System.Web.UI.WebControls.TextBox FunctionDesc;
+	
+		protected System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator1;
+		protected System.Web.UI.WebControls.HyperLink HyperLink2;
+		protected System.Web.UI.WebControls.TextBox FunctionName;
+	
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			bbs.Components.UsersDB.AdminLogin();
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		设计器支持所需的方法 - 不要使用代码编辑器修改
+		///		此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.submit.Click += new System.EventHandler(this.submit_Click);
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+		private void submit_Click(object sender, System.EventArgs e)
+		{
+			bbs.Components.FunctionDB ft=new bbs.Components.FunctionDB();
+			ft.AddFunction(this.FunctionName.Text.ToString(),this.FunctionDesc.Text.ToString());
+			Response.Redirect("FunctionList.aspx");
+		}
+
+		private void Button1_Click(object sender, System.EventArgs e)
+		{
+		    Response.Redirect("FunctionList.aspx");
+		}
+	}
+}

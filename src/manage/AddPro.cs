@@ -1,0 +1,19 @@
+namespace bbs.Manage {
+	/// <summary>
+	/// AddPro 的摘要说明。
+	/// </summary>
+	public class AddPro : System.Web.UI.Page {
+
+		private void Page_Load(object sender, System.EventArgs e) {
+		}
+
+		protected override void OnInit(System.EventArgs e) {
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		private void InitializeComponent() {
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+	}
+}
