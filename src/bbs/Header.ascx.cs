@@ -266,6 +266,10 @@ namespace bbs
 		}
 		public string txt2
 		{
+			get
+			{
+				return text2.Text;
+			}
 			set
 			{
 				text2.Visible=true;

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace Bbs.Tests
+{
+	// Starts a copy of web/ with the README's start script on a free port, once for all tests.
+	public class Site : IDisposable
+	{
+		public static readonly string Repo = FindRepo();
+		public readonly string Root;
+		public readonly string Url;
+		readonly Process proc;
+
+		public Site()
+		{
+			Root = Path.Combine(Path.GetTempPath(), "nowboard-test-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+			Copy(Path.Combine(Repo, "web"), Root);
+			var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
+			Url = "http://127.0.0.1:" + port + "/";
+			proc = Process.Start(new ProcessStartInfo("bash", $"\"{Repo}/run.sh\" {port} \"{Root}\"") { RedirectStandardOutput = true, RedirectStandardError = true });
+			var c = new Client(this);
+			for (int i = 0; ; i++)
+			{
+				try { if (c.Get("Errors.aspx").Contains("错误")) break; } catch (Exception) when (i < 240) { }
+				if (i >= 240) throw new Exception("the site did not start: " + File.ReadAllText($"/tmp/nowboard-{port}/mono.log"));
+				Thread.Sleep(500);
+			}
+		}
+
+		static string FindRepo()
+		{
+			var d = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(d, "run.sh"))) d = Path.GetDirectoryName(d);
+			return d;
+		}
+
+		static void Copy(string from, string to)
+		{
+			Directory.CreateDirectory(to);
+			foreach (var f in Directory.GetFiles(from))
+				if (!f.EndsWith(".mdb")) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+			foreach (var d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+		}
+
+		// Runs SQL on one of the site's databases (default: the NG board's) and returns the rows, columns joined by '|'.
+		public string[] Sql(string sql, string db = "database/ng.mdb")
+		{
+			var p = Process.Start(new ProcessStartInfo("sqlite3", $"\"{Path.Combine(Root, db)}\"") { RedirectStandardInput = true, RedirectStandardOutput = true });
+			p.StandardInput.Write(sql); p.StandardInput.Close();
+			var o = p.StandardOutput.ReadToEnd(); p.WaitForExit();
+			return o.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+		}
+
+		public void Dispose()
+		{
+			try { proc.Kill(true); } catch (Exception) { }
+			try { Directory.Delete(Root, true); } catch (Exception) { }
+		}
+	}
+
+	[CollectionDefinition("site")]
+	public class SiteCollection : ICollectionFixture<Site> { }
+
+	// A browser session: cookies, and the fields a WebForms postback sends back.
+	public class Client
+	{
+		readonly HttpClient http;
+		public string Html = "";
+		public string Location;
+
+		public Client(Site site)
+		{
+			http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true }) { BaseAddress = new Uri(site.Url), Timeout = TimeSpan.FromMinutes(3) };
+		}
+
+		public string Get(string url) => Send(new HttpRequestMessage(HttpMethod.Get, url));
+
+		public string Post(string url, IEnumerable<KeyValuePair<string, string>> fields) =>
+			Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(fields) });
+
+		// Posts the form of the page last fetched back to itself, with its hidden fields, the given fields and the button.
+		public string Postback(string url, Dictionary<string, string> fields, string button = null)
+		{
+			var all = Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>", RegexOptions.IgnoreCase)
+				.Select(m => (Attr(m.Value, "name"), WebUtility.HtmlDecode(Attr(m.Value, "value") ?? "")))
+				.Where(f => f.Item1 != null && !fields.ContainsKey(f.Item1))
+				.ToDictionary(f => f.Item1, f => f.Item2);
+			foreach (var f in fields) all[f.Key] = f.Value;
+			if (button != null) all[button] = "1";
+			return Post(url, all);
+		}
+
+		static string Attr(string tag, string name)
+		{
+			var m = Regex.Match(tag, "\\b" + name + "=\"([^\"]*)\"");
+			return m.Success ? m.Groups[1].Value : null;
+		}
+
+		string Send(HttpRequestMessage req)
+		{
+			var r = http.SendAsync(req).Result;
+			Location = r.RequestMessage.RequestUri.ToString();
+			Html = r.Content.ReadAsStringAsync().Result;
+			return Html;
+		}
+	}
+}
