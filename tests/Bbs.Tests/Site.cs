@@ -18,6 +18,7 @@ namespace Bbs.Tests
 		public static readonly string Repo = FindRepo();
 		public readonly string Root;
 		public readonly string Url;
+		public readonly int Port;
 		readonly Process proc;
 
 		public Site()
@@ -25,7 +26,7 @@ namespace Bbs.Tests
 			Root = Path.Combine(Path.GetTempPath(), "nowboard-test-" + Guid.NewGuid().ToString("N").Substring(0, 8));
 			Copy(Path.Combine(Repo, "web"), Root);
 			var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
+			int port = Port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
 			Url = "http://127.0.0.1:" + port + "/";
 			proc = Process.Start(new ProcessStartInfo("bash", $"\"{Repo}/run.sh\" {port} \"{Root}\"") { RedirectStandardOutput = true, RedirectStandardError = true });
 			var c = new Client(this);
@@ -59,6 +60,13 @@ namespace Bbs.Tests
 			p.StandardInput.Write(sql); p.StandardInput.Close();
 			var o = p.StandardOutput.ReadToEnd(); p.WaitForExit();
 			return o.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+		}
+
+		// The raw messages the local SMTP server has received (run.sh keeps them in a maildir).
+		public string[] Mails()
+		{
+			var dir = $"/tmp/nowboard-{Port}/mail/new";
+			return Directory.Exists(dir) ? Directory.GetFiles(dir).Select(File.ReadAllText).ToArray() : new string[0];
 		}
 
 		public void Dispose()
