@@ -16,3 +16,20 @@ function gs(me, forum, dowhat, login, use, os, browser, ip, loc) {
 function ed() { ol_html += "</div>"; }
 function doit() { document.write(ol_html); ol_html = ""; }
 function flyad(id) { var e = document.getElementById(id); if (e) { e.style.position = "absolute"; e.style.right = "10px"; e.style.top = "200px"; } }
+// 调用 NGService.asmx 的 Web 方法(HTTP POST)，返回 <string> 中的文本
+function ngservice(method, args) {
+	var x = new XMLHttpRequest(), q = [];
+	for (var k in args) q.push(k + "=" + encodeURIComponent(args[k]));
+	x.open("POST", "NGService.asmx/" + method, false);
+	x.setRequestHeader("Content-Type", "application/x-www-form-urlencoded");
+	x.send(q.join("&"));
+	var s = x.responseXML ? x.responseXML.getElementsByTagName("string")[0] : null;
+	return s ? s.textContent : "";
+}
+// 页首的“管理”：登录后台管理
+function ml() {
+	var u = prompt("请输入管理员用户名：", ""); if (u == null) return;
+	var p = prompt("请输入密码：", ""); if (p == null) return;
+	var r = ngservice("AdminLogin", { username: u, password: p });
+	if (r == "") location.href = "../images/html/manage.htm"; else alert(r);
+}
