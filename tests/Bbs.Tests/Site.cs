@@ -62,6 +62,14 @@ namespace Bbs.Tests
 			return o.Split('\n', StringSplitOptions.RemoveEmptyEntries);
 		}
 
+		// Adds a member straight into ng_user (password stored as inc.encodePWD(password, ip)); returns the name.
+		public string AddUser(string name, string password = "pass1234", string email = null)
+		{
+			var hash = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(password + "127.0.0.1")));
+			Sql($"insert into ng_user(username,userpassword,email,ipaddress) values('{name}','{hash}','{email ?? name + "@localhost"}','127.0.0.1');");
+			return name;
+		}
+
 		// The raw messages the local SMTP server has received (run.sh keeps them in a maildir).
 		public string[] Mails()
 		{
