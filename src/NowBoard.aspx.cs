@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.OleDb; 
 using System.Text; 
 using System.Collections; 
-using x=BBSClass.BBSClass; 
 using System.Web; 
 using System.Web.Security; 
 using System.Web.UI; 
@@ -23,8 +22,8 @@ namespace bbs
 		protected System.Web.UI.WebControls.HyperLink c_lmboard; 
 		protected System.Web.UI.WebControls.HyperLink c_onlineview; 
 		protected System.Web.UI.WebControls.HyperLink c_myinfo; 
-		protected NowHeader myheader; 
-		protected NowFooter myfooter; 
+		protected Header myheader; 
+		protected Footer myfooter; 
 		protected System.Web.UI.WebControls.Label datetime_now; 
 		protected System.Web.UI.WebControls.Label radiomsg; 
 		protected System.Web.UI.WebControls.Table showforums; 
@@ -35,12 +34,12 @@ namespace bbs
 		protected System.Web.UI.WebControls.Table showimgexp; 
 		protected System.Web.UI.WebControls.Label nowboardad; 
 		protected System.Web.UI.WebControls.Literal adjs; 
-		private x.UserInfo info; 
+		private var.UserInfo info; 
 
 
 		private void Page_Load(object sender, System.EventArgs e) 
 		{ 
-			if (action.NowBoard_actionsys == null) 
+			if (action.ActionIndex == null) 
 			{ 
 				Hashtable bj = new Hashtable(24, 0.5F); 
 				bj.Add("hideall", 0); 
@@ -54,7 +53,7 @@ namespace bbs
 				bj.Add("hide3", 8); 
 				bj.Add("show3", 9); 
 				bj.Add("delcookies", 10); 
-				action.NowBoard_actionsys = bj; 
+				action.ActionIndex = bj; 
 			} 
  
 			bool IsRegMember; 
@@ -66,13 +65,13 @@ namespace bbs
 					Response.Redirect("NowLogin.aspx"); 
 				} 
 				myheader.user = "客人"; 
-				this.timespan = var.now_timespan; 
+				this.timespan = var.ng_timespan; 
 				IsRegMember = false; 
 				n.OnlineUp(true, Session.SessionID, "查看论坛信息", -1, "论坛首页"); 
 			} 
 			else 
 			{ 
-				info = (x.UserInfo)Session["NowBoard"]; 
+				info = (var.UserInfo)Session["NowBoard"]; 
 				this.myheader.user = info.UserName; 
 				this.timespan = info.TimeSpan; 
 				IsRegMember = true; 
@@ -80,23 +79,23 @@ namespace bbs
 			} 
  
 			int headgrade = myheader.headgrade; 
-			string defaultskin = var.now_defaultskin; 
+			string defaultskin = var.ng_defaultskin; 
  
 			this.iecss.Text = "<link href=\"skin/" + Server.UrlEncode(defaultskin) + "/style.css\" type=\"text/css\" rel=\"stylesheet\">"; 
-			this.ietitle.Text = var.now_boardname; 
-			myheader.logourl = var.now_logo; 
-			myheader.txt1 = "热烈欢迎新会员 \"<a ipop=\"查看&quot;" + var.now_lastreguser + "&quot;的资料\" href=\"javascript:ci('" + var.now_lastreguser + "')\">" + var.now_lastreguser + "</a>\" 的加入。 [<a href=\"NowUserList.aspx?action=1\">新进会员</a>]<br>共有 <a href=\"NowUserList.aspx?action=4\"><b>" + var.now_regusernum + "</b></a> 名注册会员、<b>" + var.now_topic_tnum + "</b> 篇主题， <b>" + var.now_topic_bnum + "</b> 篇回复"; 
-			myheader.ads = var.now_ads_header; 
-			myfooter.ads = var.now_ads_footer; 
-			this.datetime_now.Text = System.DateTime.Now.AddHours(timespan).ToString("yyyy年MM月dd日 hh:mmtt") + " (" + var.now_timezone + ")"; 
+			this.ietitle.Text = var.ng_boardname; 
+			myheader.logourl = var.ng_logo; 
+			myheader.txt1 = "热烈欢迎新会员 \"<a ipop=\"查看&quot;" + var.ng_lastreguser + "&quot;的资料\" href=\"javascript:ci('" + var.ng_lastreguser + "')\">" + var.ng_lastreguser + "</a>\" 的加入。 [<a href=\"NowUserList.aspx?action=1\">新进会员</a>]<br>共有 <a href=\"NowUserList.aspx?action=4\"><b>" + var.ng_regusernum + "</b></a> 名注册会员、<b>" + var.ng_topic_tnum + "</b> 篇主题， <b>" + var.ng_topic_bnum + "</b> 篇回复"; 
+			myheader.ads = var.ng_ads_header; 
+			myfooter.ads = var.ng_ads_footer; 
+			this.datetime_now.Text = System.DateTime.Now.AddHours(timespan).ToString("yyyy年MM月dd日 hh:mmtt") + " (" + var.ng_timezone + ")"; 
  
 			bool _mod_lmboard, _mod_myinfo, _mod_onlineview; 
 			string _merge_forumtype; 
 			if (Request.Cookies["nb_config"] == null) 
 			{ 
-				_mod_lmboard = var.now_openlmboard; 
-				_mod_myinfo = var.now_openmyinfo; 
-				_mod_onlineview = var.now_openonlineview; 
+				_mod_lmboard = var.ng_openlmboard; 
+				_mod_myinfo = var.ng_openmyinfo; 
+				_mod_onlineview = var.ng_openonlineview; 
 				_merge_forumtype = "|"; 
 			} 
 			else 
@@ -109,15 +108,15 @@ namespace bbs
 			} 
  
 			string act = Request.QueryString["action"]; 
-			object actionid = (act==null||act=="")?null:action.NowBoard_actionsys[act]; 
+			object actionid = (act==null||act=="")?null:action.ActionIndex[act]; 
 			switch (actionid==null?-1:(int)actionid) 
 			{ 
 				case 0:	//hideall 
 					_merge_forumtype = "|"; 
 					string btype = ""; 
-					foreach(int bi in var.now_boardturn) 
+					foreach(int bi in var.ng_boardturn) 
 					{ 
-						x.BoardInfo b = (x.BoardInfo)var.now_boardlist[bi]; 
+						var.BoardInfo b = (var.BoardInfo)var.ng_boardlist[bi]; 
 						if (b.KindBy != btype) 
 						{ 
 							btype = b.KindBy; 
@@ -168,9 +167,9 @@ namespace bbs
 					n.SetCookie_UserConfig("onlineview", "True"); 
 					break; 
 				case 10://delcookies 
-					_mod_lmboard = var.now_openlmboard; 
-					_mod_myinfo = var.now_openmyinfo; 
-					_mod_onlineview = var.now_openonlineview; 
+					_mod_lmboard = var.ng_openlmboard; 
+					_mod_myinfo = var.ng_openmyinfo; 
+					_mod_onlineview = var.ng_openonlineview; 
 					_merge_forumtype = "|"; 
 					if (Request.Cookies["nb_info"] != null) 
 					{ 
@@ -188,21 +187,21 @@ namespace bbs
 			} 
  
  
-			this.showforums.Rows[0].Cells[6].Text = "<a href=\"javascript:window.external.AddFavorite('" + var.now_boardurl + "NowBoard.aspx', '" + var.now_boardname + "')\">" + this.showforums.Rows[0].Cells[6].Text + "</a>"; 
-			if (var.now_RadioMsg == "") 
+			this.showforums.Rows[0].Cells[6].Text = "<a href=\"javascript:window.external.AddFavorite('" + var.ng_boardurl + "NowBoard.aspx', '" + var.ng_boardname + "')\">" + this.showforums.Rows[0].Cells[6].Text + "</a>"; 
+			if (var.ng_RadioMsg == "") 
 			{ 
 				this.radiomsg.Text = "当前还没有公告 [<a target=\"_blank\" href=\"NowAnnouncementsAdd.aspx\">添加</a>]"; 
 			} 
 			else 
 			{ 
-				this.radiomsg.Text = var.now_RadioMsg + "&nbsp;(" + var.now_RadioMsgTime.AddHours(timespan).ToString("yyyy-MM-dd HH:mm") + ") [<a target=\"_blank\" href=\"NowAnnouncementsAdd.aspx\">添加</a>]"; 
+				this.radiomsg.Text = var.ng_RadioMsg + "&nbsp;(" + var.ng_RadioMsgTime.AddHours(timespan).ToString("yyyy-MM-dd HH:mm") + ") [<a target=\"_blank\" href=\"NowAnnouncementsAdd.aspx\">添加</a>]"; 
 			} 
  
 			string btypetemp = ""; 
 			bool viewtable = true; 
-			foreach(int bi in var.now_boardturn) 
+			foreach(int bi in var.ng_boardturn) 
 			{ 
-				x.BoardInfo b = (x.BoardInfo)var.now_boardlist[bi]; 
+				var.BoardInfo b = (var.BoardInfo)var.ng_boardlist[bi]; 
 				if (b.KindBy != btypetemp) 
 				{ 
 					btypetemp = b.KindBy; 
@@ -213,12 +212,12 @@ namespace bbs
 					if (_merge_forumtype.IndexOf("|" + btypetemp + "|") == -1) 
 					{ 
 						viewtable = true; 
-						tc.Text = "<a href=\"NowBoard.aspx?action=hide0&catlog=" + btypetemp + "\"><span class=\"i_cat2\"></span>&nbsp;" + b.KindName + "</a>"; 
+						tc.Text = "<a href=\"NowBoard.aspx?action=hide0&catlog=" + btypetemp + "\"><span class=\"i_cat2\"></span>&nbsp;" + b.BBSName + "</a>"; 
 					} 
 					else 
 					{ 
 						viewtable = false; 
-						tc.Text = "<a href=\"NowBoard.aspx?action=show0&catlog=" + btypetemp + "\"><span class=\"i_cat1\"></span>&nbsp;" + b.KindName + "</a>"; 
+						tc.Text = "<a href=\"NowBoard.aspx?action=show0&catlog=" + btypetemp + "\"><span class=\"i_cat1\"></span>&nbsp;" + b.BBSName + "</a>"; 
 					} 
 					tr.Cells.Add(tc); 
 					this.showforums.Rows.Add(tr); 
@@ -387,7 +386,7 @@ namespace bbs
 					TableCell tc7 = new TableCell(); 
 					tc7.CssClass = "i_all_color2"; 
 					tc7.HorizontalAlign = HorizontalAlign.Center; 
-					tc7.Text = "<a href=\"javascript:window.external.AddFavorite('" + var.now_boardurl + "NowForums.aspx?id=" + bi + "', '" + var.now_boardname + " - " + b.BoardName + "')\" class=\"i_favadd\"></a>"; 
+					tc7.Text = "<a href=\"javascript:window.external.AddFavorite('" + var.ng_boardurl + "NowForums.aspx?id=" + bi + "', '" + var.ng_boardname + " - " + b.BoardName + "')\" class=\"i_favadd\"></a>"; 
 					tr.Cells.Add(tc7); 
  
 					this.showforums.Rows.Add(tr); 
@@ -399,7 +398,7 @@ namespace bbs
 				//显示联盟论坛 
 				this.c_lmboard.Text = "隐藏联盟论坛"; 
 				this.c_lmboard.NavigateUrl = "NowBoard.aspx?action=hide1"; 
-				this.showlmboard.Rows[1].Cells[1].Text = "<span style=\"width:680px\">" + var.now_lmforum + "</span>"; 
+				this.showlmboard.Rows[1].Cells[1].Text = "<span style=\"width:680px\">" + var.ng_lmforum + "</span>"; 
 			} 
 			else 
 			{ 
@@ -409,14 +408,14 @@ namespace bbs
 				this.showlmboard.Rows[1].Visible = false; 
 			} 
  
-			OleDbConnection myconn = new OleDbConnection(var.now_conn); 
+			OleDbConnection myconn = new OleDbConnection(var.ng_conn); 
 			myconn.Open(); 
 			myheader.MsgConn = myconn; 
  
 			if (IsRegMember && act=="readall") 
 			{ 
 				info.LastRead = n.readall(myconn, info.UserName); 
-				Session["NowBoard"] = (x.UserInfo)info; 
+				Session["NowBoard"] = (var.UserInfo)info; 
 			} 
 			myconn.Close(); 
 			myconn.Dispose(); 
@@ -447,7 +446,7 @@ namespace bbs
 				this.showmyinfo.Rows[1].Visible = false; 
 			} 
  
-			int onlineusers = v.now_onlineinfo.Rows.Count; 
+			int onlineusers = var.ng_onlineinfo.Rows.Count; 
 			if (_mod_onlineview) 
 			{ 
 				int showiplen = headgrade==-1?var.systemvar.ShowIPLen[5]:var.systemvar.ShowIPLen[headgrade]; 
@@ -456,7 +455,7 @@ namespace bbs
 				this.c_onlineview.Text = "隐藏在线列表"; 
 				this.c_onlineview.NavigateUrl = "NowBoard.aspx?action=hide3"; 
 				StringBuilder sb = new StringBuilder("st(false);"); 
-				DataRow[] drs = v.now_onlineinfo.Select("HeadGrade<>-1","LoginedTime"); 
+				DataRow[] drs = var.ng_onlineinfo.Select("HeadGrade<>-1","LoginedTime"); 
 				foreach(DataRow dr in drs) 
 				{ 
 					if (IsRegMember&&dr["UserName"].ToString() == info.UserName) 
@@ -469,9 +468,9 @@ namespace bbs
 				sb.Append("ed();doit();"); 
 				int reguserline = drs.Length; 
 				//根据设置显示客人状态 
-				if (var.now_showguest) 
+				if (var.ng_showguest) 
 				{ 
-					drs = v.now_onlineinfo.Select("HeadGrade=-1","LoginedTime"); 
+					drs = var.ng_onlineinfo.Select("HeadGrade=-1","LoginedTime"); 
 					sb.Append("st(true);"); 
 					string sessionid = Session.SessionID; 
 					foreach(DataRow dr in drs) 
@@ -483,7 +482,7 @@ namespace bbs
 					} 
 					sb.Append("ed();doit();"); 
 				} 
-				this.showonlineview.Rows[1].Cells[1].Text = "目前论坛总共有 <A href=\"NowOnlineList.aspx\"><B>" + onlineusers + "</B></A> 人在线。其中注册用户 <B>" + reguserline + "</B> 人，访客 <B>" + (onlineusers-reguserline) + "</B> 人。历史最高在线 <b>" + var.now_onlinemax + "</b> 人，发生于 <b>" + var.now_onlinemaxtime.AddHours(timespan).ToString("yyyy年MM月dd日 hh:mmtt") + "。</b><br />在线名单图例：&nbsp;<span class=\"i_online_4\"></span>&nbsp;论坛坛主，<span class=\"i_online_3\"></span>&nbsp;论坛总版主，<span class=\"i_online_2\"></span>&nbsp;论坛版主，<span class=\"i_online_1\"></span>&nbsp;认证会员，<span class=\"i_online_0\"></span>&nbsp;普通会员，<span class=\"i_online_guest\"></span>&nbsp;客人或隐身会员" + 
+				this.showonlineview.Rows[1].Cells[1].Text = "目前论坛总共有 <A href=\"NowOnlineList.aspx\"><B>" + onlineusers + "</B></A> 人在线。其中注册用户 <B>" + reguserline + "</B> 人，访客 <B>" + (onlineusers-reguserline) + "</B> 人。历史最高在线 <b>" + var.ng_onlinemax + "</b> 人，发生于 <b>" + var.ng_onlinemaxtime.AddHours(timespan).ToString("yyyy年MM月dd日 hh:mmtt") + "。</b><br />在线名单图例：&nbsp;<span class=\"i_online_4\"></span>&nbsp;论坛坛主，<span class=\"i_online_3\"></span>&nbsp;论坛总版主，<span class=\"i_online_2\"></span>&nbsp;论坛版主，<span class=\"i_online_1\"></span>&nbsp;认证会员，<span class=\"i_online_0\"></span>&nbsp;普通会员，<span class=\"i_online_guest\"></span>&nbsp;客人或隐身会员" + 
 				"<hr size=\"1\" /><script language=\"javascript\" type=\"text/javascript\">" + sb.ToString() + "</script>"; 
 			} 
 			else 
@@ -491,16 +490,16 @@ namespace bbs
 				//不显示在线列表 
 				this.c_onlineview.Text = "显示在线列表"; 
 				this.c_onlineview.NavigateUrl = "NowBoard.aspx?action=show3"; 
-				int reguserline = v.now_onlineinfo.Select("HeadGrade<>-1").Length; 
-				this.showonlineview.Rows[1].Cells[1].Text = "目前论坛总共有 <a href=\"NowOnlineList.aspx\"><b>" + onlineusers + "</b></a> 人在线。其中注册用户 <b>" + reguserline + "</b> 人，访客 <b>" + (onlineusers-reguserline) + "</b> 人。历史最高在线 <b>" + var.now_onlinemax + "</b> 人，发生于 <b>" + var.now_onlinemaxtime.AddHours(timespan).ToString("yyyy年MM月dd日 hh:mmtt") + "。</b>"; 
+				int reguserline = var.ng_onlineinfo.Select("HeadGrade<>-1").Length; 
+				this.showonlineview.Rows[1].Cells[1].Text = "目前论坛总共有 <a href=\"NowOnlineList.aspx\"><b>" + onlineusers + "</b></a> 人在线。其中注册用户 <b>" + reguserline + "</b> 人，访客 <b>" + (onlineusers-reguserline) + "</b> 人。历史最高在线 <b>" + var.ng_onlinemax + "</b> 人，发生于 <b>" + var.ng_onlinemaxtime.AddHours(timespan).ToString("yyyy年MM月dd日 hh:mmtt") + "。</b>"; 
 			} 
-			if (var.now_ads_fly == "") 
+			if (var.ng_ads_fly == "") 
 			{ 
 				this.adjs.Visible = false; 
 				this.nowboardad.Visible = false; 
 			} 
 			else 
-				this.nowboardad.Text = var.now_ads_fly; 
+				this.nowboardad.Text = var.ng_ads_fly; 
 		} 
 
 

@@ -16,8 +16,8 @@ namespace bbs
 		protected System.Web.UI.HtmlControls.HtmlForm NowTopicAdd;
 		protected System.Web.UI.WebControls.Literal iecss;
 		protected System.Web.UI.WebControls.Literal ietitle;
-		protected NowHeader myheader;
-		protected NowFooter myfooter;
+		protected Header myheader;
+		protected Footer myfooter;
 		protected System.Web.UI.HtmlControls.HtmlInputFile upfile;
 		protected System.Web.UI.WebControls.TextBox now_username;
 		protected System.Web.UI.WebControls.TextBox now_password;
@@ -43,9 +43,9 @@ namespace bbs
 		protected System.Web.UI.WebControls.Label upmax;
 		protected System.Web.UI.WebControls.Label pollmax;
 		protected System.Web.UI.WebControls.DropDownList canupfile;
-		private x.UserInfo info;
-		private x.BoardInfo bi;
-		private x.BoardVar xbv;
+		private var.UserInfo info;
+		private var.BoardInfo bi;
+		private var.BoardVar xbv;
 		private bool logined;
 		protected System.Web.UI.WebControls.Literal addokname;
 		protected System.Web.UI.WebControls.HyperLink newtopiclink;
@@ -70,17 +70,17 @@ namespace bbs
 			else
 				inforumpage = int.Parse(inforumpage).ToString();
 
-			if (!var.now_boardlist.ContainsKey(forum) )
+			if (!var.ng_boardlist.ContainsKey(forum) )
 				Server.Transfer("NowError.aspx?v=打开论坛&msg=此论坛不存在");
 			if (Session["NowBoard"] == null)
 				logined = false;
 			else
 			{
-				info = (x.UserInfo)Session["NowBoard"];
+				info = (var.UserInfo)Session["NowBoard"];
 				logined = true;
 			}
-			bi = (x.BoardInfo)var.now_boardlist[forum];
-			xbv = bi.NewVar ? (x.BoardVar)var.now_boardvar[forum] : var.systemvar;
+			bi = (var.BoardInfo)var.ng_boardlist[forum];
+			xbv = bi.NewVar ? (var.BoardVar)var.ng_boardvar[forum] : var.systemvar;
 			if (bi.BoardType == "保密论坛" || xbv.MustLogin)
 			{
 				if (!logined)
@@ -126,7 +126,7 @@ namespace bbs
 					now_username.Text = "客人";
 					bic.OnlineUp(true, Session.SessionID, abtitle, forum, bi.BoardName);
 				}
-				string abskin = var.now_skins.Contains(bi.Skin) ? bi.Skin : var.now_defaultskin;
+				string abskin = var.ng_skins.Contains(bi.Skin) ? bi.Skin : var.ng_defaultskin;
 				iecss.Text = "<link href=\"skin/" + Server.UrlEncode(abskin) + "/style.css\" type=\"text/css\" rel=\"stylesheet\">";
 				ietitle.Text =  bi.BoardName + " - " + abtitle;
 				myheader.CheckMsg();
@@ -186,14 +186,14 @@ namespace bbs
 				c_usehtml.Checked = xbv.Can_Html;
 				if (! xbv.Can_Html)
 					c_usehtml.Text = "<b>(禁用)</b>" + c_usehtml.Text;
-				c_usenb.Checked = xbv.Can_NB;
-				if (xbv.Can_NB)
+				c_usenb.Checked = xbv.Can_NG;
+				if (xbv.Can_NG)
 					c_usenbmore.Text = "<div style=\"MARGIN-LEFT:21px\">贴图标签&nbsp;&nbsp;: "
-						+ bic.getdisabled(xbv.Can_NB_Img)
-						+ "<br>Flash标签&nbsp;: " + bic.getdisabled(xbv.Can_NB_Flash)
-						+ "<br>音乐标签&nbsp;&nbsp;: " + bic.getdisabled(xbv.Can_NB_Sound)
-						+ "<br>媒体标签&nbsp;&nbsp;: " + bic.getdisabled(xbv.Can_NB_Media)
-						+ "<br>文字大小&nbsp;&nbsp;: " + bic.getdisabled(xbv.Can_NB_Font)
+						+ bic.getdisabled(xbv.Can_NG_Img)
+						+ "<br>Flash标签&nbsp;: " + bic.getdisabled(xbv.Can_NG_Flash)
+						+ "<br>音乐标签&nbsp;&nbsp;: " + bic.getdisabled(xbv.Can_NG_Sound)
+						+ "<br>媒体标签&nbsp;&nbsp;: " + bic.getdisabled(xbv.Can_NG_Media)
+						+ "<br>文字大小&nbsp;&nbsp;: " + bic.getdisabled(xbv.Can_NG_Font)
 						+ "</div>";
 				else
 				{
@@ -206,17 +206,17 @@ namespace bbs
 				c_useemote.Checked = xbv.Can_Emote;
 				if (! xbv.Can_Emote)
 					c_useemote.Text = "<b>(禁用)</b>" + c_useemote.Text;
-				if (! (xbv.Can_EmailTell && var.now_opensendmail) )
+				if (! (xbv.Can_EmailTell && var.ng_opensendmail) )
 					emailtell.Text = "<b>(禁用)</b>" + emailtell.Text;
 				if (! xbv.Can_MsgTell)
 					msgtell.Text = "<b>(禁用)</b>" + msgtell.Text;
-				showsignature.Checked = !var.now_disabletext;
-				if (var.now_disabletext)
+				showsignature.Checked = !var.ng_disabletext;
+				if (var.ng_disabletext)
 					showsignature.Text = "<b>(禁用)</b>" + showsignature.Text;
 
 				if (Request.Cookies["nb_config"] == null)
 				{
-					if (var.now_newtmodehigh)
+					if (var.ng_newtmodehigh)
 					{
 						newtmodeshow.Text = "简单模式";
 						showemoteimg();
@@ -245,11 +245,11 @@ namespace bbs
 					}
 				}
 ////////////// 添加表情
-			foreach(string Item in var.now_smilielist )
+			foreach(string Item in var.ng_smilielist )
 				mys.Items.Add(new ListItem("<img src=\"bbslib/posticons/"
-					+ Item + "\" border=\"0\" style=\"" + var.now_emotestyle + "\" /></label> <label>",Item));
+					+ Item + "\" border=\"0\" style=\"" + var.ng_emotestyle + "\" /></label> <label>",Item));
 ///////////// 随机预置表情
-			int myint = var.now_smilielist.Count;
+			int myint = var.ng_smilielist.Count;
 			if (myint != 0)
 			{
 				System.Random random = new System.Random();
@@ -355,7 +355,7 @@ namespace bbs
 			}
 //// 用户名和密码的处理
 			string now_email = "";
-			OleDbConnection adoConn = new OleDbConnection(var.now_conn);
+			OleDbConnection adoConn = new OleDbConnection(var.ng_conn);
 			adoConn.Open();
 			OleDbCommand adoCmd = new OleDbCommand();
 			adoCmd.Connection = adoConn;
@@ -478,7 +478,7 @@ namespace bbs
 			else if (ispoll)
 				upfileendname = viewafterpoll.Checked.ToString();
 ////////////////////// 继续初始化
-			x.BoardInfo newbi = (x.BoardInfo)var.now_boardlist[forum];
+			var.BoardInfo newbi = (var.BoardInfo)var.ng_boardlist[forum];
 			if (abtopictitle == newbi.LastPost_Topic && username == newbi.LastPost_UserName)
 			{
 				adoConn.Close();
@@ -500,18 +500,18 @@ namespace bbs
 				{
 					bic.Can_Html = false;
 				}
-				if (xbv.Can_NB && c_usenb.Checked)
+				if (xbv.Can_NG && c_usenb.Checked)
 				{
-					bic.Can_NB = true;
-					bic.Can_NB_Flash = xbv.Can_NB_Flash;
-					bic.Can_NB_Font = xbv.Can_NB_Font;
-					bic.Can_NB_Img = xbv.Can_NB_Img;
-					bic.Can_NB_Media = xbv.Can_NB_Media;
-					bic.Can_NB_Sound = xbv.Can_NB_Sound;
+					bic.Can_NG = true;
+					bic.Can_NG_Flash = xbv.Can_NG_Flash;
+					bic.Can_NG_Font = xbv.Can_NG_Font;
+					bic.Can_NG_Img = xbv.Can_NG_Img;
+					bic.Can_NG_Media = xbv.Can_NG_Media;
+					bic.Can_NG_Sound = xbv.Can_NG_Sound;
 				}
 				else
 				{
-					bic.Can_NB = false;
+					bic.Can_NG = false;
 				}
 				if (xbv.Can_Emote && c_useemote.Checked)
 				{
@@ -677,19 +677,19 @@ namespace bbs
 ////// 互斥写入(Now Topic)
 			lock(typeof(var))
 			{
-				newbi = (x.BoardInfo)var.now_boardlist[forum];
+				newbi = (var.BoardInfo)var.ng_boardlist[forum];
 				newbi.Topic_T += 1;
 				newbi.LastPost_Topic = abtopictitle;
 				newbi.LastPost_UserName = username;
 				newbi.LastPost_Url = "topic=" + intopicid +"&topicpage=1#f1";
 				newbi.LastPost_Time = JustDoing;
-				var.now_boardlist[forum] = newbi;
-				var.now_topic_tnum ++;
+				var.ng_boardlist[forum] = newbi;
+				var.ng_topic_tnum ++;
 			}
 //////
 			if (username != "客人")
 			{
-				x.UserValue newuser = (x.UserValue)var.now_uservalue["newtopic"];
+				var.UserValue newuser = (var.UserValue)var.ng_uservalue["newtopic"];
 				adoCmd.CommandText = "update [reguser] set [mymoney]=[mymoney]+" + newuser.money + ",[addjy]=[addjy]+" + newuser.jy + ",[meili]=[meili]+" + newuser.ml + ",[numberofpoststopic]=[numberofpoststopic]+1,[numberofpostsall]=[numberofpostsall]+1,[lastpostdate]=?,[lastposttopic]=? where [now_username]=?";
 				adoCmd.Parameters.Add(new OleDbParameter("lastpostdate", OleDbType.VarWChar, 20, "lastpostdate"));
 				adoCmd.Parameters.Add(new OleDbParameter("lastposttopic", OleDbType.VarWChar, 255, "lastposttopic"));
@@ -704,9 +704,9 @@ namespace bbs
 			adoConn.Dispose();
 			if (newfilename != "")
 			{
-				if (!Directory.Exists(var.now_apppath + var.now_uptop + forum + "\\"))
-					Directory.CreateDirectory(var.now_apppath + var.now_uptop + forum + "\\");
-				if (! bic.UpLoadFile(upfileStream,var.now_apppath + var.now_uptop + forum + "\\" + newfilename ))
+				if (!Directory.Exists(var.ng_apppath + var.ng_uptop + forum + "\\"))
+					Directory.CreateDirectory(var.ng_apppath + var.ng_uptop + forum + "\\");
+				if (! bic.UpLoadFile(upfileStream,var.ng_apppath + var.ng_uptop + forum + "\\" + newfilename ))
 					nowtopic_info.Text = "<li>提示：文件上传失败</li>";
 			}
 			Table1.Visible = false;
@@ -745,9 +745,9 @@ namespace bbs
 			{
 				string FileExt = filename.Substring(filename.LastIndexOf(".")+1).ToLower();
 				if ( FileExt == "gif" || FileExt == "jpg" || FileExt == "jpeg" || FileExt == "bmp" || FileExt == "png")
-					return "<img ipop=\"此主题有一个“" + FileExt + "”格式的图片\" src=\"bbslib/icon/" + ( var.now_findicon.IndexOf("," + FileExt + ",") != -1 ? FileExt : "unknow" ) + ".gif\" border=\"0\" style=\"width:16px;height:16px\" /> 此主题相关图片如下：<br /><a href=\"" + filename + "\" target=\"_blank\"><img ipop=\"开新窗口浏览\" src=\"" + filename + "\" border=\"0\" onload=\"javascript:if(this.width>screen.width-333){this.width=screen.width-333}\" /></a>";
+					return "<img ipop=\"此主题有一个“" + FileExt + "”格式的图片\" src=\"bbslib/icon/" + ( var.ng_findicon.IndexOf("," + FileExt + ",") != -1 ? FileExt : "unknow" ) + ".gif\" border=\"0\" style=\"width:16px;height:16px\" /> 此主题相关图片如下：<br /><a href=\"" + filename + "\" target=\"_blank\"><img ipop=\"开新窗口浏览\" src=\"" + filename + "\" border=\"0\" onload=\"javascript:if(this.width>screen.width-333){this.width=screen.width-333}\" /></a>";
 				else
-					return "<img ipop=\"此主题有一个“" + FileExt + "”格式的附件\" src=\"bbslib/icon/" + ( var.now_findicon.IndexOf("," + FileExt + ",") != -1 ? FileExt : "unknow" ) + ".gif\" border=\"0\" style=\"width:16px;height:16px\" /> <a href=\"" + filename + "\" target=\"_blank\">此主题有一个“" + FileExt + "”格式的附件，点击此处下载</a>";
+					return "<img ipop=\"此主题有一个“" + FileExt + "”格式的附件\" src=\"bbslib/icon/" + ( var.ng_findicon.IndexOf("," + FileExt + ",") != -1 ? FileExt : "unknow" ) + ".gif\" border=\"0\" style=\"width:16px;height:16px\" /> <a href=\"" + filename + "\" target=\"_blank\">此主题有一个“" + FileExt + "”格式的附件，点击此处下载</a>";
 			}
 			else
 				return "";
@@ -766,7 +766,7 @@ namespace bbs
 				if (ViewState["loaded"] == null)
 				{
 					string emlist = "";
-					System.Collections.ArrayList strs = var.now_emotelist;
+					System.Collections.ArrayList strs = var.ng_emotelist;
 					foreach(string ts in strs)
 						emlist = emlist + " <img language=\"javascript\" onclick=\"emote('" + ts + "')\" style=\"CURSOR: hand\" src=\"bbslib/emot/" + ts + ".gif\" border=\"0\" />";
 					eimgs.Text = emlist;

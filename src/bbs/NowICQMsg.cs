@@ -11,7 +11,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls; 
 using System.Web.UI.HtmlControls; 
 using bbs;
-using x; 
 
 namespace bbs{ 
 ///站内消息系统之发送ICQ消息页面
@@ -23,7 +22,7 @@ public class NowICQMsg : System.Web.UI.Page{
 	protected System.Web.UI.WebControls.Literal tabletitle;
 	inc bic=new inc();
 	protected System.Web.UI.HtmlControls.HtmlInputHidden hiddenpassword;	
-	UserInfo info;
+	var.UserInfo info;
 	protected System.Web.UI.WebControls.Label icqno;
 	bool logined;
 	protected System.Web.UI.WebControls.TextBox icq_username;
@@ -40,15 +39,15 @@ public class NowICQMsg : System.Web.UI.Page{
 			bic.OnlineUp(true,Session.SessionID,"发送ICQ消息");
 		}else{
 			logined=true;
-			info=(UserInfo)Session["NowBoard"];
+			info=(var.UserInfo)Session["NowBoard"];
 			bic.OnlineUp(false,info.UserName,"发送ICQ消息");
 		}
 
 		//获得默认皮肤
-		string skins=var.now_defaultskin;
+		string skins=var.ng_defaultskin;
 		iecss.Text="<link href=\"skin/"+Server.UrlEncode(skins)+"/style.css\" type=\"text/css\" rel=\"stylesheet\">";
-		ietitle.Text=var.now_boardname;
-		tabletitle.Text=var.now_boardname;
+		ietitle.Text=var.ng_boardname;
+		tabletitle.Text=var.ng_boardname;
 		
 		//检查ICQ号输入格式是否正确
 		icqnum=Request.QueryString["to"];
@@ -110,7 +109,7 @@ public class NowICQMsg : System.Web.UI.Page{
 		string fusremail="";
 		if(!sessionuser){
 			//此用户未登陆，判断用户名和密码合法性
-			OleDbConnection conn=new OleDbConnection(var.now_conn);
+			OleDbConnection conn=new OleDbConnection(var.ng_conn);
 			conn.Open();
 			OleDbCommand ocmd=new OleDbCommand("select [now_username],[now_password],[emailaddress],[ipaddress] from [reguser] where [now_username]=?",conn);
 			ocmd.Parameters.Add(new OleDbParameter("now_username", OleDbType.VarWChar,12,"now_username"));
@@ -140,7 +139,7 @@ public class NowICQMsg : System.Web.UI.Page{
 			fusremail=info.Email;
 		}
 
-		string s="from="+Server.UrlEncode(un)+"&fromemail="+Server.UrlEncode(fusremail)+"&subject="+Server.UrlEncode("这是“"+var.now_boardname+"”的网友给你发送的消息")+"&body="
+		string s="from="+Server.UrlEncode(un)+"&fromemail="+Server.UrlEncode(fusremail)+"&subject="+Server.UrlEncode("这是“"+var.ng_boardname+"”的网友给你发送的消息")+"&body="
 				+Server.UrlEncode(td)+"&to="+icqnum;
 		string str="POST /scripts/WWPMsg.dll HTTP/1.1\r\n";
 		str=str+"Accept: image/gif, image/x-xbitmap, image/jpeg, image/pjpeg,"; 

@@ -8,8 +8,8 @@ namespace bbs
 		//声明服务器端元素
 		protected System.Web.UI.WebControls.Literal iecss;
 		protected System.Web.UI.WebControls.Literal ietitle;
-		protected NowHeader myheader;
-		protected NowFooter myfooter;
+		protected Header myheader;
+		protected Footer myfooter;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -19,18 +19,18 @@ namespace bbs
 			}
 			else
 			{
-				x.UserInfo userinfo=(x.UserInfo)Session["NowBoard"];
+				var.UserInfo userinfo=(var.UserInfo)Session["NowBoard"];
 				inc bic=new inc();
 				bic.SetCookie_UserInfo("","",DateTime.MaxValue);
 				bic.OnlineDel(false,userinfo.UserName);
 				Session.Abandon();
 			}
 
-			myheader.ads=var.now_ads_header;
-			myfooter.ads=var.now_ads_footer;
+			myheader.ads=var.ng_ads_header;
+			myfooter.ads=var.ng_ads_footer;
 
-			string skin=var.now_defaultskin;
-			ietitle.Text=var.now_boardname;
+			string skin=var.ng_defaultskin;
+			ietitle.Text=var.ng_boardname;
 			iecss.Text="<link href=\"skin/" + Server.UrlEncode(skin) + "/style.css\" type=\"text/css\" rel=\"stylesheet\">";
 		}
 

@@ -14,18 +14,18 @@ namespace bbs
 		protected TextBox login_password;
 		protected Button loginnow;
 		protected Table Table1;
-		protected NowHeader myheader;
-		protected NowFooter myfooter;
+		protected Header myheader;
+		protected Footer myfooter;
 
 		//声明全局变量
-		private x.BoardInfo bi;
+		private var.BoardInfo bi;
 		private int forum;
-		private x.UserInfo info;
+		private var.UserInfo info;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			forum=int.Parse(Request.QueryString["forum"].Trim());
-			if(!var.now_boardlist.ContainsKey(forum))
+			if(!var.ng_boardlist.ContainsKey(forum))
 			{
 				Server.Transfer("NowError.aspx?v=打开论坛&msg=此论坛不存在");
 			}
@@ -35,8 +35,8 @@ namespace bbs
 				Response.Redirect("NowLogin.aspx?forum="+forum);				
 			}
 			
-			info=(x.UserInfo)Session["NowBoard"];
-			bi=(x.BoardInfo)var.now_boardlist[forum];			
+			info=(var.UserInfo)Session["NowBoard"];
+			bi=(var.BoardInfo)var.ng_boardlist[forum];			
 
 			if(bi.BoardType!="保密论坛")
 			{
@@ -55,7 +55,7 @@ namespace bbs
 
 			if(!this.Page.IsPostBack)
 			{
-				string skin=var.now_skins.Contains(bi.Skin)?bi.Skin:var.now_defaultskin;
+				string skin=var.ng_skins.Contains(bi.Skin)?bi.Skin:var.ng_defaultskin;
 				iecss.Text="<link href=\"skin/" + Server.UrlEncode(skin) + "/style.css\" type=\"text/css\" rel=\"stylesheet\">";
 
 				ietitle.Text=bi.BoardName;

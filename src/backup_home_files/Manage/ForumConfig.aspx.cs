@@ -59,7 +59,7 @@ public class ForumConfig : System.Web.UI.Page
 		{
 			if(Request.QueryString["action"]=="delete")
 			{
-				System.Data.OleDb.OleDbConnection cn=new System.Data.OleDb.OleDbConnection(var.now_conn);
+				System.Data.OleDb.OleDbConnection cn=new System.Data.OleDb.OleDbConnection(var.ng_conn);
 				System.Data.OleDb.OleDbCommand cm=new System.Data.OleDb.OleDbCommand("update [forums] set [now_newvar]="+(var.IsSQLServer?"0":"False")+" where [id]="+this.forum,cn);
 				cn.Open();
 				if(cm.ExecuteNonQuery()!=1)
@@ -73,8 +73,8 @@ public class ForumConfig : System.Web.UI.Page
 				Server.Transfer("Info.aspx?msg="+"已经成功删除了自定义选项");
 				return;
 			}
-			x.BoardInfo xbf=(x.BoardInfo)var.now_boardlist[this.forum];
-			if(xbf.NewVar)getvalue((x.BoardVar)var.now_boardvar[this.forum]);
+			var.BoardInfo xbf=(var.BoardInfo)var.ng_boardlist[this.forum];
+			if(xbf.NewVar)getvalue((var.BoardVar)var.ng_boardvar[this.forum]);
 			else getvalue(var.systemvar);
 		}
 	}
@@ -140,7 +140,7 @@ public class ForumConfig : System.Web.UI.Page
 		int maxtop;
 		try{maxtop=int.Parse(i_maxtop.Text.Trim());}catch{Server.Transfer("Info.aspx?v=err&msg="+"最多允许的置顶帖子数必须为数字");return;}
 		if(maxtop<0)Server.Transfer("Info.aspx?v=err&msg="+"最多允许的置顶帖子数不能为负数");
-		System.Data.OleDb.OleDbConnection cn=new System.Data.OleDb.OleDbConnection(var.now_conn);
+		System.Data.OleDb.OleDbConnection cn=new System.Data.OleDb.OleDbConnection(var.ng_conn);
 		System.Data.OleDb.OleDbCommand cm=new System.Data.OleDb.OleDbCommand(
 			"update [forums] set [can_emailtell]=?, [can_emote]=?, [can_emote_count]=?, [can_html]=?, [can_msgtell]=?, [can_nb]=?, [can_nb_flash]=?, [can_nb_font]=?, [can_nb_img]=?, [can_nb_media]=?, [can_nb_sound]=?, [can_pollcount]=?, [can_smilie]=?, [can_upfilesize]=?, [can_upfiletypes]=?, [now_boardpagecount]=?, [now_boardpagesize]=?, [now_disableword]=?, [now_maxtop]=?, [now_mustlogin]=?, [now_newvar]=?, [now_reloadtime]=?, [now_replaceword]=?, [now_titleshow]=?, [now_topicpagecount]=?, [now_topicpagesize]=?, [open_event]=?, [open_poll]=?, [open_rec]=?, [open_xzb]=?, [show_iplen]=?, [show_location]=? where [id]="+this.forum,cn);
 		cm.Parameters.Add(new System.Data.OleDb.OleDbParameter("can_emailtell", System.Data.OleDb.OleDbType.Boolean, 2, "can_emailtell"));
@@ -222,20 +222,20 @@ public class ForumConfig : System.Web.UI.Page
 		Server.Transfer("Info.aspx?msg="+"已经成功设置了自定义选项");
 	}
 
-	private void getvalue(x.BoardVar xbv)
+	private void getvalue(var.BoardVar xbv)
 	{
 		this.mustlogin.SelectedIndex=(xbv.MustLogin?0:1);
 		this.o_poll.SelectedIndex=(xbv.Open_Poll?0:1);
-		this.o_xzb.SelectedIndex=(xbv.Open_Xzb?0:1);
+		this.o_xzb.SelectedIndex=(xbv.open_note?0:1);
 		this.o_enevt.SelectedIndex=(xbv.Open_Event?0:1);
 		this.o_rec.SelectedIndex=(xbv.Open_Rec?0:1);
 		this.c_html.SelectedIndex=(xbv.Can_Html?0:1);
-		this.c_nb.SelectedIndex=(xbv.Can_NB?0:1);
-		this.c_nb_flash.SelectedIndex=(xbv.Can_NB_Flash?0:1);
-		this.c_nb_font.SelectedIndex=(xbv.Can_NB_Font?0:1);
-		this.c_nb_img.SelectedIndex=(xbv.Can_NB_Img?0:1);
-		this.c_nb_media.SelectedIndex=(xbv.Can_NB_Media?0:1);
-		this.c_nb_sound.SelectedIndex=(xbv.Can_NB_Sound?0:1);
+		this.c_nb.SelectedIndex=(xbv.Can_NG?0:1);
+		this.c_nb_flash.SelectedIndex=(xbv.Can_NG_Flash?0:1);
+		this.c_nb_font.SelectedIndex=(xbv.Can_NG_Font?0:1);
+		this.c_nb_img.SelectedIndex=(xbv.Can_NG_Img?0:1);
+		this.c_nb_media.SelectedIndex=(xbv.Can_NG_Media?0:1);
+		this.c_nb_sound.SelectedIndex=(xbv.Can_NG_Sound?0:1);
 		this.c_smilie.SelectedIndex=(xbv.Can_Smilie?0:1);
 		this.c_emote.SelectedIndex=(xbv.Can_Emote?0:1);
 		this.c_emote_count.Text=xbv.Can_Emote_Count.ToString();

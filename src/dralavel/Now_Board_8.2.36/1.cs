@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using System.Web.UI.WebControls;
-using x;
 using System.Security.Cryptography;
 using System.Data;
 using System.Data.OleDb;
@@ -13,7 +12,7 @@ namespace bbs
 		protected System.Web.UI.WebControls.Table Table1;
 		protected System.Web.UI.WebControls.Table Table2;
 		inc bic=new inc();
-		UserInfo info;
+		var.UserInfo info;
 		protected System.Web.UI.WebControls.Label msg;
 		protected System.Web.UI.WebControls.Literal iecss;
 		protected System.Web.UI.WebControls.Literal ietitle;
@@ -34,10 +33,10 @@ namespace bbs
 		{
 			if(Session["NowBoard"]==null)
 				Server.Transfer("NowError.aspx?p=false&v=查看短消息&msg=你必须先登录才能查看短消息");
-			info=(UserInfo)Session["NowBoard"];
-			string defaultskin=@var.now_defaultskin;
+			info=(var.UserInfo)Session["NowBoard"];
+			string defaultskin=@var.ng_defaultskin;
 			iecss.Text="<link href=\"skin/"+Server.UrlEncode(defaultskin)+"/style.css\" type=\"text/css\" rel=\"stylesheet\">";
-			ietitle.Text=@var.now_boardname;
+			ietitle.Text=@var.ng_boardname;
 
 			if(Request.QueryString["action"]=="outbox")
 			{
@@ -85,7 +84,7 @@ namespace bbs
 
 				int MAX = 10;//定义每页显示信息的最大数量
 				DataSet objds = new DataSet();    
-				OleDbConnection oleconn=new OleDbConnection(@var.now_conn);
+				OleDbConnection oleconn=new OleDbConnection(@var.ng_conn);
 				oleconn.Open();
 				OleDbCommand olecmd=new OleDbCommand();
 				olecmd.Connection=oleconn;
@@ -283,7 +282,7 @@ namespace bbs
 				tstr=" id="+vid;
 			}
 
-			OleDbConnection oleconn=new OleDbConnection(@var.now_conn);
+			OleDbConnection oleconn=new OleDbConnection(@var.ng_conn);
 			oleconn.Open();
 			OleDbCommand olecmd=new OleDbCommand();
 			olecmd.Connection=oleconn;
@@ -322,7 +321,7 @@ namespace bbs
 
 		private void doall1_Click(object sender, System.EventArgs e)
 		{
-			OleDbConnection oleconn=new OleDbConnection(@var.now_conn);
+			OleDbConnection oleconn=new OleDbConnection(@var.ng_conn);
 			oleconn.Open();
 			OleDbCommand olecmd=new OleDbCommand();
 			olecmd.Connection=oleconn;
@@ -361,7 +360,7 @@ namespace bbs
 		private void doall2_Click(object sender, System.EventArgs e)
 		{
 			DataSet objds = new DataSet();    
-			OleDbConnection oleconn=new OleDbConnection(@var.now_conn);
+			OleDbConnection oleconn=new OleDbConnection(@var.ng_conn);
 			oleconn.Open();
 			OleDbDataAdapter objda =new OleDbDataAdapter();
 			objda.SelectCommand = new OleDbCommand();
@@ -388,7 +387,7 @@ namespace bbs
 			oleconn.Dispose();
 
 			string elv;
-			elv=@var.now_boardname+"中"+info.UserName+"的短信息"+boxname+"导出内容\n(导出时间："+System.DateTime.Now.AddHours(info.TimeSpan)+")\n----------------------------------------\n\n";
+			elv=@var.ng_boardname+"中"+info.UserName+"的短信息"+boxname+"导出内容\n(导出时间："+System.DateTime.Now.AddHours(info.TimeSpan)+")\n----------------------------------------\n\n";
 			object obj;
 			if(isoutbox)
 			{
@@ -416,7 +415,7 @@ namespace bbs
 
 		private void doall3_Click(object sender, System.EventArgs e)
 		{
-			OleDbConnection oleconn=new OleDbConnection(@var.now_conn);
+			OleDbConnection oleconn=new OleDbConnection(@var.ng_conn);
 			oleconn.Open();
 			OleDbCommand olecmd=new OleDbCommand();
 			olecmd.Connection=oleconn;

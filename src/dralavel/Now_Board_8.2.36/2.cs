@@ -5,7 +5,6 @@ namespace bbs
 	using System.Web;
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
-	using x;
 
 	public class NowMessagesAdd : System.Web.UI.Page
 	{
@@ -19,7 +18,7 @@ namespace bbs
 		protected System.Web.UI.WebControls.Literal iecss;
 		protected System.Web.UI.WebControls.Literal ietitle;
 		protected System.Web.UI.WebControls.Table Table1;
-		UserInfo info;
+		var.UserInfo info;
 		protected System.Web.UI.WebControls.Label msg;
 		protected System.Web.UI.WebControls.CheckBox copymsg;
 
@@ -29,11 +28,11 @@ namespace bbs
 			{
 				Server.Transfer("NowError.aspx?p=false&v=发送短消息&msg=你必须先登录才能发送短消息");
 			}
-			info=(UserInfo)Session["NowBoard"];
+			info=(var.UserInfo)Session["NowBoard"];
 			
-			string defaultskin=@var.now_defaultskin;
+			string defaultskin=@var.ng_defaultskin;
 			iecss.Text="<link href=\"skin/"+Server.UrlEncode(defaultskin)+"/style.css\" type=\"text/css\" rel=\"stylesheet\">";
-			ietitle.Text=@var.now_boardname;
+			ietitle.Text=@var.ng_boardname;
 
 			if (!Page.IsPostBack)
 			{
@@ -44,7 +43,7 @@ namespace bbs
 				msgtitle.Text=Request.QueryString["msgtitle"];
 				msgtext.Text=Request.QueryString["msgtext"];
 
-				OleDbConnection oleconn=new OleDbConnection(@var.now_conn);
+				OleDbConnection oleconn=new OleDbConnection(@var.ng_conn);
 				oleconn.Open();
 
 				OleDbCommand olecmd=new OleDbCommand("select [friendlist] from [reguser] where [now_username]=?",oleconn);
@@ -133,7 +132,7 @@ namespace bbs
 				Server.Transfer("NowError.aspx?p=false&v=发送短消息&msg=收件人最多为5个");	
 			}
 
-			OleDbConnection oleconn=new OleDbConnection(@var.now_conn);
+			OleDbConnection oleconn=new OleDbConnection(@var.ng_conn);
 			oleconn.Open();
 
 			string strerr=bic.sendmsg(msgtitle2,msgtext2,info.UserName,arr,oleconn,copymsg.Checked);

@@ -17,7 +17,7 @@ namespace bbs
 		protected System.Web.UI.WebControls.HyperLink i_msg_fw;
 		protected System.Web.UI.WebControls.HyperLink backlink;
 		protected System.Web.UI.WebControls.Label msg;
-		private x.UserInfo info;
+		private var.UserInfo info;
 		private bool isoutbox;
 		protected System.Web.UI.WebControls.Table Table2;
 		private string id;
@@ -28,14 +28,14 @@ namespace bbs
 			if (Session["NowBoard"]==null) Server.Transfer("NowError.aspx?p=false&v=查看短消息&msg=你必须先登录才能查看短消息");
 			isoutbox=Request.QueryString["action"]=="outbox";
 			id=int.Parse(Request.QueryString["id"]).ToString();
-			info=(x.UserInfo)Session["NowBoard"];
-			string skin=var.now_defaultskin;
+			info=(var.UserInfo)Session["NowBoard"];
+			string skin=var.ng_defaultskin;
 			iecss.Text="<link href=\"skin/"+Server.UrlEncode(skin)+"/style.css\" type=\"text/css\" rel=\"stylesheet\">";
-			ietitle.Text=var.now_boardname;
+			ietitle.Text=var.ng_boardname;
 			
 			if (this.Page.IsPostBack==false)
 			{
-				System.Data.OleDb.OleDbConnection cn=new System.Data.OleDb.OleDbConnection(var.now_conn);
+				System.Data.OleDb.OleDbConnection cn=new System.Data.OleDb.OleDbConnection(var.ng_conn);
 				cn.Open();
 				System.Data.OleDb.OleDbCommand cm=new System.Data.OleDb.OleDbCommand();
 				cm.Connection=cn;
@@ -87,8 +87,8 @@ namespace bbs
 
 					inc Code=new inc();
 					Code.Is_Sign=true;
-					Code.Can_Html=(x.YesOrNo)var.now_msg_can_html;
-					Code.Can_NB=(x.YesOrNo)var.now_msg_can_nb;
+					Code.Can_Html=var.ng_msg_can_html;
+					Code.Can_NG=var.ng_msg_can_ng;
 
 					Table1.Rows[3].Cells[0].Text="<b>消息标题："+msgtitle.Replace(" ","&nbsp;")+"</b><br /><br />"+Code.Code_Format(msgtext)+"<br /><br />";
 				}
@@ -126,7 +126,7 @@ namespace bbs
 
 		private void i_msg_delete_Click(object sender, System.EventArgs e)
 		{
-			System.Data.OleDb.OleDbConnection cn=new System.Data.OleDb.OleDbConnection(var.now_conn);
+			System.Data.OleDb.OleDbConnection cn=new System.Data.OleDb.OleDbConnection(var.ng_conn);
 			cn.Open();
 			System.Data.OleDb.OleDbCommand cm=new System.Data.OleDb.OleDbCommand();
 			cm.Connection=cn;

@@ -18,8 +18,8 @@ namespace bbs
 		protected HtmlForm NowTopicEdit;
 		protected Literal iecss;
 		protected Literal ietitle;
-		protected NowHeader myheader;
-		protected NowFooter myfooter;
+		protected Header myheader;
+		protected Footer myfooter;
 		protected HtmlInputFile upfile;
 		protected TextBox now_username;
 		protected TextBox now_password;
@@ -45,10 +45,10 @@ namespace bbs
 		protected Label pollmax;
 		protected DropDownList canupfile;
 
-		x.UserInfo info;
+		var.UserInfo info;
 		inc bic=new inc();
-		x.BoardInfo bi;
-		x.BoardVar xbv;
+		var.BoardInfo bi;
+		var.BoardVar xbv;
 		protected Literal addokname;
 		protected System.Web.UI.WebControls.HyperLink newtopiclink;
 		protected System.Web.UI.WebControls.HyperLink backforumlink;
@@ -68,7 +68,7 @@ namespace bbs
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			forum=Int32.Parse(Request.QueryString["forum"].Trim());
-			if(!var.now_boardlist.ContainsKey(forum))
+			if(!var.ng_boardlist.ContainsKey(forum))
 			{
 				Server.Transfer("NowError.aspx?v=打开论坛&msg=此论坛不存在");
 			}
@@ -90,8 +90,8 @@ namespace bbs
 				forumpage=Int32.Parse(forumpage).ToString();
 			}
 			
-			bi=(x.BoardInfo)var.now_boardlist[forum];
-			xbv=bi.NewVar? (x.BoardVar)var.now_boardvar[forum] : var.systemvar;
+			bi=(var.BoardInfo)var.ng_boardlist[forum];
+			xbv=bi.NewVar? (var.BoardVar)var.ng_boardvar[forum] : var.systemvar;
 			
 			//标题栏
 			myheader.forum=forum;
@@ -103,7 +103,7 @@ namespace bbs
 			myheader.ads=bi.Ads_Header;
 			myfooter.ads=bi.Ads_Footer;
 			//用户信息
-			info=(x.UserInfo)Session["NowBoard"];
+			info=(var.UserInfo)Session["NowBoard"];
 			
 			if(!Page.IsPostBack)
 			{
@@ -111,7 +111,7 @@ namespace bbs
 				now_username.Text=info.UserName;
 				hiddenpassword.Value=info.PassWord;
                 
-				OleDbConnection MyConn=new OleDbConnection(var.now_conn);
+				OleDbConnection MyConn=new OleDbConnection(var.ng_conn);
 				MyConn.Open();
 				
 				OleDbCommand MyCmd=new OleDbCommand("select [msglist], [emaillist], [myface], [polltext], [pollmore], [pollnum], [relist], [topictitle], [upfileendname], [writer] from [topic] where [forumid]="+forum+" and [id]="+topic,MyConn);
@@ -282,7 +282,7 @@ namespace bbs
 				if(updnow!="")
 				{
 					this.ViewState["uf"]=updnow;
-					upedname.Text="<br />(已上传附件，<" + "a target=\"_blank\" href=\""+var.now_uptop.Replace("\\","/") + forum + "/" + updnow + "\" class=\"i_pluscolor\" style=\"font-weight:normal\">点击查看</" + "a>，<input type=\"checkbox\" id=\"cuico\" name=\"cuico\" value=\"on\" checked=\"checked\" /><label for=\"cuico\">继续使用</label>。但如果你上传了新的文件，将覆盖现有文件。)";
+					upedname.Text="<br />(已上传附件，<" + "a target=\"_blank\" href=\""+var.ng_uptop.Replace("\\","/") + forum + "/" + updnow + "\" class=\"i_pluscolor\" style=\"font-weight:normal\">点击查看</" + "a>，<input type=\"checkbox\" id=\"cuico\" name=\"cuico\" value=\"on\" checked=\"checked\" /><label for=\"cuico\">继续使用</label>。但如果你上传了新的文件，将覆盖现有文件。)";
 				}
 				
 				MyData.Close();
@@ -304,9 +304,9 @@ namespace bbs
 					c_usehtml.Text="<b>(禁用)</b>" + c_usehtml.Text;
 				}
 				
-				if(xbv.Can_NB)
+				if(xbv.Can_NG)
 				{
-					c_usenbmore.Text="<div style=\"MARGIN-LEFT:21px\">贴图标签&nbsp;&nbsp;: "+bic.getdisabled(xbv.Can_NB_Img)+"<br>Flash标签&nbsp;: "+bic.getdisabled(xbv.Can_NB_Flash)+"<br>音乐标签&nbsp;&nbsp;: "+bic.getdisabled(xbv.Can_NB_Sound)+"<br>媒体标签&nbsp;&nbsp;: "+bic.getdisabled(xbv.Can_NB_Media)+"<br>文字大小&nbsp;&nbsp;: "+bic.getdisabled(xbv.Can_NB_Font)+"</div>";
+					c_usenbmore.Text="<div style=\"MARGIN-LEFT:21px\">贴图标签&nbsp;&nbsp;: "+bic.getdisabled(xbv.Can_NG_Img)+"<br>Flash标签&nbsp;: "+bic.getdisabled(xbv.Can_NG_Flash)+"<br>音乐标签&nbsp;&nbsp;: "+bic.getdisabled(xbv.Can_NG_Sound)+"<br>媒体标签&nbsp;&nbsp;: "+bic.getdisabled(xbv.Can_NG_Media)+"<br>文字大小&nbsp;&nbsp;: "+bic.getdisabled(xbv.Can_NG_Font)+"</div>";
 				}
 				else
 				{
@@ -324,7 +324,7 @@ namespace bbs
 					c_useemote.Text="<b>(禁用)</b>" + c_useemote.Text;
 				}
 				
-				if(xbv.Can_EmailTell==false || var.now_opensendmail==false)
+				if(xbv.Can_EmailTell==false || var.ng_opensendmail==false)
 				{
 					emailtell.Text="<b>(禁用)</b>" + emailtell.Text;
 				}
@@ -334,14 +334,14 @@ namespace bbs
 					msgtell.Text="<b>(禁用)</b>" + msgtell.Text;
 				}
 
-				if(var.now_disabletext==true)
+				if(var.ng_disabletext==true)
 				{
 					showsignature.Text="<b>(禁用)</b>" + showsignature.Text;
 				}
 				
 				if(Request.Cookies["nb_config"]==null)
 				{
-					if(var.now_newtmodehigh==true)
+					if(var.ng_newtmodehigh==true)
 					{
 						newtmodeshow.Text="简单模式";
 						showemoteimg();
@@ -370,16 +370,16 @@ namespace bbs
 					}
 				}
 				//显示表情文件列表
-				foreach(string SelItem in var.now_smilielist)
+				foreach(string SelItem in var.ng_smilielist)
 				{
-					mys.Items.Add(new ListItem("<img src=\"bbslib/posticons/" + SelItem + "\" border=\"0\" style=\""+var.now_emotestyle+"\" /></label> <label>",SelItem));
+					mys.Items.Add(new ListItem("<img src=\"bbslib/posticons/" + SelItem + "\" border=\"0\" style=\""+var.ng_emotestyle+"\" /></label> <label>",SelItem));
 				}
 				
 				//选择指定表情，怎样设置默认表情？这里简单啦，默认表情是本身的表情
 				ListItem ti=mys.Items.FindByValue(nowface);
 				if(ti==null)
 				{
-					int ii=var.now_smilielist.Count;
+					int ii=var.ng_smilielist.Count;
 					if(ii!=0)
 					{
 						Random rnd=new Random();
@@ -390,7 +390,7 @@ namespace bbs
 				{
 					ti.Selected=true;
 				}
-				string nowskin=(var.now_skins.Contains(bi.Skin)? bi.Skin : var.now_defaultskin);
+				string nowskin=(var.ng_skins.Contains(bi.Skin)? bi.Skin : var.ng_defaultskin);
                 iecss.Text="<link href=\"skin/" + Server.UrlEncode(nowskin) + "/style.css\" type=\"text/css\" rel=\"stylesheet\">";
 				ietitle.Text=bi.BoardName + " - 编辑帖子";
 				
@@ -485,7 +485,7 @@ namespace bbs
 			}
 
 			string emailto="";
-			OleDbConnection MyConn=new OleDbConnection(var.now_conn);
+			OleDbConnection MyConn=new OleDbConnection(var.ng_conn);
 			MyConn.Open();
 			OleDbCommand MyCmd=new OleDbCommand();
 			MyCmd.Connection=MyConn;
@@ -652,18 +652,18 @@ namespace bbs
 				{
 					bic.Can_Html=false;
 				}
-				if(xbv.Can_NB && c_usenb.Checked)
+				if(xbv.Can_NG && c_usenb.Checked)
 				{
-					bic.Can_NB=true;
-					bic.Can_NB_Flash=xbv.Can_NB_Flash;
-					bic.Can_NB_Font=xbv.Can_NB_Font;
-					bic.Can_NB_Img=xbv.Can_NB_Img;
-					bic.Can_NB_Media=xbv.Can_NB_Media;
-					bic.Can_NB_Sound=xbv.Can_NB_Sound;
+					bic.Can_NG=true;
+					bic.Can_NG_Flash=xbv.Can_NG_Flash;
+					bic.Can_NG_Font=xbv.Can_NG_Font;
+					bic.Can_NG_Img=xbv.Can_NG_Img;
+					bic.Can_NG_Media=xbv.Can_NG_Media;
+					bic.Can_NG_Sound=xbv.Can_NG_Sound;
 				}
 				else
 				{
-					bic.Can_NB=false;
+					bic.Can_NG=false;
 				}
 				if(xbv.Can_Emote && c_useemote.Checked)
 				{
@@ -726,7 +726,7 @@ namespace bbs
 				{
 					if(ued=="on")
 					{
-						NowTopicEdit.InnerHtml="<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\">" + addfile(var.now_uptop.Replace("\\","/") + forum + "\\" + ViewState["uf"].ToString()) + bic.Code_Format(posttext) + "</td></tr></table>";
+						NowTopicEdit.InnerHtml="<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\">" + addfile(var.ng_uptop.Replace("\\","/") + forum + "\\" + ViewState["uf"].ToString()) + bic.Code_Format(posttext) + "</td></tr></table>";
 					}
 					else
 					{
@@ -802,7 +802,7 @@ namespace bbs
 			{
 				try
 				{
-					File.Delete(var.now_apppath + var.now_uptop + forum + "\\" + upfileendname2);
+					File.Delete(var.ng_apppath + var.ng_uptop + forum + "\\" + upfileendname2);
 				}
 				catch
 				{
@@ -890,12 +890,12 @@ namespace bbs
 			{
 				lock(typeof(var))
 				{
-					x.BoardInfo cur=(x.BoardInfo)var.now_boardlist[forum];
+					var.BoardInfo cur=(var.BoardInfo)var.ng_boardlist[forum];
 				
 					if(cur.LastPost_Url.IndexOf("topic="+topic+"&")==0)
 					{
 						cur.LastPost_Topic=showtitletemp;
-						var.now_boardlist[forum]=cur;
+						var.ng_boardlist[forum]=cur;
 					}
 				}
 			}			
@@ -907,12 +907,12 @@ namespace bbs
 			if(tupfilename!="")
 			{
 				//上传文件路径是否存在
-				string path=var.now_apppath + var.now_uptop + forum + "\\";
+				string path=var.ng_apppath + var.ng_uptop + forum + "\\";
 				if(!Directory.Exists(path))
 				{
 					Directory.CreateDirectory(path);
 				}
-				if(!bic.UpLoadFile(upf,var.now_apppath + var.now_uptop + forum + "\\" + tupfilename))
+				if(!bic.UpLoadFile(upf,var.ng_apppath + var.ng_uptop + forum + "\\" + tupfilename))
 				{
 					nowtopic_info.Text="<li>提示：文件上传失败</li>";
 				}
@@ -960,11 +960,11 @@ namespace bbs
                 
 				if (up_file_endname =="gif" || up_file_endname == "jpg" || up_file_endname == "jpeg" || up_file_endname == "bmp" || up_file_endname == "png" )
 				{
-					return "<img ipop=\"此主题有一个“"+up_file_endname+"”格式的图片\" src=\"bbslib/icon/" + (var.now_findicon.IndexOf(","+up_file_endname+",")!=-1? up_file_endname : "unknow") + ".gif\" border=\"0\" style=\"width:16px;height:16px\" /> 此主题相关图片如下：<br /><a href=\""+v+"\" target=\"_blank\"><img ipop=\"开新窗口浏览\" src=\"" + v + "\" border=\"0\" onload=\"javascript:if(this.width>screen.width-333){this.width=screen.width-333}\" /></a>";
+					return "<img ipop=\"此主题有一个“"+up_file_endname+"”格式的图片\" src=\"bbslib/icon/" + (var.ng_findicon.IndexOf(","+up_file_endname+",")!=-1? up_file_endname : "unknow") + ".gif\" border=\"0\" style=\"width:16px;height:16px\" /> 此主题相关图片如下：<br /><a href=\""+v+"\" target=\"_blank\"><img ipop=\"开新窗口浏览\" src=\"" + v + "\" border=\"0\" onload=\"javascript:if(this.width>screen.width-333){this.width=screen.width-333}\" /></a>";
 				}
 				else
 				{
-					return "<img ipop=\"此主题有一个“"+up_file_endname+"”格式的附件\" src=\"bbslib/icon/" + (var.now_findicon.IndexOf(","+up_file_endname+",")!=-1? up_file_endname : "unknow") + ".gif\" border=\"0\" style=\"width:16px;height:16px\" /> <a href=\""+v+"\" target=\"_blank\">此主题有一个“"+up_file_endname+"”格式的附件，点击此处下载</a>";
+					return "<img ipop=\"此主题有一个“"+up_file_endname+"”格式的附件\" src=\"bbslib/icon/" + (var.ng_findicon.IndexOf(","+up_file_endname+",")!=-1? up_file_endname : "unknow") + ".gif\" border=\"0\" style=\"width:16px;height:16px\" /> <a href=\""+v+"\" target=\"_blank\">此主题有一个“"+up_file_endname+"”格式的附件，点击此处下载</a>";
 				}
 			}
 			else
@@ -992,7 +992,7 @@ namespace bbs
 				if(this.ViewState["loaded"]==null)
 				{
 					string emoteimg="";
-					ArrayList emoteall=var.now_emotelist;
+					ArrayList emoteall=var.ng_emotelist;
 					foreach(string emoteurl in emoteall)
 					{
 						emoteimg=emoteimg + " <img language=\"javascript\" onclick=\"emote('"+emoteurl+"')\" style=\"CURSOR: hand\" src=\"bbslib/emot/"+emoteurl+".gif\" border=\"0\" />";

@@ -22,9 +22,9 @@ namespace bbs.Manage
 			bmm.CheckUser(false);
 			if(!this.Page.IsPostBack)
 			{
-				this.closeforum.Checked=var.now_forumclose;
+				this.closeforum.Checked=var.ng_forumclose;
 				DataSet MyDataSet = new DataSet();
-				MyDataSet.ReadXml(var.now_apppath + "bbslib\\xml\\forumclose.config");
+				MyDataSet.ReadXml(var.ng_apppath + "bbslib\\xml\\forumclose.config");
 				this.distext.Text=MyDataSet.Tables["body"].Rows[0]["text"].ToString();
 				MyDataSet.Dispose();
 			}
@@ -64,17 +64,17 @@ namespace bbs.Manage
 				}
 				//动态构建XML格式
 				DataSet MyDataSet = new DataSet("NowBoard");
-				MyDataSet.ReadXmlSchema(var.now_apppath + "bbslib\\xml\\forumclose.xsd"); //原结构
+				MyDataSet.ReadXmlSchema(var.ng_apppath + "bbslib\\xml\\forumclose.xsd"); //原结构
 				DataRow mydata;
 				mydata = MyDataSet.Tables["body"].NewRow();
 				mydata.BeginEdit();
 				mydata["text"]=mybody;
 				mydata.EndEdit();
 				MyDataSet.Tables["body"].Rows.Add(mydata);
-				MyDataSet.WriteXml(var.now_apppath + "bbslib\\xml\\forumclose.config", XmlWriteMode.IgnoreSchema);
+				MyDataSet.WriteXml(var.ng_apppath + "bbslib\\xml\\forumclose.config", XmlWriteMode.IgnoreSchema);
 				MyDataSet.Dispose();
 
-				if(var.now_forumclose==false)
+				if(var.ng_forumclose==false)
 				{
 					setregclose(true);
 				}
@@ -84,7 +84,7 @@ namespace bbs.Manage
 			}
 			else
 			{
-				if(var.now_forumclose==true)
+				if(var.ng_forumclose==true)
 				{
 					setregclose(false);
 				}
@@ -97,19 +97,19 @@ namespace bbs.Manage
 		private void setregclose(bool isclose)
 		{
 			DataSet MyDataSet = new DataSet("NowBoard");
-			MyDataSet.ReadXmlSchema(var.now_apppath + "bbslib\\xml\\forumconfig.xsd");
-			MyDataSet.ReadXml(var.now_apppath + "bbslib\\xml\\forumconfig.config");
+			MyDataSet.ReadXmlSchema(var.ng_apppath + "bbslib\\xml\\forumconfig.xsd");
+			MyDataSet.ReadXml(var.ng_apppath + "bbslib\\xml\\forumconfig.config");
 			DataRow mydata=MyDataSet.Tables["config"].Rows[0];
 			mydata.BeginEdit();
 			mydata["close"]=isclose;
 			mydata.EndEdit();
-			MyDataSet.WriteXml(var.now_apppath + "bbslib\\xml\\forumconfig.config", XmlWriteMode.IgnoreSchema);
+			MyDataSet.WriteXml(var.ng_apppath + "bbslib\\xml\\forumconfig.config", XmlWriteMode.IgnoreSchema);
 			MyDataSet.Dispose();
 
 			//锁定全局变量
 			lock(typeof(var))
 			{
-				var.now_forumclose=isclose;
+				var.ng_forumclose=isclose;
 			}
 		}
 	}

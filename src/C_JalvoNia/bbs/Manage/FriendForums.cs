@@ -45,7 +45,7 @@ namespace bbs.Manage
 
 		private void databind()
 		{
-			OleDbConnection MyConn = new OleDbConnection(var.now_conn);
+			OleDbConnection MyConn = new OleDbConnection(var.ng_conn);
 			MyConn.Open();
 			databind(MyConn);
 			MyConn.Close();
@@ -69,7 +69,7 @@ namespace bbs.Manage
 		{
 			inc ic=new inc();
 			//更新DataGrid控件
-			OleDbConnection MyConn = new OleDbConnection(var.now_conn);
+			OleDbConnection MyConn = new OleDbConnection(var.ng_conn);
 			MyConn.Open();
 			OleDbCommand myCom=new OleDbCommand("update [lmforum] set [forumname]=?,"
 				+ "[forumurl]=?,"
@@ -90,7 +90,7 @@ namespace bbs.Manage
 			//锁定全局变量
 			lock(typeof(var))
 			{
-				var.now_lmforum=ic.GetLMForum(MyConn);
+				var.ng_lmforum=ic.GetLMForum(MyConn);
 			}
 			MyConn.Close();
 			MyConn.Dispose();
@@ -102,7 +102,7 @@ namespace bbs.Manage
 		{
 			//删除DataGrid控件
 			inc ic=new inc();
-			OleDbConnection MyConn = new OleDbConnection(var.now_conn);
+			OleDbConnection MyConn = new OleDbConnection(var.ng_conn);
 			MyConn.Open();
 			OleDbCommand myCom=new OleDbCommand("delete from [lmforum] where [id]=?",MyConn);
 			myCom.Parameters.Add(new OleDbParameter("id", MyDataGrid.DataKeys[e.Item.ItemIndex]));
@@ -112,7 +112,7 @@ namespace bbs.Manage
 			//锁定全局变量
 			lock(typeof(var))
 			{
-				var.now_lmforum=ic.GetLMForum(MyConn);
+				var.ng_lmforum=ic.GetLMForum(MyConn);
 			}
 			MyConn.Close();
 			MyConn.Dispose();
@@ -145,7 +145,7 @@ namespace bbs.Manage
 		{
 			//增加联盟论坛
 			inc ic=new inc();
-			OleDbConnection MyConn = new OleDbConnection(var.now_conn);
+			OleDbConnection MyConn = new OleDbConnection(var.ng_conn);
 			MyConn.Open();
 			OleDbCommand myCom=new OleDbCommand("insert into [lmforum] "
 				+ "([forumname], [forumurl], [logourl], [signature]) values "
@@ -164,7 +164,7 @@ namespace bbs.Manage
 			//锁定全局变量
 			lock(typeof(var))
 			{
-				var.now_lmforum=ic.GetLMForum(MyConn);
+				var.ng_lmforum=ic.GetLMForum(MyConn);
 			}
 			MyConn.Close();
 			MyConn.Dispose();

@@ -178,7 +178,7 @@ namespace bbs.Manage
 
 			//开始从数据库导出Email地址
 			DataSet MyDataSet = new DataSet();
-			OleDbConnection MyConn = new OleDbConnection(var.now_conn);
+			OleDbConnection MyConn = new OleDbConnection(var.ng_conn);
 			MyConn.Open();
 			OleDbDataAdapter myAdapter = new OleDbDataAdapter();
 			//定义数据集
@@ -214,13 +214,13 @@ namespace bbs.Manage
 			//生成随机文件
 			string myfilename="NB" + NextFileNumber() + ".csv";
 			//自动建目录
-			if(!Directory.Exists(var.now_apppath + "bbslib\\emaillist\\"))
+			if(!Directory.Exists(var.ng_apppath + "bbslib\\emaillist\\"))
 			{
 				//如果目录不存在
-				Directory.CreateDirectory(var.now_apppath + "bbslib\\emaillist\\");
+				Directory.CreateDirectory(var.ng_apppath + "bbslib\\emaillist\\");
 			}
 			//生成一个csv文件中
-			StreamWriter objwrite = new StreamWriter(var.now_apppath + "bbslib\\emaillist\\" + myfilename,false,Encoding.GetEncoding("gb2312"));
+			StreamWriter objwrite = new StreamWriter(var.ng_apppath + "bbslib\\emaillist\\" + myfilename,false,Encoding.GetEncoding("gb2312"));
 			objwrite.Write("姓名,电子邮件地址,foxaddrID,foxaddrListMembers\r\n" + strmsg);
 			objwrite.Close();
 
@@ -259,10 +259,10 @@ namespace bbs.Manage
 		private void delfile_Click(object sender, System.EventArgs e)
 		{
 			//删除最后一个名单
-			if(Directory.Exists(var.now_apppath + "bbslib\\emaillist\\"))
+			if(Directory.Exists(var.ng_apppath + "bbslib\\emaillist\\"))
 			{
 				//如果目录存在，就进行整个目录的删除操作
-				Directory.Delete(var.now_apppath + "bbslib\\emaillist\\",true);	//加true 删除所有目录和文件
+				Directory.Delete(var.ng_apppath + "bbslib\\emaillist\\",true);	//加true 删除所有目录和文件
 				Response.Redirect("GetEmail.aspx");
 			}
 			else

@@ -64,8 +64,8 @@ namespace bbs.Manage
 			bmm.CheckUser(false);
 			if(!this.Page.IsPostBack)
 			{
-				int[] mygradetopic=var.now_gradetopic;
-				string[] mygradename=var.now_gradename;
+				int[] mygradetopic=var.ng_gradetopic;
+				string[] mygradename=var.ng_gradename;
 				this.n0.Text=mygradename[0];
 				this.t1.Text=mygradetopic[1].ToString();
 				this.n1.Text=mygradename[1];
@@ -107,8 +107,8 @@ namespace bbs.Manage
 				this.n19.Text=mygradename[19];
 				this.t20.Text=mygradetopic[20].ToString();
 				this.n20.Text=mygradename[20];
-				this.nzbz.Text=var.now_gradename_zbz;
-				this.ntz.Text=var.now_gradename_tz;
+				this.nzbz.Text=var.ng_gradename_zbz;
+				this.ntz.Text=var.ng_gradename_tz;
 			}
 		}
 
@@ -183,8 +183,8 @@ namespace bbs.Manage
 
 			//读入配置文件
 			DataSet MyDataSet = new DataSet("NowBoard");
-			MyDataSet.ReadXmlSchema(var.now_apppath + "bbslib\\xml\\grade.xsd"); //原结构
-			MyDataSet.ReadXml(var.now_apppath + "bbslib\\xml\\grade.config");
+			MyDataSet.ReadXmlSchema(var.ng_apppath + "bbslib\\xml\\grade.xsd"); //原结构
+			MyDataSet.ReadXml(var.ng_apppath + "bbslib\\xml\\grade.config");
 			foreach(DataRow mydata in MyDataSet.Tables["grade"].Rows)
 			{
 				int myid=(int) mydata["id"];
@@ -211,7 +211,7 @@ namespace bbs.Manage
 				}
 			}
 
-			MyDataSet.WriteXml(var.now_apppath + "bbslib\\xml\\grade.config", XmlWriteMode.IgnoreSchema);
+			MyDataSet.WriteXml(var.ng_apppath + "bbslib\\xml\\grade.config", XmlWriteMode.IgnoreSchema);
 			MyDataSet.Dispose();
 
 			//重建索引

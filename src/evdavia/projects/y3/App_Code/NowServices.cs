@@ -4,7 +4,6 @@ using System.Data;
 using System.Web;
 using System.Data.OleDb;
 using System.Web.Services;
-using x;
 
 namespace bbs
 {
@@ -56,14 +55,14 @@ namespace bbs
 				return(StrMsg);
 			}
 			
-			if(!bic.PassDis(var.now_regdisid,UserName))
+			if(!bic.PassDis(var.ng_regdisid,UserName))
 			{
 				return("此ID已经被禁止注册");
 			}
 			
 			//下面开始检查帐号是否已经存在了
 			//----------------------------------
-			OleDbConnection objConnection=new OleDbConnection(var.now_conn);
+			OleDbConnection objConnection=new OleDbConnection(var.ng_conn);
 			objConnection.Open();
 			OleDbCommand objCmd=new OleDbCommand("select [id] from [reguser] where [now_username]=?",objConnection);
 			objCmd.Parameters.Add(new OleDbParameter("now_username",OleDbType.VarWChar,12,"now_username"));
@@ -124,18 +123,18 @@ namespace bbs
 				return("没有登录不能使用此功能");
 			}
 
-			UserInfo UserData=(UserInfo)Session["NowBoard"];
+			var.UserInfo UserData=(var.UserInfo)Session["NowBoard"];
 			
-			if(!var.now_boardlist.ContainsKey(forum))
+			if(!var.ng_boardlist.ContainsKey(forum))
 			{
 				return("此论坛不存在");
 			}
 
-			BoardInfo tmpBoardInfo=(BoardInfo)var.now_boardlist[forum];
+			var.BoardInfo tmpBoardInfo=(var.BoardInfo)var.ng_boardlist[forum];
 			
-			BoardVar tmpBoardVar=tmpBoardInfo.NewVar?(BoardVar)var.now_boardvar[forum]:var.systemvar;
+			var.BoardVar tmpBoardVar=tmpBoardInfo.NewVar?(var.BoardVar)var.ng_boardvar[forum]:var.systemvar;
 
-			OleDbConnection objConnection=new OleDbConnection(var.now_conn);
+			OleDbConnection objConnection=new OleDbConnection(var.ng_conn);
 			objConnection.Open();
 			
 			string tmpSQL;
@@ -187,7 +186,7 @@ namespace bbs
 			#endregion
 			
 			#region 判断邮件
-			if(var.now_opensendmail&&tmpBoardVar.Can_EmailTell&&ReportType == "email")
+			if(var.ng_opensendmail&&tmpBoardVar.Can_EmailTell&&ReportType == "email")
 			{
 				if(OldChecked)
 				{
@@ -256,7 +255,7 @@ namespace bbs
             }
 	
 			//数据库连接对象
-			OleDbConnection objConnection=new OleDbConnection(var.now_conn);
+			OleDbConnection objConnection=new OleDbConnection(var.ng_conn);
 			objConnection.Open();
 			
 			OleDbCommand ObjCmd=new OleDbCommand();
@@ -319,7 +318,7 @@ namespace bbs
 			string resultmsg,logdemo;
 
 			//---验证并登录---
-			OleDbConnection objConnection=new OleDbConnection(var.now_conn);
+			OleDbConnection objConnection=new OleDbConnection(var.ng_conn);
 			objConnection.Open();
 			OleDbCommand objCmd=new OleDbCommand("select [now_username],[now_password],[ipaddress] from [reguser] where [now_username]=?",objConnection);
 			objCmd.Parameters.Add(new OleDbParameter("now_username",OleDbType.VarWChar,12,"now_username"));
@@ -365,8 +364,8 @@ namespace bbs
 			#region 登录日志
 			DataSet TempDataSet=new DataSet("NowBoard");
 			
-			TempDataSet.ReadXmlSchema(var.now_apppath+"bbslib\\xml\\systemlog\\adminlogin.xsd");
-			TempDataSet.ReadXml(var.now_apppath+"bbslib\\xml\\systemlog\\adminlogin.config");
+			TempDataSet.ReadXmlSchema(var.ng_apppath+"bbslib\\xml\\systemlog\\adminlogin.xsd");
+			TempDataSet.ReadXml(var.ng_apppath+"bbslib\\xml\\systemlog\\adminlogin.config");
 
 			DataRow NewDataRow=TempDataSet.Tables["log"].NewRow();
 			NewDataRow.BeginEdit();
@@ -379,7 +378,7 @@ namespace bbs
 			
 			TempDataSet.Tables["log"].Rows.Add(NewDataRow);
 			
-			TempDataSet.WriteXml(var.now_apppath+"bbslib\\xml\\systemlog\\adminlogin.config",XmlWriteMode.WriteSchema);
+			TempDataSet.WriteXml(var.ng_apppath+"bbslib\\xml\\systemlog\\adminlogin.config",XmlWriteMode.WriteSchema);
 			TempDataSet.Dispose();
 
 			#endregion
