@@ -44,7 +44,10 @@ trap 'kill $(jobs -p) 2>/dev/null' EXIT
 # local SMTP server: the mail the site sends lands in $run/mail (a maildir)
 smtp=$(python3 -c 'import socket;s=socket.socket();s.bind(("127.0.0.1",0));print(s.getsockname()[1])')
 /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:$smtp -c aiosmtpd.handlers.Mailbox "$run/mail" > "$run/smtp.log" 2>&1 &
-SMTP_PORT=$smtp MONO_IOMAP=all fastcgi-mono-server4 --applications=/:"$root" --socket=unix:"$run/fcgi.sock" \
+# SQL Server stand-in for the forum's DiscussionDB (TDS over the SQLite bbs.mdb); the site reads its port from TDS_PORT
+tds=$(python3 -c 'import socket;s=socket.socket();s.bind(("127.0.0.1",0));print(s.getsockname()[1])')
+/usr/bin/python3 "$(dirname "$0")/stubs/tds/tds_server.py" $tds "$root/bbs/database/bbs.mdb" > "$run/tds.log" 2>&1 &
+SMTP_PORT=$smtp TDS_PORT=$tds MONO_IOMAP=all fastcgi-mono-server4 --applications=/:"$root" --socket=unix:"$run/fcgi.sock" \
 	> "$run/mono.log" 2>&1 &
 while [ ! -S "$run/fcgi.sock" ]; do sleep 0.2; done
 chmod 777 "$run/fcgi.sock"
