@@ -215,13 +215,15 @@ CREATE TABLE [ng_note] (
 );
 
 -- Seed: the administrator (password admin123; userpassword = inc.encodePWD("admin123", ipaddress),
--- the upper-case MD5 of "admin123127.0.0.1"), one category with one board, a welcome topic.
+-- the upper-case MD5 of "admin123127.0.0.1"), one category with one board, one shop category, a welcome topic.
 INSERT INTO [ng_user] ([id], [username], [userpassword], [email], [ipaddress], [sex], [showemail], [timespan], [topicnum], [postnum], [lastposttopic])
 VALUES (1, 'admin', '19C430D8E681A2653865EE30CB265DA8', 'admin@localhost', '127.0.0.1', '保密', 1, 0, 1, 1,
 	'<a target="_blank" href="Topics.aspx?forum=1&topic=1&topicpage=1#f1">欢迎光临本论坛</a>');
 
 INSERT INTO [ng_board] ([id], [ng_bbsname], [ng_bbsby], [ng_boardname], [ng_boardby], [ng_boardtype], [ng_intro], [ng_logo], [ng_skin])
 VALUES (1, '综合讨论区', 0, '新手上路', 0, '正规论坛', '新用户报到，论坛使用帮助', 'images/logo.gif', 'default');
+
+INSERT INTO [ng_cat] ([id], [ng_bbsname], [ng_bbsby], [ng_boardname], [ng_boardby]) VALUES (1, '数码产品', 0, '手机', 0);
 
 INSERT INTO [ng_topic] ([id], [forumid], [ng_title], [writer], [writetime], [hits], [renum], [myface], [lastposter], [lastposttext], [lastposttime], [sorttime])
 VALUES (1, 1, '欢迎光临本论坛', 'admin', datetime('now','localtime'), 1, 0, 'face1.gif', '', '欢迎使用 NowBoard NG！', datetime('now','localtime'),

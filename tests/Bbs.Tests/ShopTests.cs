@@ -1,0 +1,25 @@
+using Xunit;
+
+namespace Bbs.Tests
+{
+	[Collection("site")]
+	public class ShopTests
+	{
+		readonly Site site;
+		public ShopTests(Site site) { this.site = site; }
+
+		[Fact]
+		public void ShopFrontListsTheCategoriesAndBoards()
+		{
+			var html = new Client(site).Get("shop/");
+			Assert.Contains("<a href=\"TimesCat.aspx\"><b>数码产品</b></a>", html);
+			Assert.Contains("<a href=\"TimesCat.aspx\">手机</a>", html);
+		}
+
+		[Fact]
+		public void IndexPageOpens()
+		{
+			Assert.Equal("", new Client(site).Get("indexpage.ashx"));
+		}
+	}
+}

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="c#" Class="bbs.IndexPage" %>
