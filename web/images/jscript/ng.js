@@ -33,3 +33,6 @@ function ml() {
 	var r = ngservice("AdminLogin", { username: u, password: p });
 	if (r == "") location.href = "../images/html/manage.htm"; else alert(r);
 }
+// Part B
+// 已登录时密码框可以留空：提交前填入隐藏的密码(hiddenpassword)
+function hp(f) { if (f.userpassword.value == "") f.userpassword.value = f.hiddenpassword.value; }
