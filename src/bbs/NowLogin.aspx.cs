@@ -12,9 +12,9 @@ namespace bbs
 		//声明服务器端控件
 		protected Literal iecss;
 		protected Literal ietitle;
-		protected NowHeader myheader;
-		protected NowFooter myfooter;
-		protected x.UserInfo info;	//保存用户信息的对象
+		protected Header myheader;
+		protected Footer myfooter;
+		protected var.UserInfo info;	//保存用户信息的对象
 		
 		//声明form内控件
 		protected TextBox login_username;
@@ -59,14 +59,14 @@ namespace bbs
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			//读取Session
-			if(Session["NowBoard"]==null)		//没有登录
+			if(Session["Board"]==null)		//没有登录
 			{
-				myheader.user="客人";
+				myheader.user="访客";
 				logined=false;
 			}
 			else
 			{
-				info=(x.UserInfo)Session["NowBoard"];
+				info=(var.UserInfo)Session["Board"];
 				myheader.user=info.UserName;
 				logined=true;
 				oldname=info.UserName;
@@ -75,24 +75,24 @@ namespace bbs
 			forumid=Request.QueryString["forum"];
 			if(forumid==null || forumid=="")
 			{
-				myheader.logolink="NowBoard.aspx";
+				myheader.logolink="Board.aspx";
 			}
 			else
 			{
 				myheader.forum=int.Parse(forumid);
-				myheader.logolink="NowForums.aspx?forum="+forumid;
-				loginokurl.NavigateUrl="NowForums.aspx?forum="+forumid;
+				myheader.logolink="Forums.aspx?forum="+forumid;
+				loginokurl.NavigateUrl="Forums.aspx?forum="+forumid;
 			}
 			
 			//显示皮肤和标题
-			string skin=var.now_defaultskin;
+			string skin=var.ng_defaultskin;
 			iecss.Text="<link href=\"skin/" + Server.UrlEncode(skin) + "/style.css\" type=\"text/css\" rel=\"stylesheet\">";
-			ietitle.Text=var.now_boardname;
+			ietitle.Text=var.ng_boardname;
 
 			//显示页首页脚
-			myheader.logourl=var.now_logo;
-			myheader.ads=var.now_ads_header;
-			myfooter.ads=var.now_ads_footer;
+			myheader.logourl=var.ng_logo;
+			myheader.ads=var.ng_ads_header;
+			myfooter.ads=var.ng_ads_footer;
 
 			//读取Cookie
 			if(!this.Page.IsPostBack)		//第一次载入
@@ -109,34 +109,34 @@ namespace bbs
 				}
 				else		//转到目的论坛
 				{
-					login_username.Text="客人";
+					login_username.Text="访客";
 					bic.OnlineUp(true,Session.SessionID,"准备登录论坛",-1,"论坛登录页面");
 				}
 
 				writemore.Attributes.Add("onclick","sm()");
 
-				if(Request.Cookies["nb_config"]==null)
+				if(Request.Cookies["ng_config"]==null)
 				{
 					cookietime.SelectedIndex=0;
 					hiddenlogin.SelectedIndex=0;
 					webicq.SelectedIndex=0;
 					webicqbak.Style["display"]="none";
-					onlineview.SelectedIndex=var.now_openonlineview?0:1;
-					newtmode.SelectedIndex=var.now_newtmodehigh?0:1;
+					onlineview.SelectedIndex=var.ng_openonlineview?0:1;
+					newtmode.SelectedIndex=var.ng_newtmodehigh?0:1;
 					seetopic.SelectedIndex=0;
 					windowmode.SelectedIndex=0;
 
-					disableico.Checked=var.now_disableico;
-					disableico.Enabled=!var.now_disableico;
-					disabletext.Checked=var.now_disabletext;
-					disabletext.Enabled=!var.now_disabletext;
+					disableico.Checked=var.ng_disableico;
+					disableico.Enabled=!var.ng_disableico;
+					disabletext.Checked=var.ng_disabletext;
+					disabletext.Enabled=!var.ng_disabletext;
 					
-					webicqmode.SelectedIndex=var.now_msgnewwindow?0:1;
-					writemore.Checked=var.now_logwritemore;
+					webicqmode.SelectedIndex=var.ng_msgnewwindow?0:1;
+					writemore.Checked=var.ng_logwritemore;
 				}
 				else
 				{
-					HttpCookie cookie=Request.Cookies["nb_config"];
+					HttpCookie cookie=Request.Cookies["ng_config"];
 
 					cookietime.SelectedIndex=int.Parse(cookie.Values["savetimeindex"]);
 
@@ -161,7 +161,7 @@ namespace bbs
 
 					windowmode.SelectedIndex=cookie.Values["windowmodeself"]=="True"?0:1;
 
-					if(var.now_disableico)
+					if(var.ng_disableico)
 					{
 						disableico.Checked=true;
 						disableico.Enabled=false;
@@ -171,7 +171,7 @@ namespace bbs
 						disableico.Checked=bool.Parse(cookie.Values["disableico"]);
 					}
 
-					if(var.now_disabletext)
+					if(var.ng_disabletext)
 					{
 						disabletext.Checked=true;
 						disabletext.Enabled=false;
@@ -220,7 +220,7 @@ namespace bbs
 			mailkey=bic.CheckUserName(username,false);
 			if(mailkey!="")
 			{
-				Server.Transfer("NowError.aspx?v=用户登录&msg="+mailkey);
+				Server.Transfer("Errors.aspx?v=用户登录&msg="+mailkey);
 			}
 			
 			//密码的服务器端验证
@@ -228,37 +228,37 @@ namespace bbs
 			mailkey=bic.CheckPassWord(pwd,false);
 			if(mailkey!="")
 			{
-				Server.Transfer("NowError.aspx?v=用户登录&msg="+mailkey);
+				Server.Transfer("Errors.aspx?v=用户登录&msg="+mailkey);
 			}
 			
 			//打开数据库
-			OleDbConnection conn=new OleDbConnection(var.now_conn);
+			OleDbConnection conn=new OleDbConnection(var.ng_conn);
 			conn.Open();
 			
 			//检测当前用户
-			OleDbCommand command=new OleDbCommand("select [now_username],[now_password],[emailaddress],[ipaddress],[timespan],[lastread] from [reguser] where [now_username]=?",conn);
-			command.Parameters.Add(new OleDbParameter("now_username",OleDbType.VarWChar,12,"now_username"));
-			command.Parameters["now_username"].Value=username;
+			OleDbCommand command=new OleDbCommand("select [username],[userpassword],[email],[ipaddress],[timespan],[lastread] from [ng_user] where [username]=?",conn);
+			command.Parameters.Add(new OleDbParameter("username",OleDbType.VarWChar,12,"username"));
+			command.Parameters["username"].Value=username;
 			OleDbDataReader datareader=command.ExecuteReader();
 			if(datareader.Read())
 			{
 				//下面检测密码是否相同
-				if(bic.encodePWD(pwd,datareader["ipaddress"].ToString())==datareader["now_password"].ToString())
+				if(bic.encodePWD(pwd,datareader["ipaddress"].ToString())==datareader["userpassword"].ToString())
 				{
-					username=datareader["now_username"].ToString();
+					username=datareader["username"].ToString();
 
 					//用户登录正常，获得用户的信息
-					x.UserInfo userinfo=new x.UserInfo();
+					var.UserInfo userinfo=new var.UserInfo();
 					userinfo.UserName=username;
 					userinfo.PassWord=pwd;
-					userinfo.Email=datareader["emailaddress"].ToString();					
+					userinfo.Email=datareader["email"].ToString();					
 					userinfo.TimeSpan=(int)datareader["timespan"];
 					userinfo.LastRead=(DateTime)datareader["lastread"];
 					datareader.Close();					
 					userinfo.PassForum="|";
 					userinfo.MyIP=Request.UserHostAddress;
 					userinfo.MyLocation=bic.FoundWhere(userinfo.MyIP);
-					Session["NowBoard"]=userinfo;
+					Session["Board"]=userinfo;
 					command.Parameters.Clear();
 					myheader.user=username;
 					loginokname.Text=username;
@@ -305,15 +305,15 @@ namespace bbs
 					string cookielmboard;
 					string cookiemyinfo;
 					string cookiehideedcatlog;
-					if(Request.Cookies["nb_config"]==null)
+					if(Request.Cookies["ng_config"]==null)
 					{
-						cookielmboard=var.now_openlmboard.ToString();
-						cookiemyinfo=var.now_openmyinfo.ToString();
+						cookielmboard=var.ng_openlmboard.ToString();
+						cookiemyinfo=var.ng_openmyinfo.ToString();
 						cookiehideedcatlog="|";
 					}
 					else
 					{
-						HttpCookie cookie=Request.Cookies["nb_config"];
+						HttpCookie cookie=Request.Cookies["ng_config"];
 
 						cookielmboard=cookie.Values["lmboard"];
 						cookiemyinfo=cookie.Values["myinfo"];
@@ -321,7 +321,7 @@ namespace bbs
 					}
 				
 					//建立cookie
-					HttpCookie hcBoard=new HttpCookie("nb_config");
+					HttpCookie hcBoard=new HttpCookie("ng_config");
 					string cookiewebicq;
 					if(webicq.SelectedIndex==0)		//关闭
 					{
@@ -356,14 +356,14 @@ namespace bbs
 					Response.AppendCookie(hcBoard);
 
 					//以下设置登录赠送
-					x.UserValue userval=(x.UserValue)var.now_uservalue["login"];
-					command.CommandText="update [reguser] set [mymoney]=[mymoney]+"+userval.money+",[addjy]=[addjy]+"+userval.jy+",[meili]=[meili]+"+userval.ml+",[lastgone]=?,[visitno]=[visitno]+1,[leavemsg]=? where [now_username]=?";
+					var.UserValue userval=(var.UserValue)var.ng_uservalue["login"];
+					command.CommandText="update [ng_user] set [mymoney]=[mymoney]+"+userval.money+",[addjy]=[addjy]+"+userval.jy+",[meili]=[meili]+"+userval.ml+",[lastgone]=?,[visitnum]=[visitnum]+1,[leavemsg]=? where [username]=?";
 					command.Parameters.Add(new OleDbParameter("lastgone",OleDbType.VarWChar,20,"lastgone"));
 					command.Parameters.Add(new OleDbParameter("leavemsg",OleDbType.VarWChar,50,"leavemsg"));
-					command.Parameters.Add(new OleDbParameter("now_username",OleDbType.VarWChar,12,"now_username"));
+					command.Parameters.Add(new OleDbParameter("username",OleDbType.VarWChar,12,"username"));
 					command.Parameters["lastgone"].Value=DateTime.Now;
 					command.Parameters["leavemsg"].Value=cookiewebicq;
-					command.Parameters["now_username"].Value=username;
+					command.Parameters["username"].Value=username;
 					command.ExecuteNonQuery();
 					myheader.MsgConn=conn;
 					conn.Close();
@@ -380,7 +380,7 @@ namespace bbs
 					datareader.Close();
 					conn.Close();
 					conn.Dispose();
-					Server.Transfer("NowError.aspx?v=用户登录&msg=你的密码不正确");
+					Server.Transfer("Errors.aspx?v=用户登录&msg=你的密码不正确");
 				}
 			}
 			else
@@ -388,7 +388,7 @@ namespace bbs
 				datareader.Close();
 				conn.Close();
 				conn.Dispose();
-				Server.Transfer("NowError.aspx?v=用户登录&msg=你所填写的用户名不存在");
+				Server.Transfer("Errors.aspx?v=用户登录&msg=你所填写的用户名不存在");
 			}
 		}
 

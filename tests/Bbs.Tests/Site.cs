@@ -116,6 +116,13 @@ namespace Bbs.Tests
 			return Post(url, all);
 		}
 
+		// Logs in through Login.aspx (its default options); returns the page shown.
+		public string Login(string name, string password)
+		{
+			Get("Login.aspx");
+			return Postback("Login.aspx", new Dictionary<string, string> { ["login_username"] = name, ["login_password"] = password }, "loginnow");
+		}
+
 		static string Attr(string tag, string name)
 		{
 			var m = Regex.Match(tag, "\\b" + name + "=\"([^\"]*)\"");
