@@ -33,3 +33,8 @@ function ml() {
 	var r = ngservice("AdminLogin", { username: u, password: p });
 	if (r == "") location.href = "../images/html/manage.htm"; else alert(r);
 }
+// 登录、注册页的“更多选项”：显示或隐藏 Table3
+function sm() { var t = document.getElementById("Table3"); if (t) t.style.display = document.getElementById("writemore").checked ? "" : "none"; }
+// Part B
+// 已登录时密码框可以留空：提交前填入隐藏的密码(hiddenpassword)
+function hp(f) { if (f.userpassword.value == "") f.userpassword.value = f.hiddenpassword.value; }
