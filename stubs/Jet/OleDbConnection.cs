@@ -51,7 +51,7 @@ namespace System.Data.OleDb
 
 		public override void Open()
 		{
-			Sqlite = new SqliteConnection("Data Source=" + DataSource + ";FailIfMissing=True");
+			Sqlite = new SqliteConnection("Data Source=" + DataSource + ";FailIfMissing=True;Journal Mode=Default");
 			Sqlite.Open();
 			using (SqliteCommand busy = new SqliteCommand("PRAGMA busy_timeout=30000", Sqlite))
 				busy.ExecuteNonQuery();

@@ -65,6 +65,7 @@ namespace bbs.Components
 		private void InitializeComponent()
 		{    
 			this.btnLogin.Click += new System.EventHandler(this.btnLogin_Click);
+			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -26,7 +26,7 @@ namespace bbs.Components
 			{
 				if (Session["userid"]==null)
 				{
-					Response.Redirect("login.aspx");
+					Response.Redirect("Login.aspx");
 				}
 				//取得发出请求的URL,便于返回
 				ViewState["UrlReferrer"]=Request.UrlReferrer.ToString();

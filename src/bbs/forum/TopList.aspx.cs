@@ -56,6 +56,7 @@ namespace bbs.forum
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.dgrTopicList.PageIndexChanged += new System.Web.UI.WebControls.DataGridPageChangedEventHandler(this.dgrTopicList_PageIndexChanged);
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

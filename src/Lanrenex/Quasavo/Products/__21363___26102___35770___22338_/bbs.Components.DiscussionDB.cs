@@ -12,7 +12,7 @@ namespace bbs.Components {
 		public DataSet GetFunctionList()
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
 			DataSet Result = new DataSet();
@@ -27,7 +27,7 @@ namespace bbs.Components {
 		public DataSet GetTopicByFunction(string strFunctionID, bool IsDelete)
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(
 				strConn);
 						
@@ -49,7 +49,7 @@ namespace bbs.Components {
 		{
 			//实例化数据据库连接字符串
 			SqlConnection objConn = new SqlConnection(
-				System.Configuration.ConfigurationSettings.AppSettings["forum"]
+				System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT")
 				);
 						
 			string strSql = "Insert Into bbs_Topic(TopicCaption,TopicDetail,TopicMiange,OperatorID,CreateTime,IsTop,IsGood,IsDelete,FunctionID) ";
@@ -105,7 +105,7 @@ namespace bbs.Components {
 		{
 			//实例化数据据库连接字符串
 			SqlConnection objConn = new SqlConnection(
-				System.Configuration.ConfigurationSettings.AppSettings["forum"]
+				System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT")
 				);
 						
 			string strSql = "Update bbs_Topic Set TopicCaption=@TopicCaption,TopicDetail=@TopicDetail,CreateTime=@CreateTime ";
@@ -143,7 +143,7 @@ namespace bbs.Components {
 		{
 			//实例化数据据库连接字符串
 			SqlConnection objConn = new SqlConnection(
-				System.Configuration.ConfigurationSettings.AppSettings["forum"]
+				System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT")
 				);
 						
 			string strSql = "Update bbs_Forum Set ForumCaption=@ForumCaption,ForumDetail=@ForumDetail,ReplyTime=@ReplyTime ";
@@ -181,7 +181,7 @@ namespace bbs.Components {
 		{
 			//实例化数据据库连接字符串
 			SqlConnection objConn = new SqlConnection(
-				System.Configuration.ConfigurationSettings.AppSettings["forum"]
+				System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT")
 				);
 						
 			string strSql = "Delete " + QuoteIdentifier(TopicOrForum) + " Where " + QuoteIdentifier(TopicIDOrFatherID) +"=@ID";
@@ -201,7 +201,7 @@ namespace bbs.Components {
 		public DataSet GetTopic(string strTopicID)
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
 			DataSet Result = new DataSet();
@@ -221,7 +221,7 @@ namespace bbs.Components {
 		public DataSet GetBody(string TopicOrForum, string TopicIDOrForumID,string ID)
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
 			DataSet Result = new DataSet();
@@ -253,7 +253,7 @@ namespace bbs.Components {
 		public DataSet GetForumByTopic(string strTopicID)
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
 			DataSet Result = new DataSet();
@@ -275,7 +275,7 @@ namespace bbs.Components {
 		{
 			//实例化数据据库连接字符串
 			SqlConnection objConn = new SqlConnection(
-				System.Configuration.ConfigurationSettings.AppSettings["forum"]
+				System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT")
 				);
 						
 			string strSql = "insert into bbs_Forum(ForumCaption,FatherID,ForumDetail,OperatorID,ReplyTime)";
@@ -314,7 +314,7 @@ namespace bbs.Components {
 		public void ClickCount(string TopicID)
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
 			string strSql = "Update bbs_Topic set clickcount=clickcount+1 where TopicID=@TopicID";
@@ -333,7 +333,7 @@ namespace bbs.Components {
 		public void ReplyTopCount(string FatherID)
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
 			string strSql = "Select articles set replycount=replycount+1 where FatherID=@FatherID";
@@ -352,7 +352,7 @@ namespace bbs.Components {
 		public void UpdateRe(string FunctionID,string LastRePerson, string LastReTopic)
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
 			string strSql="Update bbs_function set LastRePerson=@LastRePerson,LastReTopic=@LastReTopic,TopicForumCount=@TopicForumCount,";
@@ -389,7 +389,7 @@ namespace bbs.Components {
 		public void UpdateReply(string FunctionID, string LastRePerson, string LastReTopic)
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
 			string strSql="Update bbs_function set LastRePerson=@LastRePerson,LastReTopic=@LastReTopic,";
@@ -424,7 +424,7 @@ namespace bbs.Components {
 		{
 
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
 			
@@ -446,7 +446,7 @@ namespace bbs.Components {
 		{
 
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 			
 			string strSql = "select Count(*) as CountID from bbs_topic Where FunctionID=@FunctionID";
@@ -472,7 +472,7 @@ namespace bbs.Components {
 		public void GetReplyCountByFunctionID(string FunctionID, string TopicID)
 		{
 			//实例化数据据库连接字符串
-			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forum"];
+			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 			
 			string strSql = "Update bbs_function set ReplyForumCount=ReplyForumCount+1 Where FunctionID=@FunctionID";

@@ -41,6 +41,7 @@ namespace bbs.Admin
 		private void InitializeComponent()
 		{    
 			this.dgrTopicList.PageIndexChanged += new System.Web.UI.WebControls.DataGridPageChangedEventHandler(this.dgrTopicList_PageIndexChanged);
+			this.dgrTopicList.DeleteCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.dgrTopicList_DeleteCommand);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

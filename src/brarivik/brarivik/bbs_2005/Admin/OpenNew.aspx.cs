@@ -39,6 +39,7 @@ namespace bbs.Admin
 		private void InitializeComponent()
 		{    
 			this.submit.Click += new System.EventHandler(this.submit_Click);
+			this.Button1.Click += new System.EventHandler(this.Button1_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

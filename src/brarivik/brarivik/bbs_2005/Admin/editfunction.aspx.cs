@@ -61,12 +61,12 @@ namespace bbs.Admin
 			string fnid=Request.QueryString["ID"];
 			FunctionDB fn=new FunctionDB();
 			fn.EditFunction(this.FunctionName.Text.ToString(),this.FunctionDesc.Text.ToString(),fnid);
-			Response.Redirect("functionlist.aspx");
+			Response.Redirect("FunctionList.aspx");
 		}
 
 		private void Button1_Click(object sender, System.EventArgs e)
 		{
-			Response.Redirect("functionlist.aspx");
+			Response.Redirect("FunctionList.aspx");
 		}
 	}
 }

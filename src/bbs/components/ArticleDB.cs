@@ -1,0 +1,107 @@
+using System;
+using System.Data;
+using System.Configuration;
+using System.Data.OleDb;
+using System.Web;
+
+namespace bbs.Components
+{
+	/// <summary>
+	/// 主题帖与回复帖
+	/// </summary>
+	public class ArticleDB
+	{
+		public string strpath=System.Web.HttpContext.Current.Server.MapPath("/bbs/database/bbs.mdb");
+
+		/// <summary>
+		/// 根据版面号接收该版面所有主题(置顶的在前)
+		/// </summary>
+		public DataSet GetTopicByFunction(string FunctionID,bool IsDelete)
+		{
+			string ConnectionStr=ConfigurationSettings.AppSettings["forum"]+strpath;
+			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
+			DataSet ds=new DataSet();
+			string mysql="Select * from bbs_Topic TP left outer Join Operator OP on TP.OperatorID = OP.UserID left outer join bbs_Function Fun on TP.FunctionID=Fun.FunctionID where Fun.FunctionID=@FunctionID order by TP.IsTop desc";
+			OleDbDataAdapter MyCommand=new OleDbDataAdapter(mysql,MyConnection);
+			OleDbParameter Function=new OleDbParameter("@FunctionID",OleDbType.VarChar,50);
+			Function.Value=FunctionID;
+			MyCommand.SelectCommand.Parameters.Add(Function);
+			MyCommand.Fill(ds);
+			return ds;
+		}
+
+		/// <summary>
+		/// 获取主题贴
+		/// </summary>
+		public DataSet GetTopic(string TopicID)
+		{
+			string ConnectionStr=ConfigurationSettings.AppSettings["forum"]+strpath;
+			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
+			DataSet ds=new DataSet();
+			string mysql="select * from bbs_Topic TP left outer join Operator OP on TP.OperatorID = OP.UserID where TP.TopicID=@TopicID";
+			OleDbDataAdapter MyCommand=new OleDbDataAdapter(mysql,MyConnection);
+			OleDbParameter Topic=new OleDbParameter("@TopicID",OleDbType.VarChar,50);
+			Topic.Value=TopicID;
+			MyCommand.SelectCommand.Parameters.Add(Topic);
+			MyCommand.Fill(ds);
+			return ds;
+		}
+
+		/// <summary>
+		/// 添加主题贴
+		/// </summary>
+		public void AddMessage(string TopicCaption,string TopicDetail,string TopicMiange,int OperatorID,int FunctionID)
+		{
+			Execute("Insert Into bbs_Topic(TopicCaption,TopicDetail,TopicMiange,OperatorID,CreateTime,IsTop,IsGood,IsDelete,FunctionID) values(@TopicCaption,@TopicDetail,@TopicMiange,@OperatorID,@CreateTime,@IsTop,@IsGood,@IsDelete,@FunctionID)",TopicCaption,TopicDetail,TopicMiange,OperatorID,DateTime.Now,false,false,false,FunctionID);
+			TopicCount(OperatorID);
+		}
+
+		/// <summary>
+		/// 回复主题贴,统计版面与主题的回复数
+		/// </summary>
+		public void ReplyTopMessage(string ForumCaption,string ForumDetail,int OperatorID,int TopicID,int FunctionID)
+		{
+			Execute("insert into bbs_Forum(ForumCaption,FatherID,ForumDetail,OperatorID,ReplyTime) values(@ForumCaption,@FatherID,@ForumDetail,@OperatorID,@ReplyTime)",ForumCaption,TopicID,ForumDetail,OperatorID,DateTime.Now);
+			Execute("Update bbs_function set ReplyForumCount=ReplyForumCount+1 Where FunctionID=@FunctionID",FunctionID);
+			Execute("Update bbs_Topic set ReplyCount=ReplyCount+1 Where TopicID=@TopicID",TopicID);
+			TopicCount(OperatorID);
+		}
+
+		/// <summary>
+		/// 删除主题贴及其回复
+		/// </summary>
+		public void DeleteForum(string ID)
+		{
+			Execute("Delete from bbs_Topic Where TopicID=@ID",ID);
+			Execute("Delete from bbs_Forum Where FatherID=@ID",ID);
+		}
+
+		/// <summary>
+		/// 设置或取消置顶
+		/// </summary>
+		public void IsTop(bool IsTop,string ID)
+		{
+			Execute("Update bbs_Topic Set IsTop=@IsTop Where TopicID=@TopicID",IsTop,ID);
+		}
+
+		/// <summary>
+		/// 更新用户的帖数
+		/// </summary>
+		public void TopicCount(int userid)
+		{
+			Execute("Update Operator set TopicCount=TopicCount+1 where userid=@userid",userid);
+		}
+
+		private void Execute(string mysql,params object[] values)
+		{
+			string ConnectionStr=ConfigurationSettings.AppSettings["forum"]+strpath;
+			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
+			OleDbCommand MyCommand=new OleDbCommand(mysql,MyConnection);
+			foreach(object value in values)
+				MyCommand.Parameters.Add(new OleDbParameter("?",value));
+			MyConnection.Open();
+			MyCommand.ExecuteNonQuery();
+			MyConnection.Close();
+		}
+	}
+}

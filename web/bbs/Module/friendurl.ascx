@@ -1,0 +1,2 @@
+<%@ Control Language="c#" AutoEventWireup="false" Inherits="bbs.Module.friendurl" %>
+<h3>友情链接</h3>
