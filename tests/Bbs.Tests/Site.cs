@@ -93,6 +93,7 @@ namespace Bbs.Tests
 		readonly HttpClient http;
 		public string Html = "";
 		public string Location;
+		public string Referer;  // when set, sent with each request (the page a link was followed from)
 
 		public Client(Site site)
 		{
@@ -124,6 +125,7 @@ namespace Bbs.Tests
 
 		string Send(HttpRequestMessage req)
 		{
+			if (Referer != null) req.Headers.Referrer = new Uri(http.BaseAddress, Referer);
 			var r = http.SendAsync(req).Result;
 			Location = r.RequestMessage.RequestUri.ToString();
 			Html = r.Content.ReadAsStringAsync().Result;

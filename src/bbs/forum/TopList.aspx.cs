@@ -65,6 +65,7 @@ namespace bbs.forum
 		private void dgrTopicList_PageIndexChanged(object source, System.Web.UI.WebControls.DataGridPageChangedEventArgs e)
 		{
 			dgrTopicList.CurrentPageIndex=e.NewPageIndex;
+			this.DataList();
 		}
 	}
 }
