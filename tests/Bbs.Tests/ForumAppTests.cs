@@ -215,6 +215,17 @@ namespace Bbs.Tests
 		}
 
 		[Fact]
+		public void TopicListShowsABoardsTopicsThroughTheSqlServer()
+		{
+			int board = NewBoard(), topic = NewTopic(board, "库中帖");
+			site.Sql($"update bbs_Topic set ClickCount=7 where TopicID={topic};", Db);
+			var c = new Client(site);
+			c.Get("bbs/Admin/TopicList.aspx");
+			c.Postback("bbs/Admin/TopicList.aspx", new() { ["FunctionList"] = board.ToString(), ["__EVENTTARGET"] = "FunctionList" });
+			Assert.Contains($"<td>{topic}</td><td>库中帖</td><td>member</td><td>7</td><td>0</td><td>2024/1/1 0:00:00</td>", c.Html);
+		}
+
+		[Fact]
 		public void WrongCaptchaIsRefused()
 		{
 			var c = new Client(site);
