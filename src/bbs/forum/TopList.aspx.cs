@@ -56,6 +56,7 @@ namespace bbs.forum
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.dgrTopicList.PageIndexChanged += new System.Web.UI.WebControls.DataGridPageChangedEventHandler(this.dgrTopicList_PageIndexChanged);
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}
@@ -64,6 +65,7 @@ namespace bbs.forum
 		private void dgrTopicList_PageIndexChanged(object source, System.Web.UI.WebControls.DataGridPageChangedEventArgs e)
 		{
 			dgrTopicList.CurrentPageIndex=e.NewPageIndex;
+			this.DataList();
 		}
 	}
 }
