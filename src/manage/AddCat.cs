@@ -66,7 +66,7 @@ namespace bbs.Manage {
 					if (kindBy >= newKindBy) { // 得到最大的排序 
 						newKindBy = kindBy + 1;
 					}
-					if (temp == forumName) {
+					if (info.BBSName == forumName) {
 						Server.Transfer("Info.aspx?v=err&msg=已经有同名商品大类存在");
 					}
 				}

@@ -117,7 +117,7 @@ namespace bbs.Manage
 								if (strasc < 48 || strasc > 57){
 									if (strasc < 64 || strasc > 90){
 										if (strasc < 97 || strasc > 122){
-											if (strasc != 46 ){
+											if (strasc != 46 && strasc != 42){
 												Server.Transfer("Info.aspx?v=err&msg=用户名非法。用户名只能使用中文、英文字母、数字、点号和不连续空格或通配符*");
 												return null;
 											}
@@ -145,7 +145,7 @@ namespace bbs.Manage
 				if (disip != ""){
 					for (int i = 0; i < disip.Length; i++){
 						int strasc = (int) disip[i];
-						if (disip[i] != ' ' && disip[i] != '.'){
+						if (disip[i] != ' ' && disip[i] != '.' && disip[i] != '*'){
 							if (strasc < 48 || strasc > 57){
 								Server.Transfer("Info.aspx?v=err&msg=IP格式非法。只能使用数字、点号和通配符*");
 								return null;

@@ -49,13 +49,6 @@ namespace bbs.Manage
 			conn.Close();
 			conn.Dispose();
 
-			string[] arr = r_where.Split(new char[]{','});
-			foreach(string str in arr){
-				try{
-					System.IO.Directory.Delete(var.ng_apppath+var.ng_uptop+str+"\\",true);
-				}catch{}
-			}
-
 			bmm.AddLog_Manage("删除分类(<font class=\"plus\">"+r_cataname+"</font>)");
 			Server.Transfer("Info.aspx?msg=已经成功删除了此分类以及此分类下的所有论坛和帖子");
 		}

@@ -40,13 +40,13 @@ namespace bbs.Manage
 			}else{
 				var.BoardVar mybv = (var.BoardVar)var.ng_boardvar[forumid];
 			}
-			return "<a href=\"Topics.aspx?forum="+forumid+"&topic="+id+"\" ipop=\""+Server.HtmlEncode(ng_title).Replace(" ","&nbsp;")+"\">"+Server.HtmlEncode(bic.CutString(ng_title,bts+4,bts)).Replace(" ","&nbsp;")+"</a>";
+			return "<a href=\"../Topics.aspx?forum="+forumid+"&topic="+id+"\" ipop=\""+Server.HtmlEncode(ng_title).Replace(" ","&nbsp;")+"\">"+Server.HtmlEncode(bic.CutString(ng_title,bts+4,bts)).Replace(" ","&nbsp;")+"</a>";
 		}
 		protected string GetLastPoster(string name){
 			if(name==""){
 				return "--------";
 			}
-			return "<a href=\"UserInfo.aspx?name="+name+"\"target=_blank\">"+name+"</a>";
+			return "<a href=\"../UserInfo.aspx?name="+name+"\"target=_blank\">"+name+"</a>";
 		}
 
 		manageinc bmm = new manageinc();
@@ -61,7 +61,7 @@ namespace bbs.Manage
 			foreach(DataGridItem di in topiclist.Items){
 				CheckBox chk = (CheckBox)di.Cells[4].FindControl("chkRow");
 				if(chk.Checked){
-					string ID = di.Cells[4].Text.ToString();
+					string ID = di.Cells[0].Text.ToString();
 					cmd.Parameters.Clear();
 					cmd.CommandText="Delete from [ng_topic] where [id] = ?";
 					cmd.Parameters.Add(new OleDbParameter("id",OleDbType.Integer,4,"id"));
@@ -71,7 +71,7 @@ namespace bbs.Manage
 			}
 			conn.Close();
 			conn.Dispose();
-			topiclist.DataBind();
+			Response.Redirect(Request.RawUrl);
 		}
 
 
@@ -211,7 +211,7 @@ namespace bbs.Manage
 				if( swriter=="both" ){
 					myda.SelectCommand.CommandText="select [id],[forumid],[ng_title],[writetime],[writer],[lastposttime],[lastposter] from [ng_topic] where [writer] like ? or [relist] like ?"+more_where;
 					myda.SelectCommand.Parameters.Add(new OleDbParameter("writer",OleDbType.VarWChar,12,"writer"));
-					myda.SelectCommand.Parameters["writer"].Value="%,"+keywords+",%";
+					myda.SelectCommand.Parameters["writer"].Value=keywords;
 					myda.SelectCommand.Parameters.Add(new OleDbParameter("relist",OleDbType.VarWChar,16,"relist"));
 					myda.SelectCommand.Parameters["relist"].Value="%,"+keywords+",%";
 				} else if( swriter=="re" ){
@@ -221,7 +221,7 @@ namespace bbs.Manage
 				} else {
 					myda.SelectCommand.CommandText="select [id],[forumid],[ng_title],[writetime],[writer],[lastposttime],[lastposter] from [ng_topic] where [writer] like ?"+more_where;
 					myda.SelectCommand.Parameters.Add(new OleDbParameter("writer",OleDbType.VarWChar,12,"writer"));
-					myda.SelectCommand.Parameters["writer"].Value="%,"+keywords+",%";
+					myda.SelectCommand.Parameters["writer"].Value=keywords;
 				}
 			} else {
 				if( stopic=="both" ){
@@ -308,6 +308,7 @@ namespace bbs.Manage
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.DelButton.Click += new System.EventHandler(this.DelButton_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -33,3 +33,7 @@ function ml() {
 	var r = ngservice("AdminLogin", { username: u, password: p });
 	if (r == "") location.href = "../images/html/manage.htm"; else alert(r);
 }
+// 后台管理：在提示框中编辑隐藏域里的名单
+function ed(id, t) { var e = document.getElementById(id), v = prompt(t + "（用逗号分隔）：", e.value); if (v != null) e.value = v; }
+// 后台用户管理的“编辑威望”
+function rt(name) { w("../Ratings.aspx?name=" + encodeURIComponent(name), "rating", "height=300,width=420"); }

@@ -1,6 +1,5 @@
 namespace bbs.Manage
 {
-	using bbs.Data;
 	using System;
 	using System.Data;
 	

@@ -1,0 +1,13 @@
+<%@ Page Language="c#" AutoEventWireup="false" Inherits="bbs.Manage.ClassSort" %>
+<html>
+<head>
+	<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+	<title>大类内小类排序</title>
+	<link href="../skin/default/style.css" type="text/css" rel="stylesheet" />
+</head>
+<body>
+	<h3>大类内小类排序</h3>
+	<asp:Literal id="str" runat="server" />
+	<p><a href="AllCat.aspx">返回</a></p>
+</body>
+</html>

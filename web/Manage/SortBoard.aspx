@@ -1,0 +1,13 @@
+<%@ Page Language="c#" AutoEventWireup="false" Inherits="bbs.Manage.SortBoard" %>
+<html>
+<head>
+	<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+	<title>分类排序</title>
+	<link href="../skin/default/style.css" type="text/css" rel="stylesheet" />
+</head>
+<body>
+	<h3>分类排序</h3>
+	<asp:Literal id="str" runat="server" />
+	<p><a href="Boards.aspx">返回</a></p>
+</body>
+</html>
