@@ -38,3 +38,7 @@ function sm() { var t = document.getElementById("Table3"); if (t) t.style.displa
 // Part B
 // 已登录时密码框可以留空：提交前填入隐藏的密码(hiddenpassword)
 function hp(f) { if (f.userpassword.value == "") f.userpassword.value = f.hiddenpassword.value; }
+// 后台管理：在提示框中编辑隐藏域里的名单
+function el(id, t) { var e = document.getElementById(id), v = prompt(t + "（用逗号分隔）：", e.value); if (v != null) e.value = v; }
+// 后台用户管理的“编辑威望”
+function rt(name) { w("../Ratings.aspx?name=" + encodeURIComponent(name), "rating", "height=300,width=420"); }
