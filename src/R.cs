@@ -32,7 +32,7 @@ namespace bbs {
             else {
                 forumpage = int.Parse(forumpage).ToString();
             }
-            string topicpage_s = Request.QueryString["topicpage"];
+            string topicpage_s = Request.Form["topicpage"];
             int topicpage = topicpage_s == null || topicpage_s == "" ?
                 1 : int.Parse(topicpage_s);
 

@@ -145,8 +145,8 @@ namespace bbs
 				}
 				else
 				{
-					myheader.user = "客人";
-					username.Text = "客人";
+					myheader.user = "访客";
+					username.Text = "访客";
 					bic.OnlineUp( true , Session.SessionID , headtop , forum , bi.BoardName);
 				}
 				string usingskin = var.ng_skins.Contains(bi.Skin) ? bi.Skin : var.ng_defaultskin;
@@ -414,7 +414,7 @@ namespace bbs
 			myconn.Open();
 			OleDbCommand mycomm = new OleDbCommand();
 			mycomm.Connection = myconn;
-			if( n == "客人" )
+			if( n == "访客" )
 			{
 				uemail = "";
 			}
@@ -673,7 +673,7 @@ namespace bbs
 				mycomm.Parameters["lastposter"].Value = "";
 				mycomm.Parameters["lastposttext"].Value = bic.GetLastPostText(sss);
 				mycomm.Parameters["lastposttime"].Value = dt;
-				if( msgtell.Checked && n != "客人" )
+				if( msgtell.Checked && n != "访客" )
 				{
 					mycomm.Parameters["msglist"].Value = "," + n + ",";
 				}
@@ -763,7 +763,7 @@ namespace bbs
 
 					var.ng_topic_tnum++;
 				}
-				if( n != "客人")
+				if( n != "访客")
 				{
 					var.UserValue myuservalue =	(var.UserValue) var.ng_uservalue["newtopic"] ;
 					mycomm.CommandText = "update [ng_user] set [mymoney]=[mymoney]+" + myuservalue.money
@@ -818,7 +818,7 @@ namespace bbs
 				gj2.Visible = false;
 				Table1.Rows[8].Visible = false;
 			}
-			myheader.user = logined ? info.UserName : "客人";
+			myheader.user = logined ? info.UserName : "访客";
 			myheader.CheckMsg();
 		}
 		private string addfile(string addfile)

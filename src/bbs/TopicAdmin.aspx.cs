@@ -667,7 +667,7 @@ namespace bbs
 					}
 				}//维持版主的分割参数-结束
 			}
-			if(action=="move" || action=="moveall" || action=="rec" || action=="unrec" || action=="delete" || action=="deletere" || action=="recount")
+			if(action=="move" || action=="moveall" || action=="deleteall" || action=="recyall" || action=="repireall" || action=="rec" || action=="unrec" || action=="delete" || action=="deletere" || action=="recount")
 			{
 				bic.ForumGlobal(forum,conn,xbv.TopicPageSize);//更新论坛
 			}

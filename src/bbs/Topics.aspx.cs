@@ -104,12 +104,12 @@ namespace bbs {
             bool disableico;
             bool disabletext;
             bool disableimg;
-            if(Request.Cookies["Board"]==null) {
+            if(Request.Cookies["ng_config"]==null) {
                 disableico=var.ng_disableico;
                 disabletext=var.ng_disabletext;
                 disableimg=false;
             }else{
-                HttpCookie cookie=Request.Cookies["Board"];
+                HttpCookie cookie=Request.Cookies["ng_config"];
                 disableico=var.ng_disableico||bool.Parse(cookie.Values["disableico"]);
                 disabletext=var.ng_disabletext||bool.Parse(cookie.Values["disabletext"]);
                 disableimg=bool.Parse(cookie.Values["disableimg"]);

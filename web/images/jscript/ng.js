@@ -7,10 +7,13 @@ function tip(forum, dowhat, login, use, os, browser, ip, loc) {
 	return ("位置：" + forum + "{&br}动作：" + dowhat + "{&br}登录：" + login + "{&br}活动：" + use + "{&br}系统：" + os + "{&br}浏览器：" + browser + "{&br}IP：" + ip + "{&br}来自：" + loc).replace(/\{&br\}/g, "\n").replace(/<[^>]*>/g, "");
 }
 function s(me, name, grade, forum, dowhat, login, use, os, browser, ip, loc) {
+	if (typeof me == "string") { location.href = "Search.aspx?keywords=" + encodeURIComponent(me) + "&stype=writer&swriter=both&sforum=" + name; return; } // 帖子中的 s(用户名, 论坛)：搜索此人在本论坛的帖子
+	if (arguments.length == 10) return s(me, name, grade, "", forum, dowhat, login, use, os, browser, ip); // Forums 的列表不带论坛名
 	var t = tip(forum, dowhat, login, use, os, browser, ip, loc);
 	ol_html += "<span class=\"i_online_" + grade + "\"></span>" + (grade == "guest" ? name : "<a href=\"UserInfo.aspx?name=" + encodeURIComponent(name) + "\" target=\"_blank\" title=\"" + t + "\">" + (me ? "<b>" + name + "</b>" : name) + "</a>") + " ";
 }
 function gs(me, forum, dowhat, login, use, os, browser, ip, loc) {
+	if (arguments.length == 8) return gs(me, "", forum, dowhat, login, use, os, browser, ip);
 	ol_html += "<span class=\"i_online_guest\" title=\"" + tip(forum, dowhat, login, use, os, browser, ip, loc) + "\"></span>" + (me ? "<b>访客(您)</b>" : "访客") + " ";
 }
 function ed() { ol_html += "</div>"; }
@@ -33,3 +36,38 @@ function ml() {
 	var r = ngservice("AdminLogin", { username: u, password: p });
 	if (r == "") location.href = "../images/html/manage.htm"; else alert(r);
 }
+// 帖子中用户的链接：短消息、好友、ICQ
+function sendmsg(name) { w("MessAdd.aspx?to=" + encodeURIComponent(name), "ngmsg", "height=320,width=420"); }
+function sendmsgs(to, title, text) { w("MessAdd.aspx?to=" + to + "&msgtitle=" + title + "&msgtext=" + text, "ngmsg", "height=320,width=420"); }
+function addfriend(name) { location.href = "Friends.aspx?action=add&name=" + encodeURIComponent(name); }
+function q(icq) { w("icqmsg.aspx?to=" + icq, "ngicq", "height=320,width=420"); }
+function h(text) { alert(text); }
+// 帖子列表：批量管理的全选/反选，查看时间的选择，新窗口/本窗口
+function CheckAll(f) { for (var i = 0; i < f.elements.length; i++) if (f.elements[i].name == "topic") f.elements[i].checked = true; }
+function FanAll(f) { for (var i = 0; i < f.elements.length; i++) if (f.elements[i].name == "topic") f.elements[i].checked = !f.elements[i].checked; }
+function see(sel) { location.href = "Forums.aspx?forum=" + forumid + "&forumpage=" + document.getElementById("forumpage").value + viewstr + "&see=" + sel.value; }
+function vm() { var e = document.getElementById("windowmode"); e.className = ngservice("ChangeViewMode", { OldCssClass: e.className }); }
+function a(link) { link.target = document.getElementById("windowmode").className == "i_newwindow" ? "_blank" : "_self"; }
+// 帖子页：上一主题/下一主题，关注本帖(短消息、邮件)
+function hv(id) { return document.getElementById(id).value; }
+function nt(type) { eval(ngservice("GetNextTopic", { Type: type, forum: hv("h_forum"), topic: hv("h_topic"), forumpage: hv("h_forumpage"), view: hv("h_view") })); }
+function tell(box, type) {
+	var c = document.getElementById(box), r = ngservice("ReportTopic", { OldChecked: !c.checked, ReportType: type, forum: hv("h_forum"), topic: hv("h_topic") });
+	if (r != "True" && r != "False") { alert(r); return false; }
+	c.checked = r == "True"; return true;
+}
+function getmsgcheck() { return tell("msgtell", "msg"); }
+function OutEmailcheck() { return tell("emailtell", "email"); }
+// 发帖页：表情和 UBB 标签插入内容框，预览在新窗口打开，登录后密码框取隐藏的密码
+function ins(text) { var t = document.getElementById("inpost"); t.value += text; t.focus(); }
+function emote(name) { ins("[" + name + "]"); }
+function ubb(tag) {
+	var t = document.getElementById("inpost"), a = t.selectionStart, b = t.selectionEnd;
+	t.value = t.value.substring(0, a) + "[" + tag + "]" + t.value.substring(a, b) + "[/" + tag + "]" + t.value.substring(b); t.focus();
+}
+function page_change() { } // 切换简单/高级模式：回发时服务器保留已填写的内容
+function pv(f) { var p = document.getElementById("previewfirst_0"); f.target = p && p.checked ? "_blank" : "_self"; }
+document.addEventListener("DOMContentLoaded", function () {
+	var h = document.getElementById("hiddenpassword"), p = document.getElementById("userpassword");
+	if (h && p && p.value == "") p.value = h.value;
+});

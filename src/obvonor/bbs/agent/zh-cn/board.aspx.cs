@@ -388,7 +388,7 @@ namespace bbs
 								TableCell favcell = new TableCell();
 								favcell.CssClass = "i_all_color1";
 								favcell.HorizontalAlign = HorizontalAlign.Center;
-								favcell.Text = "<a href=\"javascript:window.external.AddFavorite('" + var.ng_boardurl + "Forums.aspx?id=" + board + "', '" + var.ng_boardname + " - " + boarddd.BoardName + "')\" class=\"i_favadd\"></a>";
+								favcell.Text = "<a href=\"javascript:window.external.AddFavorite('" + var.ng_boardurl + "Forums.aspx?forum=" + board + "', '" + var.ng_boardname + " - " + boarddd.BoardName + "')\" class=\"i_favadd\"></a>";
 								row.Cells.Add(favcell);
 							
 								showforums.Rows.Add(row);
@@ -406,7 +406,7 @@ namespace bbs
 								TableCell favcell = new TableCell();
 								favcell.CssClass = "i_all_color1";
 								favcell.HorizontalAlign = HorizontalAlign.Center;
-								favcell.Text = "<a href=\"javascript:window.external.AddFavorite('" + var.ng_boardurl + "Forums.aspx?id=" + board + "', '" + var.ng_boardname + " - " + boarddd.BoardName + "')\" class=\"i_favadd\"></a>";
+								favcell.Text = "<a href=\"javascript:window.external.AddFavorite('" + var.ng_boardurl + "Forums.aspx?forum=" + board + "', '" + var.ng_boardname + " - " + boarddd.BoardName + "')\" class=\"i_favadd\"></a>";
 								row.Cells.Add(favcell);
 							
 								showforums.Rows.Add(row);
@@ -432,7 +432,7 @@ namespace bbs
 					TableCell cell7 = new TableCell();
 					cell7.CssClass = "i_all_color1";
 					cell7.HorizontalAlign = HorizontalAlign.Center;
-					cell7.Text = "<a href=\"javascript:window.external.AddFavorite('" + var.ng_boardurl + "Forums.aspx?id=" + board + "', '" + var.ng_boardname + " - " + boarddd.BoardName + "')\" class=\"i_favadd\"></a>";
+					cell7.Text = "<a href=\"javascript:window.external.AddFavorite('" + var.ng_boardurl + "Forums.aspx?forum=" + board + "', '" + var.ng_boardname + " - " + boarddd.BoardName + "')\" class=\"i_favadd\"></a>";
 					row.Cells.Add(cell7);
 
 					showforums.Rows.Add(row);

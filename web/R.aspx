@@ -1,0 +1,19 @@
+<%@ Page Language="c#" AutoEventWireup="false" Inherits="bbs.QuickRe" %>
+<%@ Register TagPrefix="uc" TagName="Header" Src="Header.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Footer" Src="Footer.ascx" %>
+<html>
+<head>
+	<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+	<title><asp:Literal id="ietitle" runat="server" /></title>
+	<asp:Literal id="iecss" runat="server" />
+</head>
+<body>
+	<uc:Header id="myheader" runat="server" />
+	<asp:Table id="Table1" runat="server" Width="100%" CellPadding="4" CellSpacing="1" CssClass="i_table">
+		<asp:TableRow CssClass="i_titlebar"><asp:TableCell>回复成功</asp:TableCell></asp:TableRow>
+		<asp:TableRow CssClass="i_all_color1"><asp:TableCell><asp:Literal id="addokname" runat="server" />，您的回复已经成功发表。
+			<ul><li><asp:Literal id="retopiclink" runat="server" /></li><asp:Literal id="topic_info" runat="server" /></ul></asp:TableCell></asp:TableRow>
+	</asp:Table>
+	<uc:Footer id="myfooter" runat="server" />
+</body>
+</html>
