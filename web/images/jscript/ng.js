@@ -71,3 +71,5 @@ document.addEventListener("DOMContentLoaded", function () {
 	var h = document.getElementById("hiddenpassword"), p = document.getElementById("userpassword");
 	if (h && p && p.value == "") p.value = h.value;
 });
+// 登录、注册页的“更多选项”：显示或隐藏 Table3
+function sm() { var t = document.getElementById("Table3"); if (t) t.style.display = document.getElementById("writemore").checked ? "" : "none"; }
