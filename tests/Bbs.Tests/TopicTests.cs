@@ -14,7 +14,7 @@ namespace Bbs.Tests
 		readonly Site site;
 		public TopicTests(Site site) { this.site = site; }
 
-		static Dictionary<string, (string, string)> File(string name = "", string text = "") => new() { ["upfile"] = (name, text) };
+		static Dictionary<string, (string, string)> Upload(string name = "", string text = "") => new() { ["upfile"] = (name, text) };
 
 		// Opens a posting page (TopicAdd, ReTopic, TopicEdit) and sends its form as a browser does ("直接发表").
 		static string Send(Client c, string url, Dictionary<string, string> fields, Dictionary<string, (string, string)> files = null)
@@ -22,11 +22,13 @@ namespace Bbs.Tests
 			c.Get(url);
 			fields.TryAdd("previewfirst", "0");
 			fields.TryAdd("mys", "face1.gif");
-			return c.Postback(url, fields, "submitok", files ?? File());
+			return c.Postback(url, fields, "submitok", files ?? Upload());
 		}
 
 		static string NewTopic(Client c, int forum, string user, string pass, string title, string body = "内容") =>
 			Send(c, $"TopicAdd.aspx?forum={forum}&forumpage=1", new() { ["username"] = user, ["userpassword"] = pass, ["inng_title"] = title, ["inpost"] = body });
+
+		string Member(string name) => site.Sql($"select count(*) from ng_user where username='{name}'")[0] == "0" ? site.AddUser(name) : name;
 
 		string Id(string title) => site.Sql($"select id from ng_topic where ng_title='{title}'").Single();
 
@@ -45,27 +47,27 @@ namespace Bbs.Tests
 			return c.Postback(url, f, "mannow");
 		}
 
-		// The home page's row of a board shows the topic and post counts and the last post (topic, poster) that the database holds.
+		// The home page's row of a board shows the topic and post counts and the last post (a topic, and its poster, of the latest second) that the database holds.
 		void BoardMatchesDb(int forum)
 		{
 			var row = Regex.Match(new Client(site).Get("Board.aspx"), $"Forums.aspx\\?forum={forum}\"><font.*?AddFavorite", RegexOptions.Singleline).Value;
 			var n = Regex.Matches(row, "<font class=\"i_seccolor\">(\\d+)</font>").Select(m => m.Groups[1].Value);
 			var where = $"from ng_topic where forumid={forum} and isdeleted=0";
 			Assert.Equal(site.Sql($"select count(*), count(*)+ifnull(sum(renum),0) {where}").Single(), string.Join("|", n));
-			var last = site.Sql($"select '&topic='||id||'&', 'name='||(case lastposter when '' then writer else lastposter end)||'\"' {where} order by lastposttime desc limit 1");
-			foreach (var s in last.Length == 0 ? new[] { "暂无数据" } : last[0].Split('|')) Assert.Contains(s, row);
+			var last = site.Sql($"select '&topic='||id||'&', 'name='||(case lastposter when '' then writer else lastposter end)||'\"' {where} and lastposttime=(select max(lastposttime) {where})");
+			Assert.True(last.Length == 0 ? row.Contains("暂无数据") : last.Any(l => l.Split('|').All(row.Contains)), row);
 		}
 
 		[Fact]
 		public void MemberPostsRepliesAndQuickReplies()
 		{
 			var c = new Client(site);
-			var user = site.AddUser("tpmember");
-			var html = Send(c, "TopicAdd.aspx?forum=31&forumpage=1", new() { ["username"] = user, ["userpassword"] = "pass1234", ["inng_title"] = "tp 第一个主题", ["inpost"] = "第一帖 [b]粗体[/b]", ["c_useng"] = "on" }, File("a.txt", "附件内容"));
-			System.IO.File.WriteAllText("/tmp/i3a/dbg.html", html); Assert.Contains("tpmember，您的帖子已经成功发表", html);
+			var user = Member("tpmember");
+			var html = Send(c, "TopicAdd.aspx?forum=31&forumpage=1", new() { ["username"] = user, ["userpassword"] = "pass1234", ["inng_title"] = "tp 第一个主题", ["inpost"] = "第一帖 [b]粗体[/b]", ["c_useng"] = "on" }, Upload("a.txt", "附件内容"));
+			Assert.Contains("tpmember，您的帖子已经成功发表", html);
 			var id = Id("tp 第一个主题");
 			var post = site.Sql($"select id||'|'||upfilename from ng_post where parentid={id}").Single().Split('|');
-			Assert.Equal("附件内容", System.IO.File.ReadAllText(Path.Combine(site.Root, "upfiles", "31", post[1])));
+			Assert.Equal("附件内容", File.ReadAllText(Path.Combine(site.Root, "upfiles", "31", post[1])));
 
 			html = c.Get($"ReTopic.aspx?forum=31&forumpage=1&topic={id}&topicpage=1&quote={post[0]}");
 			Assert.Contains("[quote][b]下面引用由[u]tpmember[/u]", html);
@@ -93,7 +95,7 @@ namespace Bbs.Tests
 		[Fact]
 		public void EachModerationActionKeepsTheBoardListRight()
 		{
-			site.AddUser("tmod");
+			Member("tmod");
 			var c = new Client(site);
 			NewTopic(c, 31, "访客", "", "tp 管理的主题");
 			var id = Id("tp 管理的主题");
@@ -111,7 +113,7 @@ namespace Bbs.Tests
 			Assert.Contains("此帖子已经被锁定，不允许回复", c.Get($"ReTopic.aspx?forum=31&topic={id}"));
 			Assert.Contains("此帖子已经被锁定，不允许回复", QuickReply(c, 31, id, "访客", "", "锁定后"));
 			c.Get(topics);
-			Manage(c, "unlock");
+			Assert.Contains("解除锁定成功", Manage(c, "unlock"));
 			c.Get(topics);
 			Assert.Contains("回收主题成功", Manage(c, "rec"));
 			Assert.Equal("0001", State().Substring(0, 4));
@@ -143,7 +145,130 @@ namespace Bbs.Tests
 			Assert.Contains("删除主题成功", Manage(c, "delete", new() { ["username"] = "admin", ["userpassword"] = "admin123" }));
 			Assert.Equal("0", site.Sql($"select count(*) from ng_post where parentid={id}").Single());
 			BoardMatchesDb(32);
-			Assert.Contains("tp&amp;nbsp;管理的主题", System.IO.File.ReadAllText(Path.Combine(site.Root, "images", "xml", "systemlog", "topic.config")));
+			Assert.Contains("tp&amp;nbsp;管理的主题", File.ReadAllText(Path.Combine(site.Root, "images", "xml", "systemlog", "topic.config")));
+		}
+
+		[Fact]
+		public void BulkModerationFromTheTopicList()
+		{
+			var c = new Client(site);
+			c.Login(Member("tmod"), "pass1234");
+			foreach (var t in new[] { "一", "二", "三" }) NewTopic(new Client(site), 31, "访客", "", "tp 批量" + t);
+			string a = Id("tp 批量一"), b = Id("tp 批量二"), d = Id("tp 批量三");
+			var html = c.Get("Forums.aspx?forum=31");
+			Assert.Contains("<input type=\"checkbox\" name=\"topic\" value=", html);
+			Assert.Contains("<input type=\"radio\" name=\"action\" value=\"lockall\">", html);
+			string Bulk(string action, string[] ids, string toforum = null)
+			{
+				html = c.Post("TopicAdmin.aspx?forum=31&forumpage=1", ids.Select(i => KeyValuePair.Create("topic", i)).Append(KeyValuePair.Create("action", action)));
+				Assert.Contains("tp&nbsp;批量", html);
+				var f = new Dictionary<string, string> { ["userpassword"] = "pass1234", ["whymanage"] = "批量", ["money"] = "0", ["meili"] = "0", ["jingyan"] = "0" };
+				if (toforum != null) f["toforum"] = toforum;
+				html = c.Postback("TopicAdmin.aspx?forum=31&forumpage=1", f, "mannow");
+				BoardMatchesDb(31);
+				return site.Sql($"select group_concat((sorttime>'5')||isgood||islock||isdeleted||forumid, ' ') from ng_topic where id in ({a},{b})").Single();
+			}
+			Assert.Equal("001031 001031", Bulk("lockall", new[] { a, b }));
+			Assert.Contains("批量锁定成功", html);
+			Assert.Equal("011031 011031", Bulk("goodall", new[] { a, b }));
+			Assert.Equal("111031 111031", Bulk("topall", new[] { a, b }));
+			Assert.Equal("011031 011031", Bulk("ttttall", new[] { a, b }));
+			site.Sql($"update ng_topic set renum=4 where id={a}");
+			Bulk("repireall", new[] { a, b });
+			Assert.Equal("0", site.Sql($"select renum from ng_topic where id={a}").Single());
+			Assert.Equal("011131 011031", Bulk("recyall", new[] { a }));
+			Assert.Equal("011131 011032", Bulk("moveall", new[] { b }, "32"));
+			BoardMatchesDb(32);
+			Bulk("deleteall", new[] { a, d });
+			Assert.Contains("批量删除成功", html);
+			Assert.Equal("0", site.Sql($"select count(*) from ng_topic where id in ({a},{d})").Single());
+		}
+
+		[Fact]
+		public void MemberStartsAPollVotesWatchesAndEdits()
+		{
+			var c = new Client(site);
+			var user = Member("tpvoter");
+			c.Login(user, "pass1234");
+			var poll = "TopicAdd.aspx?action=poll&forum=31&forumpage=1";
+			Assert.Contains("投票项目至少需要两个", Send(c, poll, new() { ["username"] = user, ["userpassword"] = "pass1234", ["inng_title"] = "tp 投票", ["polltext"] = "只有一项" }));
+			Assert.Contains("您的帖子已经成功发表", Send(c, poll, new() { ["username"] = user, ["userpassword"] = "pass1234", ["inng_title"] = "tp 投票", ["polltext"] = "甲\n乙\n丙" }));
+			var id = Id("tp 投票");
+			Assert.Contains("<form method=\"post\" action=\"Polls.aspx\">", c.Get($"Topics.aspx?forum=31&topic={id}"));
+			KeyValuePair<string, string>[] Vote(string choice) => new[] { KeyValuePair.Create("forumid", "31"), KeyValuePair.Create("forumpage", "1"), KeyValuePair.Create("pollid", id), KeyValuePair.Create("pollpage", "1"), KeyValuePair.Create("mypoll", choice) };
+			Assert.Contains("您必须先登录才能参与投票", new Client(site).Post("Polls.aspx", Vote("1")));
+			Assert.Contains("请至少选择一个选项", c.Post("Polls.aspx", Vote("")));
+			Assert.Contains("您的投票已经记录", c.Post("Polls.aspx", Vote("1")));
+			Assert.Contains("此投票您已经投过票了", c.Post("Polls.aspx", Vote("2")));
+			Assert.Equal("1|甲\t0\t,|乙\t1\t,tpvoter,|丙\t0\t,|", site.Sql($"select pollnum||'|'||replace(replace(polltext,char(13),''),char(10),'|') from ng_topic where id={id}").Single());
+			Assert.Contains("您已经投过票了", c.Get($"Topics.aspx?forum=31&topic={id}"));
+
+			// 关注本帖 (the Topics page's script calls NGService.ReportTopic): a reply then sends the watcher a short message
+			Assert.Contains(">True<", c.Post("NGService.asmx/ReportTopic", new Dictionary<string, string> { ["OldChecked"] = "false", ["ReportType"] = "msg", ["forum"] = "31", ["topic"] = id }));
+			QuickReply(new Client(site), 31, id, "访客", "", "访客来回复");
+			Assert.Equal("1", site.Sql("select count(*) from ng_qq where towho='tpvoter' and msgtitle='您所关注的帖子有新回复'").Single());
+
+			var post = site.Sql($"select id from ng_post where parentid={id} and myface='*'").Single();
+			var edit = $"TopicEdit.aspx?forum=31&topic={id}&reid={post}";
+			Assert.Contains("帖子的标题不能为空", Send(c, edit, new() { ["userpassword"] = "pass1234", ["inng_title"] = "", ["inpost"] = "说明" }));
+			Assert.Contains("您的帖子已经成功修改", Send(c, edit, new() { ["userpassword"] = "pass1234", ["inng_title"] = "tp 投票(改)", ["inpost"] = "补充说明", ["mys"] = "face3.gif" }));
+			Assert.Equal("tp 投票(改)|face3.gif|补充说明", site.Sql($"select t.ng_title||'|'||t.myface||'|'||p.ng_subject from ng_topic t join ng_post p on p.id={post} where t.id={id}").Single());
+			Assert.Contains("您必须先登录才能编辑帖子", new Client(site).Get(edit));
+			var other = new Client(site);
+			other.Login(Member("tpother"), "pass1234");
+			Assert.Contains("您没有编辑帖子的权限", other.Get(edit));
+		}
+
+		[Fact]
+		public void PostingFollowsTheBoardTypeTheUserAndTheDisabledWords()
+		{
+			var c = new Client(site);
+			var user = Member("tprules");
+			Assert.Contains("访客不能进行此操作", NewTopic(c, 1, "访客", "", "tp 访客在正规论坛"));
+			Assert.Contains("访客不能进行此操作", QuickReply(c, 1, "1", "访客", "", "访客回复"));
+			Assert.Contains("您的帖子已经成功发表", NewTopic(c, 31, "访客", "", "tp 访客在开放论坛"));
+			var html = c.Get($"Topics.aspx?forum=31&topic={Id("tp 访客在开放论坛")}");
+			Assert.Contains("class=\"i_user_guest\">访客</td>", html);
+			Assert.DoesNotContain("该用户不存在", html);
+			foreach (var (name, pass, error) in new[] { (user, "wrong123", "您的密码不正确"), ("tpnobody", "pass1234", "您填写的用户名不存在"), (user, "abc", "您填写的密码太短"), ("tp_x", "pass1234", "用户名非法") })
+				Assert.Contains(error, NewTopic(c, 1, name, pass, "tp 出错的主题"));
+			Assert.Contains("帖子的标题包含有禁止使用的字符", NewTopic(c, 31, user, "pass1234", "tp 有禁用词"));
+			Assert.Contains("帖子的内容包含有禁止使用的字符", NewTopic(c, 31, user, "pass1234", "tp 内容有", "这里有禁用词"));
+			var reply = "ReTopic.aspx?forum=31&forumpage=1&topic=" + Id("tp 访客在开放论坛");
+			Assert.Contains("禁止使用的字眼", Send(c, reply, new() { ["username"] = user, ["userpassword"] = "pass1234", ["ng_posttitle"] = "Re:", ["inpost"] = "回复禁用词" }));
+			Assert.Contains("禁止使用的字眼", QuickReply(c, 31, Id("tp 访客在开放论坛"), user, "pass1234", "快速禁用词"));
+			Assert.Contains("帖子的内容不能为空", Send(c, reply, new() { ["username"] = user, ["userpassword"] = "pass1234", ["ng_posttitle"] = "Re:", ["inpost"] = "" }));
+			Assert.Equal("0", site.Sql("select count(*) from ng_topic where ng_title in ('tp 访客在正规论坛', 'tp 出错的主题', 'tp 有禁用词', 'tp 内容有')").Single());
+			Assert.Equal("0", site.Sql("select renum from ng_topic where ng_title='tp 访客在开放论坛'").Single());
+		}
+
+		[Fact]
+		public void ListsPageAndFollowTheReadersOptions()
+		{
+			foreach (var t in new[] { "一", "二", "三" }) NewTopic(new Client(site), 31, "访客", "", "tp 分页" + t);
+			var c = new Client(site);
+			var html = c.Get("Forums.aspx?forum=31");
+			var pages = int.Parse(Regex.Match(html, "共 <b>(\\d+)</b> 页").Groups[1].Value);
+			Assert.Equal((int.Parse(site.Sql("select count(*) from ng_topic where forumid=31 and isdeleted=0").Single()) + 1) / 2, pages);
+			Assert.Contains("Forums.aspx?forum=31&forumpage=2\">[2]</a>", html);
+			var all = Enumerable.Range(1, pages).Select(p => c.Get($"Forums.aspx?forum=31&forumpage={p}")).ToList();
+			Assert.All(all, p => Assert.InRange(Regex.Matches(p, "onmouseover=\"this.className='i_forum_color1'\"").Count, 1, 2));
+			Assert.All(new[] { "一", "二", "三" }, t => Assert.Contains("tp&nbsp;分页" + t, string.Concat(all)));
+
+			Assert.Contains("<option selected=\"selected\" value=\"1\">", c.Get("Forums.aspx?forum=31&see=1"));
+			Assert.Contains("<option selected=\"selected\" value=\"1\">", c.Get("Forums.aspx?forum=31"));
+			Assert.Contains("测试开放论坛", c.Get("Board.aspx"));
+			Assert.Contains(">i_newwindow<", c.Post("NGService.asmx/ChangeViewMode", new Dictionary<string, string> { ["OldCssClass"] = "i_oldwindow" }));
+			Assert.Contains("id=\"windowmode\" class=\"i_newwindow\"", c.Get("Forums.aspx?forum=31"));
+
+			var writer = Member("tpsigner");
+			site.Sql($"update ng_user set signature='我的签名档' where username='{writer}'");
+			Send(c, "TopicAdd.aspx?forum=31&forumpage=1", new() { ["username"] = writer, ["userpassword"] = "pass1234", ["inng_title"] = "tp 有签名", ["inpost"] = "正文", ["showsignature"] = "on" });
+			var topic = $"Topics.aspx?forum=31&topic={Id("tp 有签名")}";
+			Assert.Contains("我的签名档", c.Get(topic));
+			c.Get("Login.aspx");
+			c.Postback("Login.aspx", new() { ["login_username"] = writer, ["login_password"] = "pass1234", ["disabletext"] = "on" }, "loginnow");
+			Assert.DoesNotContain("我的签名档", c.Get(topic));
 		}
 	}
 }
