@@ -73,3 +73,6 @@ document.addEventListener("DOMContentLoaded", function () {
 });
 // 登录、注册页的“更多选项”：显示或隐藏 Table3
 function sm() { var t = document.getElementById("Table3"); if (t) t.style.display = document.getElementById("writemore").checked ? "" : "none"; }
+// Part B
+// 已登录时密码框可以留空：提交前填入隐藏的密码(hiddenpassword)
+function hp(f) { if (f.userpassword.value == "") f.userpassword.value = f.hiddenpassword.value; }
