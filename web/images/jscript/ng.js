@@ -58,21 +58,15 @@ function tell(box, type) {
 }
 function getmsgcheck() { return tell("msgtell", "msg"); }
 function OutEmailcheck() { return tell("emailtell", "email"); }
-// 发帖页：表情和 UBB 标签插入内容框，预览在新窗口打开，登录后密码框取隐藏的密码
-function ins(text) { var t = document.getElementById("inpost"); t.value += text; t.focus(); }
-function emote(name) { ins("[" + name + "]"); }
+// 发帖页：表情和 UBB 标签插入内容框，预览在新窗口打开
+function emote(name) { var t = document.getElementById("inpost"); t.value += "[" + name + "]"; t.focus(); }
 function ubb(tag) {
 	var t = document.getElementById("inpost"), a = t.selectionStart, b = t.selectionEnd;
 	t.value = t.value.substring(0, a) + "[" + tag + "]" + t.value.substring(a, b) + "[/" + tag + "]" + t.value.substring(b); t.focus();
 }
 function page_change() { } // 切换简单/高级模式：回发时服务器保留已填写的内容
 function pv(f) { var p = document.getElementById("previewfirst_0"); f.target = p && p.checked ? "_blank" : "_self"; }
-document.addEventListener("DOMContentLoaded", function () {
-	var h = document.getElementById("hiddenpassword"), p = document.getElementById("userpassword");
-	if (h && p && p.value == "") p.value = h.value;
-});
 // 登录、注册页的“更多选项”：显示或隐藏 Table3
 function sm() { var t = document.getElementById("Table3"); if (t) t.style.display = document.getElementById("writemore").checked ? "" : "none"; }
-// Part B
 // 已登录时密码框可以留空：提交前填入隐藏的密码(hiddenpassword)
 function hp(f) { if (f.userpassword.value == "") f.userpassword.value = f.hiddenpassword.value; }
