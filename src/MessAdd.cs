@@ -36,7 +36,6 @@ namespace bbs
             #region 检测身份
             if(Session["Board"]==null)
             {
-                if(var.systemvar.MustLogin)
                     Server.Transfer("Errors.aspx?p=false&v=发送短消息&msg=您必须先登录才能发送短消息");
 
                 myheader.user="访客";

@@ -65,6 +65,9 @@ namespace bbs
 			{
 				var.ng_findicon+=Path.GetFileNameWithoutExtension(f.Name).ToLower()+",";
 			}
+
+			//上传头像的文件夹 (注册、修改资料)
+			Directory.CreateDirectory(var.ng_apppath+var.ng_upico);
 		}
 	}
 }

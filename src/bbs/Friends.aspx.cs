@@ -22,7 +22,6 @@ namespace bbs
 		{
 			if (Session["Board"]==null)
 			{
-				if (var.systemvar.MustLogin)
 				{
 					Server.Transfer("Errors.aspx?p=false&v=查看好友列表&msg=您必须先登录才能查看好友列表");	
 				}

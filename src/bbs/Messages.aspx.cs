@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Data.OleDb;
-using webapp;
 using System.Data.SqlClient;
 namespace bbs
 {
@@ -41,7 +40,7 @@ namespace bbs
 			
 			if(Session["Board"]==null)
 			{
-				if(@var.systemvar.MustLogin)Server.Transfer("Errors.aspx?p=false&v=查看短消息&msg=您必须先登录才能查看短消息");
+				Server.Transfer("Errors.aspx?p=false&v=查看短消息&msg=您必须先登录才能查看短消息");
 				myheader.user="访客";
 				timespan=@var.ng_timespan;
 			}

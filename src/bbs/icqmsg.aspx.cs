@@ -190,7 +190,8 @@ namespace bbs
 			try
 			{
 				TcpClient tcp = new TcpClient();
-				tcp.Connect("wwp.icq.com",80);
+				string[] pager=(System.Configuration.ConfigurationManager.AppSettings["icqpager"]+":"+Request.Url.Port).Split(':');
+				tcp.Connect(pager[0],int.Parse(pager[1]));
 				NetworkStream N = tcp.GetStream();
 				N.Write(dat,0,P.Length);
 				StreamReader rd = new StreamReader(tcp.GetStream(),System.Text.Encoding.Default);

@@ -25,6 +25,9 @@ namespace Bbs.Tests
 		{
 			Root = Path.Combine(Path.GetTempPath(), "nowboard-test-" + Guid.NewGuid().ToString("N").Substring(0, 8));
 			Copy(Path.Combine(Repo, "web"), Root);
+			// boards are read at start: the rows of each tests/Bbs.Tests/*.sql go into the copy's database first
+			var seed = string.Concat(Directory.GetFiles(Path.Combine(Repo, "tests", "Bbs.Tests"), "*.sql").Select(File.ReadAllText));
+			if (seed != "") Sql(File.ReadAllText(Path.Combine(Root, "database", "ng.sql")) + seed);
 			var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
 			int port = Port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
 			Url = "http://127.0.0.1:" + port + "/";
@@ -101,11 +104,27 @@ namespace Bbs.Tests
 
 		public string Get(string url) => Send(new HttpRequestMessage(HttpMethod.Get, url));
 
-		public string Post(string url, IEnumerable<KeyValuePair<string, string>> fields) =>
-			Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(fields) });
+		// With files (field -> file name and text; "" for none) the fields go as multipart/form-data, as from a form with a file input.
+		public string Post(string url, IEnumerable<KeyValuePair<string, string>> fields, Dictionary<string, (string name, string text)> files = null)
+		{
+			HttpContent body = new FormUrlEncodedContent(fields);
+			if (files != null)
+			{
+				var m = new MultipartFormDataContent();
+				foreach (var f in fields) m.Add(new StringContent(f.Value), f.Key);
+				foreach (var f in files)
+				{
+					var part = new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(f.Value.text));
+					part.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data") { Name = "\"" + f.Key + "\"", FileName = "\"" + f.Value.name + "\"" };
+					m.Add(part);
+				}
+				body = m;
+			}
+			return Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = body });
+		}
 
 		// Posts the form of the page last fetched back to itself, with its hidden fields, the given fields and the button.
-		public string Postback(string url, Dictionary<string, string> fields, string button = null)
+		public string Postback(string url, Dictionary<string, string> fields, string button = null, Dictionary<string, (string, string)> files = null)
 		{
 			var all = Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>", RegexOptions.IgnoreCase)
 				.Select(m => (Attr(m.Value, "name"), WebUtility.HtmlDecode(Attr(m.Value, "value") ?? "")))
@@ -113,7 +132,7 @@ namespace Bbs.Tests
 				.ToDictionary(f => f.Item1, f => f.Item2);
 			foreach (var f in fields) all[f.Key] = f.Value;
 			if (button != null) all[button] = "1";
-			return Post(url, all);
+			return Post(url, all, files);
 		}
 
 		// Logs in through Login.aspx (its default options); returns the page shown.

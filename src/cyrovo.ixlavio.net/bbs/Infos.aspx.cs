@@ -212,8 +212,8 @@ namespace bbs
 						upedname.Text="&nbsp;&nbsp;&nbsp;(已上传头像，<a target=\"_blank\" href=\"../"+ upavatar.Replace("<upicopath>",@var.ng_upico).Replace("<userid>",userid).Replace("\\","/") +"\" class=\"i_pluscolor\" style=\"font-weight:normal\">点击查看</a>，<input type=\"checkbox\" id=\"cuico\" name=\"cuico\" value=\"on\" checked=\"checked\" /><label for=\"cuico\">继续使用</label>。但如果您上传了新的头像，将覆盖现有头像。)"; //设置自定义头像为本地文件
 					}
 				}
-				icoheight.Text=myread["avatarheight"].ToString(); //自定义头像高度
-				icowidth.Text=myread["avatarwidth"].ToString(); //自定义头像宽度
+				icoheight.Text=(int)myread["avatarheight"]==0?"":myread["avatarheight"].ToString(); //自定义头像高度
+				icowidth.Text=(int)myread["avatarwidth"]==0?"":myread["avatarwidth"].ToString(); //自定义头像宽度
 
 				myread.Close();//关闭阅读器
 				

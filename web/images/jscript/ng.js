@@ -33,5 +33,5 @@ function ml() {
 	var r = ngservice("AdminLogin", { username: u, password: p });
 	if (r == "") location.href = "../images/html/manage.htm"; else alert(r);
 }
-// 登录、注册页的“更多选项”：显示或隐藏 Table3
-function sm() { var t = document.getElementById("Table3"); if (t) t.style.display = document.getElementById("writemore").checked ? "" : "none"; }
+// 登录、注册、修改资料页的“更多选项”：显示或隐藏 writemore 所在表格之后的表格
+function sm() { var c = document.getElementById("writemore"), t = c; while (t.tagName != "TABLE") t = t.parentNode; do t = t.nextSibling; while (t.tagName != "TABLE"); t.style.display = c.checked ? "" : "none"; }
