@@ -66,11 +66,11 @@ function ubb(tag) {
 }
 function page_change() { } // 切换简单/高级模式：回发时服务器保留已填写的内容
 function pv(f) { var p = document.getElementById("previewfirst_0"); f.target = p && p.checked ? "_blank" : "_self"; }
-// 登录、注册页的“更多选项”：显示或隐藏 Table3
-function sm() { var t = document.getElementById("Table3"); if (t) t.style.display = document.getElementById("writemore").checked ? "" : "none"; }
 // 已登录时密码框可以留空：提交前填入隐藏的密码(hiddenpassword)
 function hp(f) { if (f.userpassword.value == "") f.userpassword.value = f.hiddenpassword.value; }
 // 后台管理：在提示框中编辑隐藏域里的名单
 function el(id, t) { var e = document.getElementById(id), v = prompt(t + "（用逗号分隔）：", e.value); if (v != null) e.value = v; }
 // 后台用户管理的“编辑威望”
 function rt(name) { w("../Ratings.aspx?name=" + encodeURIComponent(name), "rating", "height=300,width=420"); }
+// 登录、注册、修改资料页的“更多选项”：显示或隐藏 writemore 所在表格之后的表格
+function sm() { var c = document.getElementById("writemore"), t = c; while (t.tagName != "TABLE") t = t.parentNode; do t = t.nextSibling; while (t.tagName != "TABLE"); t.style.display = c.checked ? "" : "none"; }
