@@ -11,23 +11,12 @@ namespace bbs.Components
 	/// </summary>
 	public class ArticleDB
 	{
-		public string strpath=System.Web.HttpContext.Current.Server.MapPath("/bbs/database/bbs.mdb");
-
 		/// <summary>
 		/// 根据版面号接收该版面所有主题(置顶的在前)
 		/// </summary>
 		public DataSet GetTopicByFunction(string FunctionID,bool IsDelete)
 		{
-			string ConnectionStr=ConfigurationSettings.AppSettings["forum"]+strpath;
-			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
-			DataSet ds=new DataSet();
-			string mysql="Select * from bbs_Topic TP left outer Join Operator OP on TP.OperatorID = OP.UserID left outer join bbs_Function Fun on TP.FunctionID=Fun.FunctionID where Fun.FunctionID=@FunctionID order by TP.IsTop desc";
-			OleDbDataAdapter MyCommand=new OleDbDataAdapter(mysql,MyConnection);
-			OleDbParameter Function=new OleDbParameter("@FunctionID",OleDbType.VarChar,50);
-			Function.Value=FunctionID;
-			MyCommand.SelectCommand.Parameters.Add(Function);
-			MyCommand.Fill(ds);
-			return ds;
+			return Query("Select * from bbs_Topic TP left outer Join Operator OP on TP.OperatorID = OP.UserID left outer join bbs_Function Fun on TP.FunctionID=Fun.FunctionID where Fun.FunctionID=@FunctionID order by TP.IsTop desc",FunctionID);
 		}
 
 		/// <summary>
@@ -35,16 +24,7 @@ namespace bbs.Components
 		/// </summary>
 		public DataSet GetTopic(string TopicID)
 		{
-			string ConnectionStr=ConfigurationSettings.AppSettings["forum"]+strpath;
-			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
-			DataSet ds=new DataSet();
-			string mysql="select * from bbs_Topic TP left outer join Operator OP on TP.OperatorID = OP.UserID where TP.TopicID=@TopicID";
-			OleDbDataAdapter MyCommand=new OleDbDataAdapter(mysql,MyConnection);
-			OleDbParameter Topic=new OleDbParameter("@TopicID",OleDbType.VarChar,50);
-			Topic.Value=TopicID;
-			MyCommand.SelectCommand.Parameters.Add(Topic);
-			MyCommand.Fill(ds);
-			return ds;
+			return Query("select * from bbs_Topic TP left outer join Operator OP on TP.OperatorID = OP.UserID where TP.TopicID=@TopicID",TopicID);
 		}
 
 		/// <summary>
@@ -92,9 +72,32 @@ namespace bbs.Components
 			Execute("Update Operator set TopicCount=TopicCount+1 where userid=@userid",userid);
 		}
 
-		private void Execute(string mysql,params object[] values)
+		/// <summary>
+		/// 论坛数据库的连接串
+		/// </summary>
+		internal static string ConnectionStr
 		{
-			string ConnectionStr=ConfigurationSettings.AppSettings["forum"]+strpath;
+			get { return ConfigurationSettings.AppSettings["forum"]+HttpContext.Current.Server.MapPath("/bbs/database/bbs.mdb"); }
+		}
+
+		/// <summary>
+		/// 执行查询，参数按顺序对应 SQL 中的 @ 参数
+		/// </summary>
+		internal static DataSet Query(string mysql,params object[] values)
+		{
+			DataSet ds=new DataSet();
+			OleDbDataAdapter MyCommand=new OleDbDataAdapter(mysql,new OleDbConnection(ConnectionStr));
+			foreach(object value in values)
+				MyCommand.SelectCommand.Parameters.Add(new OleDbParameter("?",value));
+			MyCommand.Fill(ds);
+			return ds;
+		}
+
+		/// <summary>
+		/// 执行更新，参数按顺序对应 SQL 中的 @ 参数
+		/// </summary>
+		internal static void Execute(string mysql,params object[] values)
+		{
 			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
 			OleDbCommand MyCommand=new OleDbCommand(mysql,MyConnection);
 			foreach(object value in values)
