@@ -60,7 +60,7 @@ namespace Bbs.Tests
 		public string[] Sql(string sql, string db = "database/ng.mdb")
 		{
 			var p = Process.Start(new ProcessStartInfo("sqlite3", $"\"{Path.Combine(Root, db)}\"") { RedirectStandardInput = true, RedirectStandardOutput = true });
-			p.StandardInput.Write(sql); p.StandardInput.Close();
+			p.StandardInput.Write(".timeout 30000\n" + sql); p.StandardInput.Close();
 			var o = p.StandardOutput.ReadToEnd(); p.WaitForExit();
 			return o.Split('\n', StringSplitOptions.RemoveEmptyEntries);
 		}
