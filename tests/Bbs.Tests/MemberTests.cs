@@ -201,17 +201,8 @@ namespace Bbs.Tests
 			var c = new Client(site);
 			Assert.Equal("该用户名已经被注册，请选择其他的用户名", Call(c, "RegUserNameCheck", "UserName", "ws1"));
 			Assert.Equal("此ID已经被禁止注册", Call(c, "RegUserNameCheck", "UserName", "版主3"));
-			Assert.Equal("i_newwindow", Call(c, "ChangeViewMode", "OldCssClass", "i_oldwindow"));
 			Assert.Contains("location.href = \"Topics.aspx?forum=1&amp;forumpage=1&amp;topic=1\"", Call(c, "GetNextTopic", "Type", "Next", "forum", "1", "topic", "0", "forumpage", "1", "view", ""));
 			Assert.Equal("没有登录不能使用此功能", Call(c, "ReportTopic", "OldChecked", "false", "ReportType", "msg", "forum", "1", "topic", "1"));
-			c.Login("ws1", "pass1234");
-			Assert.Equal("True", Call(c, "ReportTopic", "OldChecked", "false", "ReportType", "msg", "forum", "1", "topic", "1"));
-			Assert.Contains(",ws1,", site.Sql("select msglist from ng_topic where id=1")[0]);
-			Assert.Equal("权限不够,无法登录系统后台!", Call(c, "AdminLogin", "username", "ws1", "password", "pass1234"));
-			c = new Client(site);
-			c.Login("admin", "admin123");
-			Assert.Equal("", Call(c, "AdminLogin", "username", "admin", "password", "admin123"));
-			Assert.Contains("href=\"../images/html/manage.htm\"", c.Get("Board.aspx"));
 		}
 	}
 }

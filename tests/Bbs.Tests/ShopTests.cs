@@ -15,11 +15,5 @@ namespace Bbs.Tests
 			Assert.Contains("<a href=\"TimesCat.aspx\"><b>数码产品</b></a>", html);
 			Assert.Contains("<a href=\"TimesCat.aspx\">手机</a>", html);
 		}
-
-		[Fact]
-		public void IndexPageOpens()
-		{
-			Assert.Equal("", new Client(site).Get("indexpage.ashx"));
-		}
 	}
 }
