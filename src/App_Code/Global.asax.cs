@@ -2,6 +2,7 @@ namespace bbs
 {
 	using System;
 	using System.IO;
+	using System.Web;
 	using System.Data.OleDb;
 
 	/// <summary>
@@ -29,16 +30,7 @@ namespace bbs
 			conn.Open();
 			new manageinc().GlobalForum(conn);
 			var.ng_lmforum=bic.GetLMForum(conn);
-			OleDbCommand comm=new OleDbCommand("select count(id) from [ng_user]",conn);
-			var.ng_regusernum=(int)comm.ExecuteScalar();
-			comm.CommandText="select top 1 [username] from [ng_user] order by [joineddate] desc";
-			var.ng_lastreguser=(comm.ExecuteScalar() ?? "").ToString();
-			foreach(var.BoardInfo bi in var.ng_boardlist.Values)
-			{
-				var.ng_topic_tnum+=bi.Topic_T;
-				var.ng_topic_bnum+=bi.Topic_B;
-			}
-			comm.CommandText="select top 1 [notetitle],[notetime] from [ng_note] where [forum]=-1 order by [notetime] desc";
+			OleDbCommand comm=new OleDbCommand("select top 1 [notetitle],[notetime] from [ng_note] where [forum]=-1 order by [notetime] desc",conn);
 			OleDbDataReader dr=comm.ExecuteReader();
 			if (dr.Read())
 			{
@@ -68,6 +60,40 @@ namespace bbs
 
 			//上传头像的文件夹 (注册、修改资料)
 			Directory.CreateDirectory(var.ng_apppath+var.ng_upico);
+		}
+
+		//保存了登录信息 (ng_info) 的用户，新会话开始时自动登录
+		protected void Session_Start(Object sender, EventArgs e)
+		{
+			HttpCookie cookie=Request.Cookies["ng_info"];
+			if(cookie==null || cookie.Values["username"]==null)
+			{
+				return;
+			}
+			string username=HttpUtility.UrlDecode(cookie.Values["username"]);
+			string pwd=HttpUtility.UrlDecode(cookie.Values["password"]??"");
+			inc bic=new inc();
+			OleDbConnection conn=new OleDbConnection(var.ng_conn);
+			conn.Open();
+			OleDbCommand command=new OleDbCommand("select [username],[userpassword],[email],[ipaddress],[timespan],[lastread] from [ng_user] where [username]=?",conn);
+			command.Parameters.Add(new OleDbParameter("username",OleDbType.VarWChar,12,"username"));
+			command.Parameters["username"].Value=username;
+			OleDbDataReader datareader=command.ExecuteReader();
+			if(datareader.Read() && bic.encodePWD(pwd,datareader["ipaddress"].ToString())==datareader["userpassword"].ToString())
+			{
+				var.UserInfo userinfo=new var.UserInfo();
+				userinfo.UserName=datareader["username"].ToString();
+				userinfo.PassWord=pwd;
+				userinfo.Email=datareader["email"].ToString();
+				userinfo.TimeSpan=(int)datareader["timespan"];
+				userinfo.LastRead=(DateTime)datareader["lastread"];
+				userinfo.PassForum="|";
+				userinfo.MyIP=Request.UserHostAddress;
+				userinfo.MyLocation=bic.FoundWhere(userinfo.MyIP);
+				Session["Board"]=userinfo;
+			}
+			datareader.Close();
+			conn.Close();
 		}
 	}
 }

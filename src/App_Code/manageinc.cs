@@ -41,6 +41,7 @@ namespace bbs
 			ArrayList turn=new ArrayList(),catturn=new ArrayList();
 			StringBuilder jump=new StringBuilder();
 			string bz="",rz="",kind=null;
+			int tnum=0,bnum=0;
 			foreach(DataRow r in Fill(conn,"ng_board").Rows)
 			{
 				int id=Convert.ToInt32(r["id"]);
@@ -52,6 +53,8 @@ namespace bbs
 					vars[id]=bv;
 				}
 				inc.ReadCounts(bi,id,conn,bv.TopicPageSize);
+				tnum+=bi.Topic_T;
+				bnum+=bi.Topic_B;
 				OleDbDataReader dr=new OleDbCommand("select top 1 [notetitle],[notetime] from [ng_note] where [forum]="+id+" order by [notetime] desc",conn).ExecuteReader();
 				if(dr.Read())
 				{
@@ -76,8 +79,16 @@ namespace bbs
 				cats[id]=ReadBoardInfo(r);
 				catturn.Add(id);
 			}
+			OleDbCommand comm=new OleDbCommand("select count(id) from [ng_user]",conn);
+			int regnum=(int)comm.ExecuteScalar();
+			comm.CommandText="select top 1 [username] from [ng_user] order by [joineddate] desc";
+			string lastuser=(comm.ExecuteScalar() ?? "").ToString();
 			lock(typeof(var))
 			{
+				var.ng_regusernum=regnum;
+				var.ng_lastreguser=lastuser;
+				var.ng_topic_tnum=tnum;
+				var.ng_topic_bnum=bnum;
 				var.ng_boardlist=list;
 				var.ng_boardvar=vars;
 				var.ng_boardturn=turn;

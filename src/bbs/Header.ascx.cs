@@ -59,7 +59,7 @@ namespace bbs
 			}
 			else
 			{
-				manlink.HRef="../images/html/manage.htm";
+				manlink.HRef="images/html/manage.htm";
 			}
 			statdata.Text = "<a href=\"UserList.aspx?action=1\">最新注册</a>：<a ipop=\"查看&quot;"+var.ng_lastreguser+"&quot;的资料\" href=\"UserInfo.aspx?name="+var.ng_lastreguser+"\"target=_blank\">"+var.ng_lastreguser+"</a> | 共有 <a href=\"UserList.aspx?action=4\"><b>"+var.ng_regusernum+"</b></a> 名用户、<b>"+var.ng_topic_tnum+"</b> 篇主题、<b>"+(var.ng_topic_tnum+var.ng_topic_bnum)+"</b> 篇帖子";
 		}

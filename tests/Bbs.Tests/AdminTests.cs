@@ -130,6 +130,10 @@ namespace Bbs.Tests
 			Assert.Contains("已经完全删除此用户的资料和帖子", Form(c, "Manage/DelUser.aspx?name=" + Uri.EscapeDataString(name), "delnow", ("delpost", "on")));
 			Assert.Empty(site.Sql($"select id from ng_user where username='{name}'"));
 			Assert.Empty(site.Sql($"select id from ng_topic where writer='{name}'"));
+			// the header's totals and newest member follow the deletion
+			var home = Home();
+			Assert.Contains($"<b>{site.Sql("select count(*) from ng_user")[0]}</b></a> 名用户、<b>{site.Sql("select count(*) from ng_topic where isdeleted=0 and forumid in (select id from ng_board)")[0]}</b> 篇主题", home);
+			Assert.Contains($"UserInfo.aspx?name={site.Sql("select username from ng_user order by joineddate desc limit 1")[0]}\"", home);
 		}
 
 		[Fact]
@@ -154,19 +158,26 @@ namespace Bbs.Tests
 		}
 
 		[Fact]
-		public void DeleteAllDeletesTheCheckedTopics()
+		public void DeleteAllDeletesTheCheckedTopicsOfAMember()
 		{
-			var t = "批删" + Id();
-			site.Sql($"insert into ng_topic(forumid,ng_title,writer,lastposttime) values(1,'{t}甲','admin','2000-01-01 00:00:00'),(1,'{t}乙','admin','2000-01-01 00:00:00');");
-			var id = site.Sql($"select id from ng_topic where ng_title='{t}甲'")[0];
+			var name = site.AddUser("批删" + Id());
+			site.Sql($"insert into ng_topic(forumid,ng_title,writer,lastposttime) values(1,'{name}甲','{name}','2000-01-01 00:00:00'),(1,'{name}乙','{name}','2000-01-01 00:00:00');");
 			var c = Admin();
-			var url = "Manage/DeleteAll.aspx?stype=topic&sforum=all&keywords=" + Uri.EscapeDataString(t);
-			var box = Regex.Match(c.Get(url), $"<td>{id}</td>.*?name=\"([^\"]*chkRow)\"", RegexOptions.Singleline).Groups[1].Value;
-			var html = c.Postback(url, new Dictionary<string, string> { ["__EVENTTARGET"] = "DelButton", [box] = "on" });
-			Assert.DoesNotContain(t + "甲", html);
-			Assert.Contains(t + "乙", html);
-			Assert.Equal(new[] { t + "乙" }, site.Sql($"select ng_title from ng_topic where ng_title like '{t}%'"));
-			site.Sql($"delete from ng_topic where ng_title like '{t}%';");
+			c.Login("admin", "admin123");  // the header then shows the admin's 管理 link
+			Assert.Contains("必须指定关键字", c.Get("Manage/DeleteAll.aspx?stype=writer&sforum=all&keywords="));
+			var url = "Manage/DeleteAll.aspx?stype=writer&sforum=all&keywords=" + Uri.EscapeDataString(name);
+			string Delete(string t)
+			{
+				var id = site.Sql($"select id from ng_topic where ng_title='{name}{t}'")[0];
+				var box = Regex.Match(c.Get(url), $"<td>{id}</td>.*?name=\"([^\"]*chkRow)\"", RegexOptions.Singleline).Groups[1].Value;
+				return c.Postback(url, new Dictionary<string, string> { ["__EVENTTARGET"] = "DelButton", [box] = "on" });
+			}
+			var html = Delete("甲");
+			Assert.DoesNotContain(name + "甲", html);
+			Assert.Contains(name + "乙", html);
+			Assert.Equal(new[] { name + "乙" }, site.Sql($"select ng_title from ng_topic where writer='{name}'"));
+			Assert.Contains("没有找到任何相匹配的帖子", Delete("乙"));
+			Assert.Empty(site.Sql($"select id from ng_topic where writer='{name}'"));
 		}
 
 		[Fact]

@@ -59,6 +59,22 @@ namespace Bbs.Tests
 			Assert.Contains("您还没有登录", c.Get("Board.aspx"));
 		}
 
+		// 保存登录信息 一个月: a new session with the ng_info cookie starts logged in; a cookie with a wrong password does not
+		[Fact]
+		public void SavedLoginLogsInOnANewSession()
+		{
+			var c = new Client(site);
+			c.Get("Login.aspx");
+			c.Postback("Login.aspx", F("login_username", site.AddUser("记住3"), "login_password", "pass1234", "cookietime", "30"), "loginnow");
+			var info = c.Cookies.GetCookies(new Uri(site.Url))["ng_info"];
+			var back = new Client(site);
+			back.Cookies.Add(info);
+			Assert.Contains("欢迎您，<span id=\"myheader_topbar_username\" class=\"i_seccolor\">记住3</span>", back.Get("Board.aspx"));
+			var tampered = new Client(site);
+			tampered.Cookies.Add(new System.Net.Cookie("ng_info", info.Value.Replace("pass1234", "pass9999"), "/", info.Domain));
+			Assert.Contains("您还没有登录", tampered.Get("Board.aspx"));
+		}
+
 		[Fact]
 		public void RegisterLogsInAndMailsTheWelcome()
 		{

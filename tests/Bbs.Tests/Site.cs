@@ -94,13 +94,14 @@ namespace Bbs.Tests
 	public class Client
 	{
 		readonly HttpClient http;
+		public readonly CookieContainer Cookies = new CookieContainer();
 		public string Html = "";
 		public string Location;
 		public string Referer;  // when set, sent with each request (the page a link was followed from)
 
 		public Client(Site site)
 		{
-			http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true }) { BaseAddress = new Uri(site.Url), Timeout = TimeSpan.FromMinutes(3) };
+			http = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = true }) { BaseAddress = new Uri(site.Url), Timeout = TimeSpan.FromMinutes(3) };
 		}
 
 		public string Get(string url) => Send(new HttpRequestMessage(HttpMethod.Get, url));
