@@ -106,11 +106,25 @@ namespace Bbs.Tests
 			var url = $"bbs/forum/ForumList.aspx?id={board}&TopicID={topic}";
 			Assert.Contains("点击：0　回复：0", c.Get(url));
 			c.Postback(url, new() { ["txtCaption"] = "回复", ["message"] = "[b]粗[/b]<i>" }, "btnSubmit");
-			Assert.Contains("<h3>读我</h3>", c.Html);
+			Assert.Matches("<h3>读我</h3>[\\s\\S]*<h3>回复</h3>\\s*<p>作者：member[^<]*</p>\\s*<p><b>粗</b>&lt;i&gt;</p>", c.Html);
 			Assert.Contains("点击：1　回复：1", c.Html);
 			Assert.Equal("2|1", Sql1($"select ClickCount,ReplyCount from bbs_Topic where TopicID={topic}"));
 			Assert.Equal("回复|<b>粗</b>&lt;i&gt;|2", Sql1($"select ForumCaption,ForumDetail,OperatorID from bbs_Forum where FatherID={topic}"));
 			Assert.Equal("1|member|回复", Sql1($"select ReplyForumCount,LastRePerson,LastReTopic from bbs_function where FunctionID={board}"));
+		}
+
+		[Fact]
+		public void EmptyTitleIsRefused()
+		{
+			int board = NewBoard(), topic = NewTopic(board, "有题");
+			var c = As("member", "member123");
+			c.Referer = "bbs/forum/TopList.aspx?id=" + board;
+			foreach (var url in new[] { "bbs/forum/newTopic.aspx?id=" + board, $"bbs/forum/ForumList.aspx?id={board}&TopicID={topic}" })
+			{
+				c.Get(url);
+				Assert.Contains("请输入标题", c.Postback(url, new() { ["txtCaption"] = "", ["message"] = "无题", ["Miange"] = "平静" }, "btnSubmit"));
+			}
+			Assert.Equal("1|0", Sql1($"select (select count(*) from bbs_Topic where FunctionID={board}),(select count(*) from bbs_Forum where FatherID={topic})"));
 		}
 
 		[Fact]

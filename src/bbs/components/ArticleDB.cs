@@ -20,11 +20,11 @@ namespace bbs.Components
 		}
 
 		/// <summary>
-		/// 获取主题贴
+		/// 获取主题贴及其回复帖(主题在前)
 		/// </summary>
 		public DataSet GetTopic(string TopicID)
 		{
-			return Query("select * from bbs_Topic TP left outer join Operator OP on TP.OperatorID = OP.UserID where TP.TopicID=@TopicID",TopicID);
+			return Query("select TP.TopicCaption,OP.LoginName,TP.TopicMiange,TP.CreateTime,TP.ClickCount,TP.ReplyCount,TP.TopicDetail from bbs_Topic TP left outer join Operator OP on TP.OperatorID = OP.UserID where TP.TopicID=@TopicID union all select FR.ForumCaption,OP.LoginName,'',FR.ReplyTime,null,null,FR.ForumDetail from bbs_Forum FR left outer join Operator OP on FR.OperatorID = OP.UserID where FR.FatherID=@TopicID",TopicID,TopicID);
 		}
 
 		/// <summary>

@@ -58,6 +58,7 @@ namespace bbs.Components
 
 		private void btnSubmit_ServerClick(object sender, System.EventArgs e)
 		{
+			if (!IsValid) return;
 			int intUserID=Convert.ToInt32(Session["userid"].ToString());
 			string userName=Session["username"].ToString();
 			int intID=Convert.ToInt32(Request.QueryString["id"]);

@@ -71,6 +71,7 @@ namespace bbs.forum
 
 		private void btnSubmit_ServerClick(object sender, EventArgs e)
 		{
+			if (!IsValid) return;
 			int intUserID=Convert.ToInt32(Session["userid"].ToString());
 			string userName=Session["username"].ToString();
 			int intTopicID=Convert.ToInt32(Request.QueryString["TopicID"]);

@@ -43,7 +43,7 @@ namespace bbs
 
 		// modify display format of Text
 		public void Item_DataBound(Object sender, DataListItemEventArgs e) {
-			if (e.Item.ItemType == ListItemType.Item) {
+			if (e.Item.ItemType == ListItemType.Item || e.Item.ItemType == ListItemType.AlternatingItem) {
 				Label lblMessage = (Label) e.Item.FindControl("lblMessage");
 				lblMessage.Text = Strings.Replace(lblMessage.Text, "\r\n", "<BR>", 1, -1, CompareMethod.Binary);
 			}

@@ -23,7 +23,7 @@ namespace bbs.shop
         {
             ietitle.Text = @var.ng_boardname;
             metawords.Text = "<META CONTENT=" + @var.ng_boardname + ",name=keywords><META NAME=robots CONTENT=all><META name=AUTHOR content=quavonix,http://www.torvolio.example>";
-            iecss.Text = "<link href=\"skin/default/style.css\" type=\"text/css\" rel=\"stylesheet\">";
+            iecss.Text = "<link href=\"../skin/default/style.css\" type=\"text/css\" rel=\"stylesheet\">";
         }
         #endregion
 
