@@ -217,7 +217,7 @@ namespace bbs
 				{
 			        if(ts=="both")
 					{
-						myCommand.SelectCommand.CommandText="select [id],[forumid],[ng_title],[writetime],[writer],[lastposttime],[lastposter] from [ng_topic] where [writer]=? or [relist] like ?" + relate;
+						myCommand.SelectCommand.CommandText="select [id],[forumid],[ng_title],[writetime],[writer],[lastposttime],[lastposter] from [ng_topic] where ([writer]=? or [relist] like ?)" + relate;
 						myCommand.SelectCommand.Parameters.Add( new OleDbParameter("writer",OleDbType.VarWChar ,12,"writer"));
 						myCommand.SelectCommand.Parameters["writer"].Value=keywords;
 						myCommand.SelectCommand.Parameters.Add( new OleDbParameter("relist",OleDbType.VarWChar ,16,"relist"));
@@ -241,7 +241,7 @@ namespace bbs
 				{
 			        if(ps=="both")
 					{
-						myCommand.SelectCommand.CommandText="select distinct [ng_topic].[id],[ng_topic].[forumid],[ng_topic].[ng_title],[ng_topic].[writetime],[ng_topic].[writer],[ng_topic].[lastposttime],[ng_topic].[lastposter],[ng_topic].[sorttime] from [ng_post] inner join [ng_topic] on [ng_topic].[id]=[ng_post].[parentid] where [ng_topic].[ng_title] like ? or [ng_post].[ng_subject] like ?" + relate;
+						myCommand.SelectCommand.CommandText="select distinct [ng_topic].[id],[ng_topic].[forumid],[ng_topic].[ng_title],[ng_topic].[writetime],[ng_topic].[writer],[ng_topic].[lastposttime],[ng_topic].[lastposter],[ng_topic].[sorttime] from [ng_post] inner join [ng_topic] on [ng_topic].[id]=[ng_post].[parentid] where ([ng_topic].[ng_title] like ? or [ng_post].[ng_subject] like ?)" + relate;
 						myCommand.SelectCommand.Parameters.Add( new OleDbParameter("ng_title",OleDbType.VarWChar ,80,"ng_title"));
 						myCommand.SelectCommand.Parameters.Add( new OleDbParameter("ng_subject",OleDbType.VarWChar ,0,"ng_subject"));
 						myCommand.SelectCommand.Parameters["ng_title"].Value="%" + keywords + "%";

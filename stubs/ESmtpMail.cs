@@ -17,16 +17,18 @@ namespace bbs
 		public string Subject="";
 		public string Body="";
 		private MailMessage msg=new MailMessage();
+		private string recipient;
 
 		public void AddRecipient(string email)
 		{
-			msg.To.Add(email);
+			recipient=email;
 		}
 
 		public bool Send()
 		{
 			try
 			{
+				msg.To.Add(recipient);
 				msg.From=new MailAddress(From,FromName,Encoding.UTF8);
 				if (ReplyTo!="") msg.ReplyToList.Add(ReplyTo);
 				msg.Subject=Subject;

@@ -553,6 +553,7 @@ namespace bbs
 							case "image/bmp":
 								upicotype = ".bmp";
 								break;
+							case "image/png":
 							case "image/x-png":
 								upicotype = ".png";
 								break;

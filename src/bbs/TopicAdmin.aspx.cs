@@ -223,7 +223,7 @@ namespace bbs
 					break;
 				case "repireall":
 					actionname="批量修复";
-					dosql="update [ng_topic] set [renum]=(select count(id) as co from [ng_post] where [parentid] in ("+topic+") and [myface]<>'*') where [id] in ("+topic+")";
+					dosql="update [ng_topic] set [renum]=(select count(id) as co from [ng_post] where [parentid]=[ng_topic].[id] and [myface]<>'*') where [id] in ("+topic+")";
 					break;
 				default:
 					Server.Transfer("Errors.aspx?v=帖子管理&msg=请指定操作方式&forum="+forum);

@@ -523,6 +523,8 @@ namespace bbs
 			string fileendname = tmainreader["upfileendname"].ToString();
 			string polltext = tmainreader["polltext"].ToString();
 			bool isdeleted = (bool)tmainreader["isdeleted"];
+			string topictitle = tmainreader["ng_title"].ToString();
+			string topicface = tmainreader["myface"].ToString();
 
 			tmainreader.Close();
 
@@ -722,11 +724,12 @@ namespace bbs
 				thisface=Server.HtmlEncode(this.mys.SelectedItem.Value.Trim().Replace("*",""));
 				postface="*";
 				endname=upfiletype;
+				topictitle=ng_title;
 			}
 			else
 			{
-				thisface=Server.HtmlEncode(this.mys.SelectedItem.Value.Trim().Replace("*",""));
-				postface=thisface;
+				postface=Server.HtmlEncode(this.mys.SelectedItem.Value.Trim().Replace("*",""));
+				thisface=topicface;
 				endname=fileendname;
 			}
 
@@ -813,7 +816,7 @@ namespace bbs
 			else  cmd.Parameters["msglist"].Value=msglist.Replace("," + username + ",",",");
 
 			cmd.Parameters["myface"].Value=thisface;
-			cmd.Parameters["ng_title"].Value=ng_title;
+			cmd.Parameters["ng_title"].Value=topictitle;
 			cmd.Parameters["upfileendname"].Value=endname;
 
 

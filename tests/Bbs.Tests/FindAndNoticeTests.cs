@@ -43,6 +43,10 @@ namespace Bbs.Tests
 			Assert.Contains(">搜索钥匙甲题</a>", c.Get("Search.aspx?stype=topic&stopic=topic&sforum=1&sdate=all&keywords=" + E("钥匙甲")));
 			Assert.Contains("搜索结果：<b>1</b>", c.Html);
 			Assert.Contains(">搜索钥匙甲题</a>", c.Get("Search.aspx?stype=writer&swriter=topic&keywords=finder1"));
+			var gone = AddTopic("搜索钥匙回收题", "finder1");
+			site.Sql($"update ng_topic set isdeleted=1 where id={gone}; insert into ng_post(parentid,forumid,writer) values({gone},1,'finder1');");
+			Assert.Contains("搜索结果：<b>1</b>", c.Get("Search.aspx?stype=writer&swriter=both&keywords=finder1"));
+			Assert.Contains("没有找到任何相匹配的帖子", c.Get("Search.aspx?stype=topic&stopic=both&keywords=" + E("钥匙回收")));
 			Assert.Contains("没有找到任何相匹配的帖子", c.Get("Search.aspx?stype=topic&keywords=" + E("无此钥匙")));
 			Assert.Contains("发帖人关键字太短", c.Get("Search.aspx?stype=writer&keywords=f"));
 		}
@@ -53,6 +57,7 @@ namespace Bbs.Tests
 			var c = Member("newt1");
 			AddTopic("新帖页面甲", "newt1", "+1 hour");
 			AddTopic("新帖页面乙", "newt1", "-1 hour");
+			Assert.Contains("<a href=\"NewTopics.aspx\">查看新帖</a>", c.Get("Board.aspx"));
 			var html = c.Get("NewTopics.aspx");
 			Assert.Contains(">新帖页面甲</a>", html);
 			Assert.DoesNotContain("新帖页面乙", html);
@@ -97,6 +102,8 @@ namespace Bbs.Tests
 			c.Get(url);
 			Assert.Contains("value=\"mail1\"", c.Html);
 			Assert.Contains("您所填写的朋友的电子邮件地址无效", c.Postback(url, new Dictionary<string, string>(f) { ["f_email"] = "friend" }, "sendnow"));
+			c.Get(url);
+			Assert.Contains("邮件发送失败", c.Postback(url, new Dictionary<string, string>(f) { ["f_email"] = "x@example.com;y" }, "sendnow"));
 			c.Get(url);
 			Assert.Contains("帖子已经发送给您的朋友", c.Postback(url, f, "sendnow"));
 			var mail = site.Mails().Single(m => m.Contains("To: friend-sendto@example.org"));

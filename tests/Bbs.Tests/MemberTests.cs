@@ -95,6 +95,9 @@ namespace Bbs.Tests
 			Assert.Contains("该用户不存在", c.Get("UserInfo.aspx?name=nobody3"));
 			c.Get("Infos.aspx");
 			Assert.Contains("电子邮件地址无效", c.Postback("Infos.aspx", F("email", "bad", "ico", "2.gif"), "editnow", NoFile));
+			c.Get("Infos.aspx");
+			Assert.Contains("资料修改成功", c.Postback("Infos.aspx", F("email", "info1@example.com", "ico", "2.gif", "icowidth", "40", "icoheight", "40"), "editnow", new() { ["upico"] = ("a.png", "png") }));
+			Assert.Equal("<upicopath><userid>.png", site.Sql("select upavatar from ng_user where username='info1'")[0]);
 		}
 
 		[Fact]

@@ -117,6 +117,7 @@ namespace Bbs.Tests
 				{
 					var part = new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(f.Value.text));
 					part.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data") { Name = "\"" + f.Key + "\"", FileName = "\"" + f.Value.name + "\"" };
+					if (f.Value.name.EndsWith(".png")) part.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("image/png");  // as browsers send it
 					m.Add(part);
 				}
 				body = m;

@@ -155,6 +155,7 @@ namespace Bbs.Tests
 			c.Login(Member("tmod"), "pass1234");
 			foreach (var t in new[] { "一", "二", "三" }) NewTopic(new Client(site), 31, "访客", "", "tp 批量" + t);
 			string a = Id("tp 批量一"), b = Id("tp 批量二"), d = Id("tp 批量三");
+			QuickReply(new Client(site), 31, b, "访客", "", "批量的回复");
 			var html = c.Get("Forums.aspx?forum=31");
 			Assert.Contains("<input type=\"checkbox\" name=\"topic\" value=", html);
 			Assert.Contains("<input type=\"radio\" name=\"action\" value=\"lockall\">", html);
@@ -175,7 +176,7 @@ namespace Bbs.Tests
 			Assert.Equal("011031 011031", Bulk("ttttall", new[] { a, b }));
 			site.Sql($"update ng_topic set renum=4 where id={a}");
 			Bulk("repireall", new[] { a, b });
-			Assert.Equal("0", site.Sql($"select renum from ng_topic where id={a}").Single());
+			Assert.Equal(new[] { "0", "1" }, site.Sql($"select renum from ng_topic where id in ({a},{b}) order by id"));
 			Assert.Equal("011131 011031", Bulk("recyall", new[] { a }));
 			Assert.Equal("011131 011032", Bulk("moveall", new[] { b }, "32"));
 			BoardMatchesDb(32);
@@ -189,6 +190,7 @@ namespace Bbs.Tests
 		{
 			var c = new Client(site);
 			var user = Member("tpvoter");
+			site.Sql($"update ng_user set usersx=12, userxz=1, userflag='Japan' where username='{user}'");
 			c.Login(user, "pass1234");
 			var poll = "TopicAdd.aspx?action=poll&forum=31&forumpage=1";
 			Assert.Contains("投票项目至少需要两个", Send(c, poll, new() { ["username"] = user, ["userpassword"] = "pass1234", ["inng_title"] = "tp 投票", ["polltext"] = "只有一项" }));
@@ -202,6 +204,10 @@ namespace Bbs.Tests
 			Assert.Contains("此投票您已经投过票了", c.Post("Polls.aspx", Vote("2")));
 			Assert.Equal("1|甲\t0\t,|乙\t1\t,tpvoter,|丙\t0\t,|", site.Sql($"select pollnum||'|'||replace(replace(polltext,char(13),''),char(10),'|') from ng_topic where id={id}").Single());
 			Assert.Contains("您已经投过票了", c.Get($"Topics.aspx?forum=31&topic={id}"));
+			var images = Regex.Matches(c.Html, "\\.\\./(images/(bar|sx|star|flags)/\\w+\\.gif)").Select(m => m.Groups[1].Value).Distinct().ToList();
+			Assert.Equal(6, images.Count);
+			Assert.All(images, i => Assert.StartsWith("GIF89a", c.Get(i)));
+			Assert.StartsWith("RIFF", c.Get("images/media/msg.wav"));
 
 			// 关注本帖 (the Topics page's script calls NGService.ReportTopic): a reply then sends the watcher a short message
 			Assert.Contains(">True<", c.Post("NGService.asmx/ReportTopic", new Dictionary<string, string> { ["OldChecked"] = "false", ["ReportType"] = "msg", ["forum"] = "31", ["topic"] = id }));
@@ -213,6 +219,10 @@ namespace Bbs.Tests
 			Assert.Contains("帖子的标题不能为空", Send(c, edit, new() { ["userpassword"] = "pass1234", ["inng_title"] = "", ["inpost"] = "说明" }));
 			Assert.Contains("您的帖子已经成功修改", Send(c, edit, new() { ["userpassword"] = "pass1234", ["inng_title"] = "tp 投票(改)", ["inpost"] = "补充说明", ["mys"] = "face3.gif" }));
 			Assert.Equal("tp 投票(改)|face3.gif|补充说明", site.Sql($"select t.ng_title||'|'||t.myface||'|'||p.ng_subject from ng_topic t join ng_post p on p.id={post} where t.id={id}").Single());
+			QuickReply(c, 31, id, user, "pass1234", "自己的回复");
+			var reply = site.Sql($"select id from ng_post where parentid={id} and writer='{user}' and myface<>'*'").Single();
+			Assert.Contains("您的帖子已经成功修改", Send(c, $"TopicEdit.aspx?forum=31&topic={id}&reid={reply}", new() { ["userpassword"] = "pass1234", ["inng_title"] = "Re:改过的回复", ["inpost"] = "改过", ["mys"] = "face2.gif" }));
+			Assert.Equal("tp 投票(改)|face3.gif", site.Sql($"select ng_title||'|'||myface from ng_topic where id={id}").Single());
 			Assert.Contains("您必须先登录才能编辑帖子", new Client(site).Get(edit));
 			var other = new Client(site);
 			other.Login(Member("tpother"), "pass1234");
@@ -254,6 +264,7 @@ namespace Bbs.Tests
 			var all = Enumerable.Range(1, pages).Select(p => c.Get($"Forums.aspx?forum=31&forumpage={p}")).ToList();
 			Assert.All(all, p => Assert.InRange(Regex.Matches(p, "onmouseover=\"this.className='i_forum_color1'\"").Count, 1, 2));
 			Assert.All(new[] { "一", "二", "三" }, t => Assert.Contains("tp&nbsp;分页" + t, string.Concat(all)));
+			Assert.Contains($"topic={Id("tp 分页二")}\"", c.Post("NGService.asmx/GetNextTopic", new Dictionary<string, string> { ["Type"] = "Previous", ["forum"] = "31", ["topic"] = Id("tp 分页三"), ["forumpage"] = "1", ["view"] = "" }));
 
 			Assert.Contains("<option selected=\"selected\" value=\"1\">", c.Get("Forums.aspx?forum=31&see=1"));
 			Assert.Contains("<option selected=\"selected\" value=\"1\">", c.Get("Forums.aspx?forum=31"));

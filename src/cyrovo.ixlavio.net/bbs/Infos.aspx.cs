@@ -460,6 +460,7 @@ namespace bbs
 					case "image/bmp":
 						fileend=".bmp";
 						break;
+					case "image/png":
 					case "image/x-png":
 						fileend=".png";
 						break;

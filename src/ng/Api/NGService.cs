@@ -221,13 +221,13 @@ namespace bbs
 			myconn.Connection=conn;
 			if(view=="isgood")
 			{
-				myconn.CommandText="select top 1 [id] from [ng_topic] where [forumid]="+forum+" and [isgood]=? and [isdeleted]=? and [id]"+mark+topic;
+				myconn.CommandText="select top 1 [id] from [ng_topic] where [forumid]="+forum+" and [isgood]=? and [isdeleted]=? and [id]"+mark+topic+" order by [id]"+(mark=="<"?" desc":" asc");
 				myconn.Parameters.Add(new OleDbParameter("isgood",OleDbType.Boolean,2,"isgood"));
 				myconn.Parameters["isgood"].Value=true;
 			}
 			else
 			{
-				myconn.CommandText="select top 1 [id] from [ng_topic] where [forumid]="+forum+" and [isdeleted]=? and [id]"+mark+topic;
+				myconn.CommandText="select top 1 [id] from [ng_topic] where [forumid]="+forum+" and [isdeleted]=? and [id]"+mark+topic+" order by [id]"+(mark=="<"?" desc":" asc");
 			}
 			myconn.Parameters.Add(new OleDbParameter("isdeleted",OleDbType.Boolean,2,"isdeleted"));
 			myconn.Parameters["isdeleted"].Value=(view=="isdelete");
