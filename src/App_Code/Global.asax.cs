@@ -81,16 +81,7 @@ namespace bbs
 			OleDbDataReader datareader=command.ExecuteReader();
 			if(datareader.Read() && bic.encodePWD(pwd,datareader["ipaddress"].ToString())==datareader["userpassword"].ToString())
 			{
-				var.UserInfo userinfo=new var.UserInfo();
-				userinfo.UserName=datareader["username"].ToString();
-				userinfo.PassWord=pwd;
-				userinfo.Email=datareader["email"].ToString();
-				userinfo.TimeSpan=(int)datareader["timespan"];
-				userinfo.LastRead=(DateTime)datareader["lastread"];
-				userinfo.PassForum="|";
-				userinfo.MyIP=Request.UserHostAddress;
-				userinfo.MyLocation=bic.FoundWhere(userinfo.MyIP);
-				Session["Board"]=userinfo;
+				Session["Board"]=bic.ReadUserInfo(datareader,pwd);
 			}
 			datareader.Close();
 			conn.Close();

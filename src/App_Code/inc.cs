@@ -65,6 +65,21 @@ namespace bbs
 			return FormsAuthentication.HashPasswordForStoringInConfigFile(password+ip,"MD5");
 		}
 
+		//登录正常的用户：由 ng_user 的一行 ([username],[email],[timespan],[lastread]) 得到用户的信息
+		public var.UserInfo ReadUserInfo(OleDbDataReader dr,string password)
+		{
+			var.UserInfo userinfo=new var.UserInfo();
+			userinfo.UserName=dr["username"].ToString();
+			userinfo.PassWord=password;
+			userinfo.Email=dr["email"].ToString();
+			userinfo.TimeSpan=(int)dr["timespan"];
+			userinfo.LastRead=(DateTime)dr["lastread"];
+			userinfo.PassForum="|";
+			userinfo.MyIP=HttpContext.Current.Request.UserHostAddress;
+			userinfo.MyLocation=FoundWhere(userinfo.MyIP);
+			return userinfo;
+		}
+
 		public string CheckUserName(string name,bool guestCan)
 		{
 			if(name=="访客" || name=="客人")

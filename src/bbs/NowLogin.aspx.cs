@@ -248,16 +248,8 @@ namespace bbs
 					username=datareader["username"].ToString();
 
 					//用户登录正常，获得用户的信息
-					var.UserInfo userinfo=new var.UserInfo();
-					userinfo.UserName=username;
-					userinfo.PassWord=pwd;
-					userinfo.Email=datareader["email"].ToString();					
-					userinfo.TimeSpan=(int)datareader["timespan"];
-					userinfo.LastRead=(DateTime)datareader["lastread"];
+					var.UserInfo userinfo=bic.ReadUserInfo(datareader,pwd);
 					datareader.Close();					
-					userinfo.PassForum="|";
-					userinfo.MyIP=Request.UserHostAddress;
-					userinfo.MyLocation=bic.FoundWhere(userinfo.MyIP);
 					Session["Board"]=userinfo;
 					command.Parameters.Clear();
 					myheader.user=username;
