@@ -161,11 +161,12 @@ namespace Bbs.Tests
 		public void DeleteAllDeletesTheCheckedTopicsOfAMember()
 		{
 			var name = site.AddUser("批删" + Id());
-			site.Sql($"insert into ng_topic(forumid,ng_title,writer,lastposttime) values(1,'{name}甲','{name}','2000-01-01 00:00:00'),(1,'{name}乙','{name}','2000-01-01 00:00:00');");
+			site.Sql($"insert into ng_topic(forumid,ng_title,writer,lastposttime) values(1,'{name}甲','{name}','2000-01-01 00:00:00'),(1,'{name}乙','{name}','2000-01-01 00:00:00');"
+				+ $"insert into ng_topic(forumid,ng_title,writer,lastposttime,isdeleted) values(1,'{name}丙','{name}','2000-01-01 00:00:00',1);");  // recycled: not listed
 			var c = Admin();
 			c.Login("admin", "admin123");  // the header then shows the admin's 管理 link
 			Assert.Contains("必须指定关键字", c.Get("Manage/DeleteAll.aspx?stype=writer&sforum=all&keywords="));
-			var url = "Manage/DeleteAll.aspx?stype=writer&sforum=all&keywords=" + Uri.EscapeDataString(name);
+			var url = "Manage/DeleteAll.aspx?stype=writer&swriter=both&sforum=all&keywords=" + Uri.EscapeDataString(name);
 			string Delete(string t)
 			{
 				var id = site.Sql($"select id from ng_topic where ng_title='{name}{t}'")[0];
@@ -175,9 +176,9 @@ namespace Bbs.Tests
 			var html = Delete("甲");
 			Assert.DoesNotContain(name + "甲", html);
 			Assert.Contains(name + "乙", html);
-			Assert.Equal(new[] { name + "乙" }, site.Sql($"select ng_title from ng_topic where writer='{name}'"));
+			Assert.Equal(new[] { name + "乙", name + "丙" }, site.Sql($"select ng_title from ng_topic where writer='{name}' order by id"));
 			Assert.Contains("没有找到任何相匹配的帖子", Delete("乙"));
-			Assert.Empty(site.Sql($"select id from ng_topic where writer='{name}'"));
+			Assert.Equal(new[] { name + "丙" }, site.Sql($"select ng_title from ng_topic where writer='{name}'"));
 		}
 
 		[Fact]

@@ -209,7 +209,7 @@ namespace bbs.Manage
 
 			if( Request.QueryString["stype"]=="writer" ){
 				if( swriter=="both" ){
-					myda.SelectCommand.CommandText="select [id],[forumid],[ng_title],[writetime],[writer],[lastposttime],[lastposter] from [ng_topic] where [writer] like ? or [relist] like ?"+more_where;
+					myda.SelectCommand.CommandText="select [id],[forumid],[ng_title],[writetime],[writer],[lastposttime],[lastposter] from [ng_topic] where ([writer] like ? or [relist] like ?)"+more_where;
 					myda.SelectCommand.Parameters.Add(new OleDbParameter("writer",OleDbType.VarWChar,12,"writer"));
 					myda.SelectCommand.Parameters["writer"].Value=keywords;
 					myda.SelectCommand.Parameters.Add(new OleDbParameter("relist",OleDbType.VarWChar,16,"relist"));
@@ -225,7 +225,7 @@ namespace bbs.Manage
 				}
 			} else {
 				if( stopic=="both" ){
-					myda.SelectCommand.CommandText="select distinct [ng_topic].[id],[ng_topic].[forumid],[ng_topic].[ng_title],[ng_topic].[writetime],[ng_topic].[writer],[ng_topic].[lastposttime],[ng_topic].[lastposter],[ng_topic].[sorttime] from [ng_post] inner join [ng_topic] on [ng_topic].[id]=[ng_post].[parentid] where [ng_topic].[ng_title] like ? or [ng_post].[ng_subject] like ?"+more_where;
+					myda.SelectCommand.CommandText="select distinct [ng_topic].[id],[ng_topic].[forumid],[ng_topic].[ng_title],[ng_topic].[writetime],[ng_topic].[writer],[ng_topic].[lastposttime],[ng_topic].[lastposter],[ng_topic].[sorttime] from [ng_post] inner join [ng_topic] on [ng_topic].[id]=[ng_post].[parentid] where ([ng_topic].[ng_title] like ? or [ng_post].[ng_subject] like ?)"+more_where;
 					myda.SelectCommand.Parameters.Add(new OleDbParameter("ng_title",OleDbType.VarWChar,80,"ng_title"));
 					myda.SelectCommand.Parameters.Add(new OleDbParameter("ng_subject",OleDbType.VarWChar,0,"ng_subject"));
 					myda.SelectCommand.Parameters["ng_title"].Value="%"+keywords+"%";
