@@ -159,7 +159,6 @@ namespace bbs
 				if(logined)
 				{
 					username.Text=info.UserName;
-					hiddenpassword.Value=info.PassWord;
 					myheader.CheckMsg();
 				}
 				else
@@ -178,6 +177,7 @@ namespace bbs
 				st(errmsg);
 
 			String tuserpassword=userpassword.Text.Trim();
+			if (tuserpassword=="" && logined) tuserpassword=info.PassWord;
 
 			errmsg=bic.CheckPassWord(tuserpassword,false);
 			if (errmsg != "")

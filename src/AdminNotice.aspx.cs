@@ -168,7 +168,6 @@ namespace bbs
 				if(logined)
 				{
 					username.Text=info.UserName;
-					hiddenpassword.Value=info.PassWord;
 					myheader.CheckMsg();
 				}
 				else
@@ -226,6 +225,7 @@ namespace bbs
 				st(errmsg);
 
 			String tuserpassword=userpassword.Text.Trim();
+			if (tuserpassword=="" && logined) tuserpassword=info.PassWord;
 
 			errmsg=bic.CheckPassWord(tuserpassword,false);
 			if (errmsg != "")

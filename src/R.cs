@@ -65,6 +65,7 @@ namespace bbs {
                     + "&forum=" + forum);
             }
             string userpwd = Request.Form["quick_password"].Trim();
+            if (userpwd == "" && info != null) userpwd = info.PassWord;
             string userpwd_checkResult = 
                 aspnetforum.CheckPassWord(userpwd, GuestCan);
             if (userpwd_checkResult != "") {

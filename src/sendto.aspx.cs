@@ -94,7 +94,6 @@ namespace bbs
 				if(logined)		
 				{			
 					username.Text=info.UserName;			
-					hiddenpassword.Value=info.PassWord;			
 					myheader.CheckMsg();		
 				}		
 				else		
@@ -117,6 +116,7 @@ namespace bbs
 			if(backstr!="")		
 				Server.Transfer("Errors.aspx?v=发送帖子&msg=" + backstr + "&forum=" + forum);	
 			string userpass=userpassword.Text.Trim();	
+			if(userpass=="" && logined) userpass=info.PassWord;
 			backstr=bic.CheckPassWord(userpass,false);	
 			if(backstr!="")		
 				Server.Transfer("Errors.aspx?v=发送帖子&msg=" + backstr + "&forum=" + forum);	

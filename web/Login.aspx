@@ -30,7 +30,7 @@
 		<asp:TableRow CssClass="i_all_color2"><asp:TableCell>自动刷新：</asp:TableCell><asp:TableCell><asp:TextBox id="reloadspan" runat="server" Columns="4" /> 分钟(空为论坛默认)</asp:TableCell></asp:TableRow>
 	</asp:Table>
 	<asp:Table id="Table2" runat="server" Width="100%" CellPadding="4" CssClass="i_table">
-		<asp:TableRow CssClass="i_all_color1"><asp:TableCell HorizontalAlign="Center"><asp:Button id="loginnow" runat="server" Text="登录" OnClientClick="var p=document.getElementById('login_password');if(p.value=='')p.value=document.getElementById('hiddenpassword').value" /></asp:TableCell></asp:TableRow>
+		<asp:TableRow CssClass="i_all_color1"><asp:TableCell HorizontalAlign="Center"><asp:Button id="loginnow" runat="server" Text="登录" /></asp:TableCell></asp:TableRow>
 	</asp:Table>
 	<asp:Table id="Table4" runat="server" Width="100%" CellPadding="4" CellSpacing="1" CssClass="i_table">
 		<asp:TableRow CssClass="i_titlebar"><asp:TableCell>登录成功</asp:TableCell></asp:TableRow>

@@ -9,7 +9,7 @@
 </head>
 <body>
 	<uc:Header id="myheader" runat="server" />
-	<form runat="server" onsubmit="hp(this)">
+	<form runat="server">
 	<asp:Table id="Table1" runat="server" Width="100%" CellPadding="4" CellSpacing="1" CssClass="i_table">
 		<asp:TableRow CssClass="i_titlebar"><asp:TableCell ColumnSpan="2">发布论坛短公告（48小时后自动删除）</asp:TableCell></asp:TableRow>
 		<asp:TableRow CssClass="i_all_color1"><asp:TableCell Width="150"><b>用户名：</b></asp:TableCell><asp:TableCell><asp:TextBox id="username" runat="server" MaxLength="12" /></asp:TableCell></asp:TableRow>

@@ -9,7 +9,7 @@
 </head>
 <body>
 	<uc:Header id="myheader" runat="server" />
-	<form id="TopicHtml" runat="server" enctype="multipart/form-data" onsubmit="hp(this)">
+	<form id="TopicHtml" runat="server" enctype="multipart/form-data">
 	<asp:Table id="Table1" runat="server" Width="100%" CellPadding="4" CellSpacing="1" CssClass="i_table">
 		<asp:TableRow CssClass="i_all_color1"><asp:TableCell Width="150">用户名</asp:TableCell><asp:TableCell><asp:TextBox id="username" runat="server" MaxLength="12" /> <asp:Label id="whocanadd" runat="server" /></asp:TableCell></asp:TableRow>
 		<asp:TableRow CssClass="i_all_color1"><asp:TableCell>密码</asp:TableCell><asp:TableCell><asp:TextBox id="userpassword" runat="server" TextMode="Password" MaxLength="16" /><input type="hidden" id="hiddenpassword" runat="server" /></asp:TableCell></asp:TableRow>

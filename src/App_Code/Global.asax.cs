@@ -28,17 +28,23 @@ namespace bbs
 			//版块、联盟、统计
 			OleDbConnection conn=new OleDbConnection(var.ng_conn);
 			conn.Open();
-			new manageinc().GlobalForum(conn);
-			var.ng_lmforum=bic.GetLMForum(conn);
-			OleDbCommand comm=new OleDbCommand("select top 1 [notetitle],[notetime] from [ng_note] where [forum]=-1 order by [notetime] desc",conn);
-			OleDbDataReader dr=comm.ExecuteReader();
-			if (dr.Read())
+			try
 			{
-				var.ng_RadioMsg="<a target=\"_blank\" href=\"Notices.aspx\"><b>"+Server.HtmlEncode(bic.CutString(dr["notetitle"].ToString(),25,21)).Replace(" ","&nbsp;")+"</b></a>";
-				var.ng_RadioMsgTime=(DateTime)dr["notetime"];
+				new manageinc().GlobalForum(conn);
+				var.ng_lmforum=bic.GetLMForum(conn);
+				OleDbCommand comm=new OleDbCommand("select top 1 [notetitle],[notetime] from [ng_note] where [forum]=-1 order by [notetime] desc",conn);
+				OleDbDataReader dr=comm.ExecuteReader();
+				if (dr.Read())
+				{
+					var.ng_RadioMsg="<a target=\"_blank\" href=\"Notices.aspx\"><b>"+Server.HtmlEncode(bic.CutString(dr["notetitle"].ToString(),25,21)).Replace(" ","&nbsp;")+"</b></a>";
+					var.ng_RadioMsgTime=(DateTime)dr["notetime"];
+				}
+				dr.Close();
 			}
-			dr.Close();
-			conn.Close();
+			finally
+			{
+				conn.Close();
+			}
 
 			//皮肤、心情图标、表情、附件图标
 			foreach(DirectoryInfo d in new DirectoryInfo(var.ng_apppath+"skin").GetDirectories())
@@ -62,7 +68,7 @@ namespace bbs
 			Directory.CreateDirectory(var.ng_apppath+var.ng_upico);
 		}
 
-		//保存了登录信息 (ng_info) 的用户，新会话开始时自动登录
+		//保存了登录信息 (ng_info，其中是加密后的密码) 的用户，新会话开始时自动登录
 		protected void Session_Start(Object sender, EventArgs e)
 		{
 			HttpCookie cookie=Request.Cookies["ng_info"];
@@ -75,16 +81,22 @@ namespace bbs
 			inc bic=new inc();
 			OleDbConnection conn=new OleDbConnection(var.ng_conn);
 			conn.Open();
-			OleDbCommand command=new OleDbCommand("select [username],[userpassword],[email],[ipaddress],[timespan],[lastread] from [ng_user] where [username]=?",conn);
-			command.Parameters.Add(new OleDbParameter("username",OleDbType.VarWChar,12,"username"));
-			command.Parameters["username"].Value=username;
-			OleDbDataReader datareader=command.ExecuteReader();
-			if(datareader.Read() && bic.encodePWD(pwd,datareader["ipaddress"].ToString())==datareader["userpassword"].ToString())
+			try
 			{
-				Session["Board"]=bic.ReadUserInfo(datareader,pwd);
+				OleDbCommand command=new OleDbCommand("select [username],[userpassword],[email],[ipaddress],[timespan],[lastread] from [ng_user] where [username]=?",conn);
+				command.Parameters.Add(new OleDbParameter("username",OleDbType.VarWChar,12,"username"));
+				command.Parameters["username"].Value=username;
+				OleDbDataReader datareader=command.ExecuteReader();
+				if(datareader.Read() && pwd==datareader["userpassword"].ToString())
+				{
+					Session["Board"]=bic.ReadUserInfo(datareader,"");
+				}
+				datareader.Close();
 			}
-			datareader.Close();
-			conn.Close();
+			finally
+			{
+				conn.Close();
+			}
 		}
 	}
 }

@@ -117,7 +117,6 @@ namespace bbs
 							Server.Transfer("NowLoginSecurity.aspx?forum=" + forum);
 					}
 					now_username.Text = info.UserName;
-					hiddenpassword.Value = info.PassWord;
 					bic.OnlineUp(false, info.UserName, abtitle, forum, bi.BoardName);
 				}
 				else
@@ -292,6 +291,7 @@ namespace bbs
 			if (inputmassage != "")
 				redir(inputmassage, abpreview );
 			string userpass = now_password.Text.Trim();
+			if (userpass == "" && logined) userpass = info.PassWord;
 			inputmassage = bic.CheckPassWord(userpass, autoseccess);
 			if (inputmassage != "")
 				redir(inputmassage, abpreview );

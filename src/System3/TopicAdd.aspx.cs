@@ -140,7 +140,6 @@ namespace bbs
 						}
 					}
 					username.Text = info.UserName;
-					hiddenpassword.Value = info.PassWord;
 					bic.OnlineUp( false , info.UserName , headtop , forum , bi.BoardName);
 				}
 				else
@@ -336,6 +335,7 @@ namespace bbs
 			string mystr = bic.CheckUserName(n , c1);
 			if( mystr != "" ) redir( mystr , bispreview );
 			string p = userpassword.Text.Trim();
+			if (p == "" && logined) p = info.PassWord;
 			mystr = bic.CheckPassWord(p , c1);
 			if( mystr != "" ) redir( mystr , bispreview );
 			string t = inng_title.Text.Trim().Replace("\r","").Replace("\n","");

@@ -104,7 +104,6 @@ namespace bbs
 				if(logined)		//转到本论坛
 				{
 					login_username.Text=info.UserName;
-					hiddenpassword.Value=info.PassWord;
 					bic.OnlineUp(false,info.UserName,"准备登录论坛",-1,"论坛登录页面");
 				}
 				else		//转到目的论坛
@@ -225,6 +224,7 @@ namespace bbs
 			
 			//密码的服务器端验证
 			string pwd=login_password.Text.Trim();
+			if(pwd=="" && logined) pwd=info.PassWord;
 			mailkey=bic.CheckPassWord(pwd,false);
 			if(mailkey!="")
 			{
@@ -249,6 +249,7 @@ namespace bbs
 
 					//用户登录正常，获得用户的信息
 					var.UserInfo userinfo=bic.ReadUserInfo(datareader,pwd);
+					string pwdkey=datareader["userpassword"].ToString();	//保存登录信息时 Cookie 中记录加密后的密码
 					datareader.Close();					
 					Session["Board"]=userinfo;
 					command.Parameters.Clear();
@@ -276,11 +277,11 @@ namespace bbs
 					}
 					else if(cookietime==-1)
 					{
-						bic.SetCookie_UserInfo(username,pwd,DateTime.MaxValue);
+						bic.SetCookie_UserInfo(username,pwdkey,DateTime.MaxValue);
 					}
 					else
 					{
-						bic.SetCookie_UserInfo(username,pwd,DateTime.Now.AddDays(cookietime));
+						bic.SetCookie_UserInfo(username,pwdkey,DateTime.Now.AddDays(cookietime));
 					}
 
 					string cookiereloadtime;

@@ -275,7 +275,6 @@ namespace bbs
 				if(logined)
 				{
 					username.Text=info.UserName;
-					hiddenpassword.Value=info.PassWord;
 					myheader.user=info.UserName;
 					myheader.CheckMsg();
 				}
@@ -334,6 +333,7 @@ namespace bbs
 				Server.Transfer("Errors.aspx?v=帖子管理&msg="+un+"&forum="+forum);
 			}
 			string fp=userpassword.Text.Trim();
+			if(fp=="" && logined) fp=info.PassWord;
 			string pw=bic.CheckPassWord(fp,false);
 			if(pw!="")
 			{

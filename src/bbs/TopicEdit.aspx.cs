@@ -116,7 +116,6 @@ namespace bbs
 				myheader.user=info.UserName;
 
 				username.Text=info.UserName;
-				this.hiddenpassword.Value=info.PassWord;
 
 
 				/*
@@ -415,6 +414,7 @@ namespace bbs
 
 			//获取密码
 			string password = this.userpassword.Text.Trim();
+			if(password=="") password=info.PassWord;
 			string password_check = bic.CheckPassWord(password,guestCan);
 			if(password_check!="") redir(password_check,ispreview);
 

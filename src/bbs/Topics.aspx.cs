@@ -561,7 +561,7 @@ namespace bbs {
             }else{
                 if(username!="") {
                     quickre.Rows[1].Cells[1].Text="<b>用户名:</b><input tabindex=\"1\" type=\"text\" name=\"quick_username\" value=\""+username+"\" style=\"width:130px\" />&nbsp;"
-                        +"<a href=\"Reg.aspx\">没有注册？</a>&nbsp;&nbsp;<b>密码:</b><input tabindex=\"2\" type=\"password\" name=\"quick_password\" value=\""+Server.HtmlEncode(info.PassWord)+"\" style=\"width:130px\" />&nbsp;"
+                        +"<a href=\"Reg.aspx\">没有注册？</a>&nbsp;&nbsp;<b>密码:</b><input tabindex=\"2\" type=\"password\" name=\"quick_password\" value=\"\" style=\"width:130px\" />&nbsp;"
                         +"<a href=\"RePass.aspx\">忘记密码？</a><input type=\"hidden\" name=\"forum\" value=\""+forum+"\" /><input type=\"hidden\" name=\"topic\" value=\""+strid+"\" /><input type=\"hidden\" name=\"topicpage\" value=\""+topicp+"\" />";
                 }else{
                     quickre.Rows[1].Cells[1].Text="<b>用户名:</b><input tabindex=\"1\" type=\"text\" name=\"quick_username\" value=\"访客\" style=\"width:130px\" />&nbsp;"

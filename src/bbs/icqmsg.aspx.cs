@@ -74,7 +74,6 @@ namespace bbs
 				if(logined) 
 				{
 					icq_username.Text = info.UserName;
-					hiddenpassword.Value = info.PassWord;
 				}
 				else
 					icq_username.Text = "访客";
@@ -115,6 +114,7 @@ namespace bbs
 
 			// 检索密码
 			string pwd = icq_password.Text.Trim();
+			if (pwd == "" && logined) pwd = info.PassWord;
 			str = bic.CheckPassWord(pwd,false);
 			if (str != "") 
 			{

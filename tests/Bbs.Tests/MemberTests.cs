@@ -59,7 +59,7 @@ namespace Bbs.Tests
 			Assert.Contains("您还没有登录", c.Get("Board.aspx"));
 		}
 
-		// 保存登录信息 一个月: a new session with the ng_info cookie starts logged in; a cookie with a wrong password does not
+		// 保存登录信息 一个月: a new session with the ng_info cookie starts logged in; a cookie with another value for the password does not
 		[Fact]
 		public void SavedLoginLogsInOnANewSession()
 		{
@@ -67,12 +67,31 @@ namespace Bbs.Tests
 			c.Get("Login.aspx");
 			c.Postback("Login.aspx", F("login_username", site.AddUser("记住3"), "login_password", "pass1234", "cookietime", "30"), "loginnow");
 			var info = c.Cookies.GetCookies(new Uri(site.Url))["ng_info"];
+			Assert.DoesNotContain("pass1234", info.Value);
 			var back = new Client(site);
 			back.Cookies.Add(info);
 			Assert.Contains("欢迎您，<span id=\"myheader_topbar_username\" class=\"i_seccolor\">记住3</span>", back.Get("Board.aspx"));
 			var tampered = new Client(site);
-			tampered.Cookies.Add(new System.Net.Cookie("ng_info", info.Value.Replace("pass1234", "pass9999"), "/", info.Domain));
+			tampered.Cookies.Add(new System.Net.Cookie("ng_info", Regex.Replace(info.Value, "password=[^&]*", "password=pass1234"), "/", info.Domain));
 			Assert.Contains("您还没有登录", tampered.Get("Board.aspx"));
+		}
+
+		// The forms of a logged-in member leave the password off the page; left blank, it is the member's own
+		[Fact]
+		public void LoggedInFormsKeepThePasswordOffThePage()
+		{
+			var c = new Client(site);
+			c.Login("admin", "admin123");
+			foreach (var url in new[] { "Login.aspx", "TopicAdd.aspx?forum=1&forumpage=1", "ReTopic.aspx?forum=1&forumpage=1&topic=1&topicpage=1", "Topics.aspx?forum=1&topic=1",
+				"TopicEdit.aspx?forum=1&topic=1&reid=1", "TopicAdmin.aspx?forum=1&forumpage=1&topic=1&action=lock", "SendTo.aspx?forum=1&topic=1", "AddNotices.aspx?forum=1",
+				"AdminNotice.aspx?id=1&action=delete", "TopMessAdd.aspx?forum=1&forumpage=1", "icqmsg.aspx?to=1234567" })
+			{
+				Assert.Contains("password", c.Get(url));
+				Assert.DoesNotContain("admin123", c.Html);
+			}
+			Assert.Contains("ICQ消息发送成功", c.Postback("icqmsg.aspx?to=1234567", F("icq_password", "", "icq_msg", "空密码"), "sendicqmsg"));
+			c.Get("Login.aspx");
+			Assert.Contains("登录成功", c.Postback("Login.aspx", F("login_username", "admin", "login_password", ""), "loginnow"));
 		}
 
 		[Fact]

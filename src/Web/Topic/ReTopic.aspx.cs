@@ -120,7 +120,6 @@ namespace bbs
                         }
                     }
                     this.username.Text = info.UserName;
-                    this.hiddenpassword.Value = info.PassWord;
                 }
                 else
                 {
@@ -332,6 +331,7 @@ namespace bbs
                 this.redir(tmp_err, ispreview);
             }
             string userpassword = this.userpassword.Text.Trim();
+            if (userpassword == "" && this.logined) userpassword = info.PassWord;
             tmp_err = bic.CheckPassWord(userpassword, can_guest);
             if (tmp_err != "")
             {

@@ -95,7 +95,6 @@ namespace bbs
 					}
 				
 					username.Text=info.UserName;
-					hiddenpassword.Value=info.PassWord;
 					bic.OnlineUp(false,info.UserName,"发布公告",forum,bi.BoardName);
 				}
 				else
@@ -143,6 +142,7 @@ namespace bbs
 				Server.Transfer("Errors.aspx?v=发布公告&msg="+cu+"&forum="+forum);
 			}
 			string pwd=userpassword.Text.Trim();
+			if(pwd=="" && logined) pwd=info.PassWord;
 			string cp=bic.CheckPassWord(pwd,false);
 			if(cp!="")
 			{

@@ -633,7 +633,7 @@ namespace bbs
 			if (password!="") {
 				info.PassWord=password;
 				if (Request.Cookies["ng_info"]!=null) {
-					bic.SetCookie_UserInfo(username,password,DateTime.Parse(Request.Cookies["ng_info"].Values["expires"]));
+					bic.SetCookie_UserInfo(username,bic.encodePWD(password,userip),DateTime.Parse(Request.Cookies["ng_info"].Values["expires"]));
 				}
 			}
 			info.Email=myemail;

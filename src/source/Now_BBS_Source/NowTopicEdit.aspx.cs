@@ -109,7 +109,6 @@ namespace bbs
 			{
 				myheader.user=info.UserName;
 				now_username.Text=info.UserName;
-				hiddenpassword.Value=info.PassWord;
                 
 				OleDbConnection MyConn=new OleDbConnection(var.ng_conn);
 				MyConn.Open();
@@ -444,6 +443,7 @@ namespace bbs
 			}
 
 			string pw=now_password.Text.Trim();
+			if(pw=="") pw=info.PassWord;
 			string pwc=bic.CheckPassWord(pw,isguest);
 			if(pwc!="")
 			{

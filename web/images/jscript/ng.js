@@ -66,8 +66,6 @@ function ubb(tag) {
 }
 function page_change() { } // 切换简单/高级模式：回发时服务器保留已填写的内容
 function pv(f) { var p = document.getElementById("previewfirst_0"); f.target = p && p.checked ? "_blank" : "_self"; }
-// 已登录时密码框可以留空：提交前填入隐藏的密码(hiddenpassword)
-function hp(f) { if (f.userpassword.value == "") f.userpassword.value = f.hiddenpassword.value; }
 // 后台管理：在提示框中编辑隐藏域里的名单
 function el(id, t) { var e = document.getElementById(id), v = prompt(t + "（用逗号分隔）：", e.value); if (v != null) e.value = v; }
 // 后台用户管理的“编辑威望”
