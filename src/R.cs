@@ -153,6 +153,8 @@ namespace bbs {
                 }
             }
             if (!aspnetforum.CanPostNew(username)) {
+                msgConn.Close();
+                msgConn.Dispose();
                 Server.Transfer("Errors.aspx?v=发表回复"
                     + "&msg=您被禁止发表帖子"
                     + "&forum=" + forum);

@@ -235,10 +235,9 @@ namespace bbs
 		public string GetRanPwd()
 		{
 			StringBuilder sb=new StringBuilder();
-			lock(ran)
-			{
-				for(int i=0;i<8;i++) sb.Append("abcdefghjkmnpqrstuvwxyz23456789"[ran.Next(31)]);
-			}
+			byte[] b=new byte[8];
+			new System.Security.Cryptography.RNGCryptoServiceProvider().GetBytes(b);
+			for(int i=0;i<8;i++) sb.Append("abcdefghjkmnpqrstuvwxyz23456789"[b[i]%31]);
 			return sb.ToString();
 		}
 

@@ -399,7 +399,11 @@ namespace bbs
 				now_email = info.Email;
 			}
 			if (! bic.CanPostNew(username))
+			{
+				adoConn.Close();
+				adoConn.Dispose();
 				redir("你已经被禁止发表帖子", abpreview );
+			}
 			myheader.user = username;
 ////////////////////// 注意边界初始化
 				switch (bi.BoardType)
@@ -608,7 +612,7 @@ namespace bbs
 				adoCmd.Parameters["msglist"].Value = "," + username + ",";
 			else
 				adoCmd.Parameters["msglist"].Value = ",";
-			adoCmd.Parameters["myface"].Value = Server.HtmlEncode( mys.SelectedItem.Value.Trim().Replace("*","") );
+			adoCmd.Parameters["myface"].Value = Server.HtmlEncode( mys.SelectedValue.Trim().Replace("*","") );
 			adoCmd.Parameters["polltext"].Value = outpolltext;
 			adoCmd.Parameters["pollmore"].Value = inpollmore;
 			adoCmd.Parameters["pollnum"].Value = 0;

@@ -459,6 +459,8 @@ namespace bbs
 			}		
 			if( !bic.CanPostNew( n ) )
 			{
+				myconn.Close();
+				myconn.Dispose();
 				redir( "您已经被禁止发表帖子" , bispreview );
 			}
 			myheader.user = n;
@@ -681,7 +683,7 @@ namespace bbs
 				{
 					mycomm.Parameters["msglist"].Value = ",";
 				}
-				mycomm.Parameters["myface"].Value = Server.HtmlEncode( mys.SelectedItem.Value.Trim().Replace("*","") );
+				mycomm.Parameters["myface"].Value = Server.HtmlEncode( mys.SelectedValue.Trim().Replace("*","") );
 				mycomm.Parameters["polltext"].Value = ptext;
 				mycomm.Parameters["pollmore"].Value = pmore;
 				mycomm.Parameters["pollnum"].Value = 0;

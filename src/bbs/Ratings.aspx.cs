@@ -146,21 +146,24 @@ namespace bbs
 				Server.Transfer("Errors.aspx?p=false&v=威望管理&msg=用户名未找到");
 			}
 			conn.Close();conn.Dispose();
-			DataSet ds=new DataSet("Board");
-			ds.ReadXmlSchema( @var.ng_apppath + @"images\xml\systemlog\rating.xsd");
-			ds.ReadXml(@var.ng_apppath + @"images\xml\systemlog\rating.config");
-			DataRow dr1=ds.Tables["log"].NewRow();
-			dr1.BeginEdit();
-			dr1["manager"]=info.UserName;
-			dr1["towho"]=username;
-			dr1["demo"]=fromrate+"→"+tonowrate;
-			dr1["whydo"]=svwhydo;
-			dr1["dotime"]=DateTime.Now;
-			dr1["ip"]=Request.UserHostAddress;
-			dr1.EndEdit();
-			ds.Tables["log"].Rows.Add(dr1);
-			ds.WriteXml(@var.ng_apppath + @"images\xml\systemlog\rating.config",XmlWriteMode.WriteSchema);
-			ds.Dispose();
+			lock(typeof(@var))
+			{
+				DataSet ds=new DataSet("Board");
+				ds.ReadXmlSchema( @var.ng_apppath + @"images\xml\systemlog\rating.xsd");
+				ds.ReadXml(@var.ng_apppath + @"images\xml\systemlog\rating.config");
+				DataRow dr1=ds.Tables["log"].NewRow();
+				dr1.BeginEdit();
+				dr1["manager"]=info.UserName;
+				dr1["towho"]=username;
+				dr1["demo"]=fromrate+"→"+tonowrate;
+				dr1["whydo"]=svwhydo;
+				dr1["dotime"]=DateTime.Now;
+				dr1["ip"]=Request.UserHostAddress;
+				dr1.EndEdit();
+				ds.Tables["log"].Rows.Add(dr1);
+				ds.WriteXml(@var.ng_apppath + @"images\xml\systemlog\rating.config",XmlWriteMode.WriteSchema);
+				ds.Dispose();
+			}
 			Table1.Visible=false;
 			Table2.Visible=true;
 			msg.Text="已经成功将用户<b>" + username + "</b>的威望更新为 " +tonowrate;

@@ -581,7 +581,7 @@ namespace bbs
 						Server.Transfer("Errors.aspx?v=帖子管理&msg=没有成功对帖子进行操作&forum="+forum);
 					}
 				}
-				if(dosql!="")
+				if(dosql!="" && action!="tttt")//提升已在上面完成，置顶帖子保持置顶
 				{
 					cmd.CommandText=dosql;
 					if(cmd.ExecuteNonQuery()<1)
@@ -594,9 +594,9 @@ namespace bbs
 				//维持版主的分割参数-开始
 				int onum=0;
 				string relist=",";
-				if(action=="delete" || action=="deletere" || action=="recount")
+				if(action=="delete" || action=="deletere" || action=="recount" || action=="deleteall")
 				{
-					cmd.CommandText="select [myface],[writer],[upfilename] from [ng_post] where [forumid]="+forum+" and [parentid]="+topic;
+					cmd.CommandText="select [myface],[writer],[upfilename] from [ng_post] where [forumid]="+forum+" and [parentid] in ("+topic+")";
 					odr=cmd.ExecuteReader();
 					while(odr.Read())
 					{
@@ -605,16 +605,16 @@ namespace bbs
 							relist+=odr["writer"]+",";
 							onum++;
 						}
-						if(action=="delete" && odr["upfilename"].ToString()!="")
+						if((action=="delete" || action=="deleteall") && odr["upfilename"].ToString()!="")
 						{
 							al.Add(odr["upfilename"].ToString());
 						}
 					}
 					odr.Close();
 				}
-				if(action=="delete")
+				if(action=="delete" || action=="deleteall")
 				{
-					cmd.CommandText="delete from [ng_post] where [forumid]="+forum+" and [parentid]="+topic;
+					cmd.CommandText="delete from [ng_post] where [forumid]="+forum+" and [parentid] in ("+topic+")";
 					cmd.ExecuteNonQuery();
 				}
 				else if(action=="rec")

@@ -721,14 +721,14 @@ namespace bbs
 			string thisface, postface, endname;
 			if(rmainreader["myface"].ToString()=="*")
 			{
-				thisface=Server.HtmlEncode(this.mys.SelectedItem.Value.Trim().Replace("*",""));
+				thisface=Server.HtmlEncode(this.mys.SelectedValue.Trim().Replace("*",""));
 				postface="*";
 				endname=upfiletype;
 				topictitle=ng_title;
 			}
 			else
 			{
-				postface=Server.HtmlEncode(this.mys.SelectedItem.Value.Trim().Replace("*",""));
+				postface=Server.HtmlEncode(this.mys.SelectedValue.Trim().Replace("*",""));
 				thisface=topicface;
 				endname=fileendname;
 			}

@@ -71,16 +71,16 @@ namespace bbs
 					{
 						string towho = myread["towho"].ToString();
 						Table1.Rows[2].Cells[0].Text  = "在<b>"+((DateTime)(myread["sendtime"])).AddHours(info.TimeSpan)+"</b>，您发送此消息给<b>"+towho+"</b>";
-						i_msg_reply.NavigateUrl = "MessAdd.aspx?to="+towho+"&msgtitle=Re:"+msgtitle;
-						i_msg_fw.NavigateUrl = "MessAdd.aspx?to="+towho+"&msgtitle=Fw:"+msgtitle+"&msgtext="+Server.UrlEncode("以下是转发给您的内容：\n"+msgtext);
+						i_msg_reply.NavigateUrl = "MessAdd.aspx?to="+Server.UrlEncode(towho)+"&msgtitle="+Server.UrlEncode("Re:"+myread["msgtitle"]);
+						i_msg_fw.NavigateUrl = "MessAdd.aspx?to="+Server.UrlEncode(towho)+"&msgtitle="+Server.UrlEncode("Fw:"+myread["msgtitle"])+"&msgtext="+Server.UrlEncode("以下是转发给您的内容：\n"+msgtext);
 						myread.Close();
 					} 
 					else
 					{
 						string fromwho = myread["fromwho"].ToString();
 						Table1.Rows[2].Cells[0].Text  = "消息来自<b>"+fromwho+"</b>，发送给您的时间：<b>"+((DateTime)(myread["sendtime"])).AddHours(info.TimeSpan)+"</b>";
-						i_msg_reply.NavigateUrl = "MessAdd.aspx?to="+fromwho+"&msgtitle=Re:"+msgtitle;
-						i_msg_fw.NavigateUrl = "MessAdd.aspx?to="+fromwho+"&msgtitle=Fw:"+msgtitle+"&msgtext="+Server.UrlEncode("以下是转发给您的内容：\n"+msgtext);
+						i_msg_reply.NavigateUrl = "MessAdd.aspx?to="+Server.UrlEncode(fromwho)+"&msgtitle="+Server.UrlEncode("Re:"+myread["msgtitle"]);
+						i_msg_fw.NavigateUrl = "MessAdd.aspx?to="+Server.UrlEncode(fromwho)+"&msgtitle="+Server.UrlEncode("Fw:"+myread["msgtitle"])+"&msgtext="+Server.UrlEncode("以下是转发给您的内容：\n"+msgtext);
 						myread.Close();	
 						mycomm.Parameters.Clear();
 						mycomm.CommandText = "update [ng_qq] set [readed]=? where [id]="+id;

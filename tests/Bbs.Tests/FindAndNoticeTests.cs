@@ -24,7 +24,7 @@ namespace Bbs.Tests
 			return site.Sql($"select id from ng_topic where ng_title='{title}'")[0];
 		}
 
-		// A member logged in; the forms of the member pages get the password the way ng.js hp() fills it.
+		// A member logged in (a password left blank on the member pages is then the member's own).
 		Client Member(string name, string password = "pass1234")
 		{
 			var c = new Client(site);
@@ -125,6 +125,9 @@ namespace Bbs.Tests
 			Assert.Contains("<b>今晚维护</b>", html);
 			Assert.DoesNotContain("dellink", html);
 			Assert.Contains("您不是管理员", c.Postback($"TopMess.aspx?forum=1&id={id}", new Dictionary<string, string> { ["__EVENTTARGET"] = "dellink" }));
+			// the moderator of board 31 deletes only board 31's notes
+			Assert.Contains("没有成功删除公告", Member("tmod").Postback($"TopMess.aspx?forum=31&id={id}", new Dictionary<string, string> { ["__EVENTTARGET"] = "dellink" }));
+			Assert.Single(site.Sql($"select id from ng_msg where id={id}"));
 			var admin = Member("admin", "admin123");
 			Assert.Contains("dellink", admin.Get($"TopMess.aspx?forum=1&id={id}"));
 			Assert.Contains("公告已经删除", admin.Postback($"TopMess.aspx?forum=1&id={id}", new Dictionary<string, string> { ["__EVENTTARGET"] = "dellink" }));

@@ -102,7 +102,7 @@ namespace Bbs.Tests
 			QuickReply(c, 31, id, "访客", "", "访客的回复");
 			var topics = $"Topics.aspx?forum=31&forumpage=1&topic={id}";
 			string State() => site.Sql($"select (sorttime>'5')||isgood||islock||isdeleted||forumid from ng_topic where id={id}").Single();
-			var steps = new (string action, string state)[] { ("top", "1000"), ("untop", "0000"), ("good", "0100"), ("ungood", "0000"), ("tttt", "0000"), ("lock", "0010") };
+			var steps = new (string action, string state)[] { ("top", "1000"), ("tttt", "1000"), ("untop", "0000"), ("good", "0100"), ("ungood", "0000"), ("tttt", "0000"), ("lock", "0010") };
 			foreach (var (action, state) in steps)
 			{
 				c.Get(topics);
@@ -183,6 +183,7 @@ namespace Bbs.Tests
 			Bulk("deleteall", new[] { a, d });
 			Assert.Contains("批量删除成功", html);
 			Assert.Equal("0", site.Sql($"select count(*) from ng_topic where id in ({a},{d})").Single());
+			Assert.Equal("0", site.Sql($"select count(*) from ng_post where parentid in ({a},{d})").Single());
 		}
 
 		[Fact]

@@ -393,6 +393,8 @@ namespace bbs
             }
             if (!bic.CanPostNew(username))
             {
+                myconnection.Close();
+                myconnection.Dispose();
                 this.redir("您被禁止发表帖子", ispreview);
             }
             this.myheader.user = username;
@@ -554,7 +556,7 @@ namespace bbs
             thiscommand.Parameters["upfilename"].Value = ng_upfilename;
             thiscommand.Parameters["forumid"].Value = forum;
             thiscommand.Parameters["ip"].Value = newip;
-            thiscommand.Parameters["myface"].Value = base.Server.HtmlEncode(this.mys.SelectedItem.Value.Trim().Replace("*", ""));
+            thiscommand.Parameters["myface"].Value = base.Server.HtmlEncode(this.mys.SelectedValue.Trim().Replace("*", ""));
             thiscommand.Parameters["parentid"].Value = topic;
             thiscommand.Parameters["signflag"].Value = this.showsignature.Checked;
             thiscommand.Parameters["ng_subject"].Value = old_post;

@@ -156,7 +156,7 @@ namespace bbs
 
 			OleDbConnection objConn=new OleDbConnection(@var.ng_conn);
 			objConn.Open();
-			OleDbCommand objCmd=new OleDbCommand("delete from [ng_msg] where [id]="+id,objConn);
+			OleDbCommand objCmd=new OleDbCommand("delete from [ng_msg] where [smsgforum]="+forum+" and [id]="+id,objConn);
 
 			if(objCmd.ExecuteNonQuery()<1)
 			{

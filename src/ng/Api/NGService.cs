@@ -308,20 +308,23 @@ namespace bbs
 			conn.Close();
 			conn.Dispose();
 
-			DataSet shadow=new DataSet("Board");
-			shadow.ReadXmlSchema(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.xsd");
-			shadow.ReadXml(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.config");
-			DataRow login=shadow.Tables["log"].NewRow();
-			login.BeginEdit();
-			login["username"]=username;
-			login["password"]="(密码隐藏)";
-			login["logintime"]=System.DateTime.Now;
-			login["loginip"]=HttpContext.Current.Request.UserHostAddress;
-			login["demo"]=demo;
-			login.EndEdit();
-			shadow.Tables["log"].Rows.Add(login);
-			shadow.WriteXml(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.config",XmlWriteMode.IgnoreSchema);			
-			shadow.Dispose();
+			lock(typeof(var))
+			{
+				DataSet shadow=new DataSet("Board");
+				shadow.ReadXmlSchema(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.xsd");
+				shadow.ReadXml(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.config");
+				DataRow login=shadow.Tables["log"].NewRow();
+				login.BeginEdit();
+				login["username"]=username;
+				login["password"]="(密码隐藏)";
+				login["logintime"]=System.DateTime.Now;
+				login["loginip"]=HttpContext.Current.Request.UserHostAddress;
+				login["demo"]=demo;
+				login.EndEdit();
+				shadow.Tables["log"].Rows.Add(login);
+				shadow.WriteXml(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.config",XmlWriteMode.IgnoreSchema);			
+				shadow.Dispose();
+			}
 
 			return msg;
 		}

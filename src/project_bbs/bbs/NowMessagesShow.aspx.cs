@@ -64,16 +64,16 @@ namespace bbs
 					{
 						string towho=dr["towho"].ToString();
 						Table1.Rows[2].Cells[0].Text="在<b>"+((System.DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"</b>，您发送此消息给<b>"+Server.HtmlEncode(towho)+"</b>";
-						i_msg_reply.NavigateUrl="NowMessagesAdd.aspx?to="+towho+"&msgtitle=Re:"+msgtitle;
-						i_msg_fw.NavigateUrl="NowMessagesAdd.aspx?to="+towho+"&msgtitle=Fw:"+msgtitle+"&msgtext="+Server.UrlEncode("以下是转发给您的内容："+'\n'+msgtext);
+						i_msg_reply.NavigateUrl="NowMessagesAdd.aspx?to="+Server.UrlEncode(towho)+"&msgtitle="+Server.UrlEncode("Re:"+dr["msgtitle"]);
+						i_msg_fw.NavigateUrl="NowMessagesAdd.aspx?to="+Server.UrlEncode(towho)+"&msgtitle="+Server.UrlEncode("Fw:"+dr["msgtitle"])+"&msgtext="+Server.UrlEncode("以下是转发给您的内容："+'\n'+msgtext);
 						dr.Close();
 					}
 					else
 					{
 						string fromwho=dr["fromwho"].ToString();
 						Table1.Rows[2].Cells[0].Text="消息来自<b>"+Server.HtmlEncode(fromwho)+"</b>，发送给您的时间：<b>"+((System.DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"</b>";
-						i_msg_reply.NavigateUrl="NowMessagesAdd.aspx?to="+fromwho+"&msgtitle=Re:"+msgtitle;
-						i_msg_fw.NavigateUrl="NowMessagesAdd.aspx?to="+fromwho+"&msgtitle=Fw:"+msgtitle+"&msgtext="+Server.UrlEncode("以下是转发给您的内容："+'\n'+msgtext);
+						i_msg_reply.NavigateUrl="NowMessagesAdd.aspx?to="+Server.UrlEncode(fromwho)+"&msgtitle="+Server.UrlEncode("Re:"+dr["msgtitle"]);
+						i_msg_fw.NavigateUrl="NowMessagesAdd.aspx?to="+Server.UrlEncode(fromwho)+"&msgtitle="+Server.UrlEncode("Fw:"+dr["msgtitle"])+"&msgtext="+Server.UrlEncode("以下是转发给您的内容："+'\n'+msgtext);
 						dr.Close();
 						cm.Parameters.Clear();
 						cm.CommandText="update [webicq] set [readed]=? where [id]="+id;

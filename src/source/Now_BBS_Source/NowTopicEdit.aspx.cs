@@ -551,6 +551,7 @@ namespace bbs
 			string msglist=MyData2["msglist"].ToString();
 			string upfileendname1=MyData2["upfileendname"].ToString();
 			string topictitle=MyData2["topictitle"].ToString();
+			string topicface=MyData2["myface"].ToString();
 			string polltext1=MyData2["polltext"].ToString();
 			bool isdeleted=(bool)MyData2["isdeleted"];
 			MyData2.Close();
@@ -784,15 +785,15 @@ namespace bbs
 			if(MyData2["myface"].ToString()=="*")
 			{
 				showtitletemp=titletm;
-				topicfacetemp=Server.HtmlEncode(mys.SelectedItem.Value.Trim().Replace("*",""));
+				topicfacetemp=Server.HtmlEncode(mys.SelectedValue.Trim().Replace("*",""));
 				nowface="*";
 				upfileendnametemp=tpolle1;
 			}
 			else
 			{
 				showtitletemp=topictitle;
-				topicfacetemp=Server.HtmlEncode(mys.SelectedItem.Value.Trim().Replace("*",""));
-				nowface=topicfacetemp;
+				topicfacetemp=topicface;
+				nowface=Server.HtmlEncode(mys.SelectedValue.Trim().Replace("*",""));
 				upfileendnametemp=upfileendname1;
 			}
 			

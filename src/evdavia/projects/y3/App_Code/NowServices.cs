@@ -263,13 +263,13 @@ namespace bbs
 
 			if(view=="isgood")
 			{
-				ObjCmd.CommandText="select top 1 [id] from [topic] where [forumid]="+forum+" and [isdeleted]=? and [isgood]=? and [id]"+StrOrder+topic;
+				ObjCmd.CommandText="select top 1 [id] from [topic] where [forumid]="+forum+" and [isgood]=? and [isdeleted]=? and [id]"+StrOrder+topic+" order by [id]"+(StrOrder=="<"?" desc":" asc");
 				ObjCmd.Parameters.Add(new OleDbParameter("isgood",OleDbType.Boolean,2,"isgood"));
 				ObjCmd.Parameters["isgood"].Value=true;
 			}
 			else
 			{
-				ObjCmd.CommandText="select top 1 [id] from [topic] where [forumid]="+forum+" and [isdeleted]=? and [id]"+StrOrder+topic;
+				ObjCmd.CommandText="select top 1 [id] from [topic] where [forumid]="+forum+" and [isdeleted]=? and [id]"+StrOrder+topic+" order by [id]"+(StrOrder=="<"?" desc":" asc");
 			}
 			
 			ObjCmd.Parameters.Add(new OleDbParameter("isdeleted",OleDbType.Boolean,2,"isdeleted"));
