@@ -15,7 +15,7 @@
 		<select name="sdate"><option value="all">所有时间</option><option value="1">1天内</option><option value="7">7天内</option><option value="30">30天内</option><option value="365">一年内</option></select>
 		<asp:Literal id="forumslist" runat="server" /> <input type="submit" value="搜索" /></form></asp:TableCell></asp:TableRow></asp:Table>
 	<form runat="server">
-		<asp:DataGrid id="topiclist" runat="server" AutoGenerateColumns="false" EnableViewState="false" PagerStyle-Visible="false" CellPadding="3"><Columns>
+		<asp:DataGrid id="topiclist" runat="server" AutoGenerateColumns="false" PagerStyle-Visible="false" CellPadding="3"><Columns>
 			<asp:BoundColumn DataField="id" HeaderText="编号" />
 			<asp:TemplateColumn HeaderText="论坛"><ItemTemplate><%# GetForumName((int)DataBinder.Eval(Container.DataItem,"forumid")) %></ItemTemplate></asp:TemplateColumn>
 			<asp:TemplateColumn HeaderText="主题"><ItemTemplate><%# GetTitle((int)DataBinder.Eval(Container.DataItem,"forumid"),(int)DataBinder.Eval(Container.DataItem,"id"),(string)DataBinder.Eval(Container.DataItem,"ng_title")) %></ItemTemplate></asp:TemplateColumn>

@@ -81,6 +81,10 @@ namespace bbs.Manage
 			// 在此处放置用户代码以初始化页面
 
 			bmm.CheckUser(false);
+			// 回发时表格的行来自 ViewState：删除的是管理员看到并选中的主题，不再重新搜索
+			if(Page.IsPostBack){
+				return;
+			}
 			
 			if(Session["Board"]==null){
 				timespan = var.ng_timespan;
@@ -104,7 +108,7 @@ namespace bbs.Manage
 			if( temp==null || temp=="" ){
 				f="";
 			}else{
-				f = "<script language=\"javascript\" type=\"text/javascript\">document.DeleteAll.sforum.value = \""+temp+"\";</script>";
+				f = "<script language=\"javascript\" type=\"text/javascript\">document.DeleteAll.sforum.value = \""+HttpUtility.JavaScriptStringEncode(temp)+"\";</script>";
 			}
 
 			if( Request.QueryString["stype"]!="topic" && Request.QueryString["stype"]!="writer" ){
@@ -285,7 +289,7 @@ namespace bbs.Manage
 				// 当只有一页的时候不须要分页
 				content = content + "搜索结果只有一页";
 			} else {
-				content = content + bic.makepagelink("DeleteAll.aspx?keywords="+Server.UrlEncode(keywords)+"&stype="+Request.QueryString["stype"]+"&swriter="+swriter+"&stopic="+stopic+"&skind="+kind+"&sdate="+sdate+"&sforum="+f+"&page=",pagecount,var.systemvar.BoardPageCount,totalpage,page);
+				content = content + bic.makepagelink("DeleteAll.aspx?keywords="+Server.UrlEncode(keywords)+"&stype="+Request.QueryString["stype"]+"&swriter="+Server.UrlEncode(swriter)+"&stopic="+Server.UrlEncode(stopic)+"&skind="+Server.UrlEncode(kind)+"&sdate="+sdate+"&sforum="+f+"&page=",pagecount,var.systemvar.BoardPageCount,totalpage,page);
 			}
 			content = content + "</td></tr></table>";
 			showpage.Text = content;
