@@ -167,18 +167,37 @@ namespace Bbs.Tests
 			c.Login("admin", "admin123");  // the header then shows the admin's 管理 link
 			Assert.Contains("必须指定关键字", c.Get("Manage/DeleteAll.aspx?stype=writer&sforum=all&keywords="));
 			var url = "Manage/DeleteAll.aspx?stype=writer&swriter=both&sforum=all&keywords=" + Uri.EscapeDataString(name);
-			string Delete(string t)
+			string Delete(string t, string meanwhile = null)
 			{
 				var id = site.Sql($"select id from ng_topic where ng_title='{name}{t}'")[0];
 				var box = Regex.Match(c.Get(url), $"<td>{id}</td>.*?name=\"([^\"]*chkRow)\"", RegexOptions.Singleline).Groups[1].Value;
+				if (meanwhile != null) site.Sql(meanwhile);  // happens between the listing and the click
 				return c.Postback(url, new Dictionary<string, string> { ["__EVENTTARGET"] = "DelButton", [box] = "on" });
 			}
 			var html = Delete("甲");
 			Assert.DoesNotContain(name + "甲", html);
 			Assert.Contains(name + "乙", html);
 			Assert.Equal(new[] { name + "乙", name + "丙" }, site.Sql($"select ng_title from ng_topic where writer='{name}' order by id"));
-			Assert.Contains("没有找到任何相匹配的帖子", Delete("乙"));
+			// a newer topic posted meanwhile heads the list, yet the box deletes the topic it was shown beside
+			html = Delete("乙", $"insert into ng_topic(forumid,ng_title,writer,lastposttime,sorttime) values(1,'{name}丁','{name}','2000-01-01 00:00:00','20000101000000000');");
+			Assert.Contains(name + "丁", html);
+			Assert.Equal(new[] { name + "丙", name + "丁" }, site.Sql($"select ng_title from ng_topic where writer='{name}' order by id"));
+			Assert.Contains("没有找到任何相匹配的帖子", Delete("丁"));
 			Assert.Equal(new[] { name + "丙" }, site.Sql($"select ng_title from ng_topic where writer='{name}'"));
+			// the query's values reach the page links and the board script encoded
+			site.Sql(string.Concat(Enumerable.Range(1, 21).Select(i => $"insert into ng_topic(forumid,ng_title,writer,lastposttime) values(1,'{name}页{i}','{name}','2000-01-01 00:00:00');")));
+			Assert.Contains("&skind=%3cb%3e&", c.Get(url + "&skind=" + Uri.EscapeDataString("<b>")));
+			Assert.Contains("sforum.value = \"1\\", c.Get("Manage/DeleteAll.aspx?forum=" + Uri.EscapeDataString("1\"")));
+		}
+
+		[Fact]
+		public void TheEmailExportGoesToTheAdminUnderANameNobodyCanGuess()
+		{
+			var name = site.AddUser("exp" + Id());
+			var c = Admin();
+			var link = Regex.Match(Form(c, "Manage/OutEmail.aspx", "getnow", ("usertype", "所有用户")), "href=\"\\.\\./(images/emaillist/[^\"]*)\">点击此处下载").Groups[1].Value;
+			Assert.Contains($"{name},{name}@localhost,", c.Get(link));
+			Assert.Matches(@"/NG[0-9a-f]{32}\.csv$", link);  // the folder is open to visitors: not one of 9000 numbered names
 		}
 
 		[Fact]

@@ -128,8 +128,7 @@ namespace bbs.Manage
 			if(sbody!="")
 			{
 				//写文件
-				Random r = new Random();
-				string fname = "NG" + r.Next(1000,9999) + ".csv";
+				string fname = "NG" + Guid.NewGuid().ToString("N") + ".csv";	// 猜不到的文件名：此目录不需登录就能访问
 				if(!Directory.Exists(bbs.var.ng_apppath + "images\\emaillist\\"))
 				{
 					Directory.CreateDirectory(bbs.var.ng_apppath + "images\\emaillist\\");
@@ -162,9 +161,9 @@ namespace bbs.Manage
 		{
 			string fname = bbs.var.ng_apppath + "images\\emaillist\\" + ViewState["filename"];
 
-			if(Directory.Exists(bbs.var.ng_apppath + "images\\emaillist\\"))
+			if(File.Exists(fname))
 			{
-				Directory.Delete(bbs.var.ng_apppath + "images\\emaillist\\",true);
+				File.Delete(fname);
 				Response.Redirect("OutEmail.aspx");
 			}
 			else

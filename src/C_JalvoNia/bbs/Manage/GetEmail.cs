@@ -245,24 +245,24 @@ namespace bbs.Manage
 			return strholders.ToString();
 		}
 
-		private int NextFileNumber()
+		private string NextFileNumber()
 		{
-			//随机数发生器
-			byte[] buf=new byte[4];
+			//随机数发生器：128 位的随机数，文件名猜不到（此目录不需登录就能访问）
+			byte[] buf=new byte[16];
 			using(RandomNumberGenerator rng=RandomNumberGenerator.Create())
 			{
 				rng.GetBytes(buf);
 			}
-			return 1000 + (int)(BitConverter.ToUInt32(buf,0) % 8999);
+			return BitConverter.ToString(buf).Replace("-","");
 		}
 
 		private void delfile_Click(object sender, System.EventArgs e)
 		{
 			//删除最后一个名单
-			if(Directory.Exists(var.ng_apppath + "bbslib\\emaillist\\"))
+			if(File.Exists(var.ng_apppath + "bbslib\\emaillist\\" + this.ViewState["filename"]))
 			{
-				//如果目录存在，就进行整个目录的删除操作
-				Directory.Delete(var.ng_apppath + "bbslib\\emaillist\\",true);	//加true 删除所有目录和文件
+				//如果文件存在，就只删除这个文件（目录里可能还有其他管理员导出的名单）
+				File.Delete(var.ng_apppath + "bbslib\\emaillist\\" + this.ViewState["filename"]);
 				Response.Redirect("GetEmail.aspx");
 			}
 			else
