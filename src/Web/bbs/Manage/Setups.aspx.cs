@@ -99,7 +99,7 @@ namespace bbs.Manage
 				strarr[1] = System.Text.RegularExpressions.Regex.Replace(strarr[1],@"(.+?):(.+?)px","$2",System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled);
 				this.r_emoteheight.Text=strarr[0];
 				this.r_emotewidth.Text=strarr[1];
-				this.r_forumname.Text=var.ng_boardname;
+				this.r_forumname.Text=Server.HtmlDecode(var.ng_boardname);
 				this.r_homepage.Text=var.ng_homepage;
 				this.r_logo.Text=var.ng_logo;
 				this.r_logwritemore.SelectedIndex=(var.ng_logwritemore==true?0:1);
