@@ -130,15 +130,18 @@ namespace bbs.Manage {
 			sqlCommand.Parameters["ng_boardby"].Value = 0;
 			sqlCommand.Parameters["ng_ads_header"].Value = adheaderStr;
 			sqlCommand.Parameters["ng_ads_footer"].Value = adfooterStr;
-			if (sqlCommand.ExecuteNonQuery() != 1) {
+			try {
+				if (sqlCommand.ExecuteNonQuery() != 1) {
+					conn.Close();
+					conn.Dispose();
+					Server.Transfer("Info.aspx?v=err&msg=更新数据库发生错误");
+				}
+				// 重新读表
+				bmm.GlobalForum(conn);
+			} finally {
 				conn.Close();
 				conn.Dispose();
-				Server.Transfer("Info.aspx?v=err&msg=更新数据库发生错误");
 			}
-			// 重新读表
-			bmm.GlobalForum(conn);
-			conn.Close();
-			conn.Dispose();
 			// 添加日志
 			bmm.AddLog_Manage("添加新分类(<font class=\"plus\">" + forumName + "</font>)和新论坛(<font class=\"plus\">" + catName + "</font>)");
 			Server.Transfer("Info.aspx?msg=新的论坛和分类已经成功添加");

@@ -130,15 +130,18 @@ namespace bbs.Manage {
 			sqlCommand.Parameters["ng_boardby"].Value = 0;
 			sqlCommand.Parameters["ng_ads_header"].Value = adheaderStr;
 			sqlCommand.Parameters["ng_ads_footer"].Value = adfooterStr;
-			if (sqlCommand.ExecuteNonQuery() != 1) {
+			try {
+				if (sqlCommand.ExecuteNonQuery() != 1) {
+					conn.Close();
+					conn.Dispose();
+					Server.Transfer("Info.aspx?v=err&msg=更新数据库发生错误");
+				}
+				// 重新读表
+				bmm.GlobalForum(conn);
+			} finally {
 				conn.Close();
 				conn.Dispose();
-				Server.Transfer("Info.aspx?v=err&msg=更新数据库发生错误");
 			}
-			// 重新读表
-			bmm.GlobalForum(conn);
-			conn.Close();
-			conn.Dispose();
 			// 添加日志
 			bmm.AddLog_Manage("添加商城大类(<font class=\"plus\">" + forumName + "</font>)和商城小类(<font class=\"plus\">" + catName + "</font>)");
 			Server.Transfer("Info.aspx?msg=成功添加商城分类");

@@ -74,15 +74,21 @@ namespace bbs.Manage
 					OleDbConnection xdconn=new OleDbConnection(var.ng_conn); 
 					OleDbCommand xdcmd=new OleDbCommand("update [ng_board] set [ng_newvar]="+(var.IsSQLServer?"0":"False")+" where [id]="+forum.ToString(),xdconn);
 					xdconn.Open();
-					if(xdcmd.ExecuteNonQuery()!=1)
+					try
+					{
+						if(xdcmd.ExecuteNonQuery()!=1)
+						{
+							xdconn.Close();
+							xdconn.Dispose();
+							Server.Transfer("Info.aspx?v=err&msg=更新失败,可能是多个管理员同时进行了操作造成数据不同步");
+						}
+						bmm.GlobalForum(xdconn);
+					}
+					finally
 					{
 						xdconn.Close();
 						xdconn.Dispose();
-						Server.Transfer("Info.aspx?v=err&msg=更新失败,可能是多个管理员同时进行了操作造成数据不同步");
 					}
-					bmm.GlobalForum(xdconn);
-					xdconn.Close();
-					xdconn.Dispose();
 					Server.Transfer("Info.aspx?msg=已经成功删除了自定义选项");
 				}
 				else
@@ -343,15 +349,21 @@ namespace bbs.Manage
 			cmcmd.Parameters["show_iplen"].Value=p_iplen0.SelectedItem.Value+","+p_iplen1.SelectedItem.Value+","+p_iplen2.SelectedItem.Value+","+p_iplen3.SelectedItem.Value+","+p_iplen4.SelectedItem.Value+","+p_iplen5.SelectedItem.Value;
 			cmcmd.Parameters["show_location"].Value=p_location0.SelectedItem.Value+","+p_location1.SelectedItem.Value+","+p_location2.SelectedItem.Value+","+p_location3.SelectedItem.Value+","+p_location4.SelectedItem.Value+","+p_location5.SelectedItem.Value;
 			cmconn.Open();
-			if(cmcmd.ExecuteNonQuery()!=1)
+			try
+			{
+				if(cmcmd.ExecuteNonQuery()!=1)
+				{
+					cmconn.Close();
+					cmconn.Dispose();
+					Server.Transfer("Info.aspx?v=err&msg=更新失败,可能是多个管理员同时进行了操作造成数据不同步");
+				}
+				bmm.GlobalForum(cmconn);
+			}
+			finally
 			{
 				cmconn.Close();
 				cmconn.Dispose();
-				Server.Transfer("Info.aspx?v=err&msg=更新失败,可能是多个管理员同时进行了操作造成数据不同步");
 			}
-			bmm.GlobalForum(cmconn);
-			cmconn.Close();
-			cmconn.Dispose();
 			bmm.AddLog_Manage("编辑论坛自定义选项");
 			Server.Transfer("Info.aspx?msg=已经成功设置了自定义选项");
 		}

@@ -36,9 +36,12 @@ namespace bbs.Manage
 		private void databind(){
 			OleDbConnection MyConn = new OleDbConnection(var.ng_conn);
 			MyConn.Open();
-			databind(MyConn);
-			MyConn.Close();
-			MyConn.Dispose();
+			try {
+				databind(MyConn);
+			} finally {
+				MyConn.Close();
+				MyConn.Dispose();
+			}
 		}
 
 		protected void MyDataGrid_Edit(object sender, DataGridCommandEventArgs e){
@@ -64,14 +67,17 @@ namespace bbs.Manage
 			MyComm.Parameters["forumurl"].Value = ((TextBox)e.Item.FindControl("e_forumurl")).Text.Trim();
 			MyComm.Parameters["logourl"].Value = ((TextBox)e.Item.FindControl("e_logourl")).Text.Trim();
 			MyComm.Parameters["signature"].Value = Server.HtmlEncode(((TextBox)e.Item.FindControl("e_signature")).Text.Trim());
-			MyComm.ExecuteNonQuery();
-			MyDataGrid.EditItemIndex = -1;
-			databind(MyConn);
-			lock (typeof(var)){
-				var.ng_lmforum = bin.GetLMForum(MyConn);
+			try {
+				MyComm.ExecuteNonQuery();
+				MyDataGrid.EditItemIndex = -1;
+				databind(MyConn);
+				lock (typeof(var)){
+					var.ng_lmforum = bin.GetLMForum(MyConn);
+				}
+			} finally {
+				MyConn.Close();
+				MyConn.Dispose();
 			}
-			MyConn.Close();
-			MyConn.Dispose();
 			bmm.AddLog_Manage("编辑某联盟论坛");
 		}
 		protected void MyDataGrid_Delete(object sender, DataGridCommandEventArgs e){
@@ -80,14 +86,17 @@ namespace bbs.Manage
 			MyConn.Open();
 			OleDbCommand MyComm = new OleDbCommand("delete from [ng_link] where [id]=?", MyConn);
 			MyComm.Parameters.Add(new OleDbParameter("id", MyDataGrid.DataKeys[e.Item.ItemIndex]));
-			MyComm.ExecuteNonQuery();
-			MyDataGrid.EditItemIndex = -1;
-			databind(MyConn);
-			lock (typeof(var)){
-				var.ng_lmforum = bin.GetLMForum(MyConn);
+			try {
+				MyComm.ExecuteNonQuery();
+				MyDataGrid.EditItemIndex = -1;
+				databind(MyConn);
+				lock (typeof(var)){
+					var.ng_lmforum = bin.GetLMForum(MyConn);
+				}
+			} finally {
+				MyConn.Close();
+				MyConn.Dispose();
 			}
-			MyConn.Close();
-			MyConn.Dispose();
 			bmm.AddLog_Manage("删除一个联盟论坛");
 		}
 
@@ -107,14 +116,17 @@ namespace bbs.Manage
 			MyComm.Parameters["forumurl"].Value = Textbox2.Text.Trim();
 			MyComm.Parameters["logourl"].Value = Textbox3.Text.Trim();
 			MyComm.Parameters["signature"].Value = Server.HtmlEncode(Textbox4.Text.Trim());
-			MyComm.ExecuteNonQuery();
-			MyDataGrid.EditItemIndex = -1;
-			databind(MyConn);
-			lock (typeof(var)){
-				var.ng_lmforum = bin.GetLMForum(MyConn);
+			try {
+				MyComm.ExecuteNonQuery();
+				MyDataGrid.EditItemIndex = -1;
+				databind(MyConn);
+				lock (typeof(var)){
+					var.ng_lmforum = bin.GetLMForum(MyConn);
+				}
+			} finally {
+				MyConn.Close();
+				MyConn.Dispose();
 			}
-			MyConn.Close();
-			MyConn.Dispose();
 			bmm.AddLog_Manage("增加一个联盟论坛");
 
 			Textbox1.Text = "";

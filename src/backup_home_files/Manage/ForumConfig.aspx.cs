@@ -62,14 +62,20 @@ public class ForumConfig : System.Web.UI.Page
 				System.Data.OleDb.OleDbConnection cn=new System.Data.OleDb.OleDbConnection(var.ng_conn);
 				System.Data.OleDb.OleDbCommand cm=new System.Data.OleDb.OleDbCommand("update [forums] set [now_newvar]="+(var.IsSQLServer?"0":"False")+" where [id]="+this.forum,cn);
 				cn.Open();
-				if(cm.ExecuteNonQuery()!=1)
+				try
+				{
+					if(cm.ExecuteNonQuery()!=1)
+					{
+						cn.Close();cn.Dispose();
+						Server.Transfer("Info.aspx?v=err&msg="+"更新失败,可能是多个管理员同时进行了操作造成数据不同步");
+					}
+
+					this.bmm.GlobalForum(cn);
+				}
+				finally
 				{
 					cn.Close();cn.Dispose();
-					Server.Transfer("Info.aspx?v=err&msg="+"更新失败,可能是多个管理员同时进行了操作造成数据不同步");
 				}
-
-				this.bmm.GlobalForum(cn);
-				cn.Close();cn.Dispose();
 				Server.Transfer("Info.aspx?msg="+"已经成功删除了自定义选项");
 				return;
 			}
@@ -211,13 +217,19 @@ public class ForumConfig : System.Web.UI.Page
 			p_location3.SelectedItem.Value+","+p_location4.SelectedItem.Value+","+p_location5.SelectedItem.Value;
 
 		cn.Open();
-		if(cm.ExecuteNonQuery()!=1)
+		try
+		{
+			if(cm.ExecuteNonQuery()!=1)
+			{
+				cn.Close();cn.Dispose();
+				Server.Transfer("Info.aspx?v=err&msg="+"更新失败,可能是多个管理员同时进行了操作造成数据不同步");
+			}
+			this.bmm.GlobalForum(cn);
+		}
+		finally
 		{
 			cn.Close();cn.Dispose();
-			Server.Transfer("Info.aspx?v=err&msg="+"更新失败,可能是多个管理员同时进行了操作造成数据不同步");
 		}
-		this.bmm.GlobalForum(cn);
-		cn.Close();cn.Dispose();
 		bmm.AddLog_Manage("编辑论坛自定义选项");
 		Server.Transfer("Info.aspx?msg="+"已经成功设置了自定义选项");
 	}
