@@ -68,6 +68,8 @@ namespace bbs
 					Session["UserID"] = objUsers.GetUserID(txtLoginName.Text);
 					Session["UserName"] = txtLoginName.Text;
 					Session["IsAdmin"] = objUsers.GetAdmin(txtLoginName.Text);
+					//重新载入本页,显示欢迎面板
+					Response.Redirect("WebForm2.aspx");
 				}
 				else
 				{

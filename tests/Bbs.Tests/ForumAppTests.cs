@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -29,19 +30,25 @@ namespace Bbs.Tests
 			return c;
 		}
 
-		// gif.aspx keeps the code it draws in the session; a page that checks it copies it into its view state,
-		// so after a first, wrong try the code can be read back from the page, as a user could.
-		static void WithCaptcha(Client c, string url, Dictionary<string, string> fields, string button)
+		// gif.aspx keeps the code it draws in the session; where a user reads it off the image, the test reads it
+		// from the session through a page of its own in the site's copy.
+		string Code(Client c)
 		{
+			var page = Path.Combine(site.Root, "bbs/forum/code.aspx");
+			if (!File.Exists(page)) File.WriteAllText(page, "<%@ Page Language=\"C#\" %><%= Session[\"validatenum\"] %>");
 			c.Get("bbs/forum/gif.aspx");
-			c.Get(url);
-			fields["txtCOD"] = "x";
-			c.Postback(url, fields, button);
-			fields["txtCOD"] = Captcha(c.Html);
+			return c.Get("bbs/forum/code.aspx");
+		}
+
+		void WithCaptcha(Client c, string url, Dictionary<string, string> fields, string button)
+		{
+			fields["txtCOD"] = Code(c);
 			Assert.Matches("^\\d{4}$", fields["txtCOD"]);
+			c.Get(url);
 			c.Postback(url, fields, button);
 		}
 
+		// The code as a page's view state would carry it ("" when it is not there).
 		static string Captcha(string html)
 		{
 			var vs = Convert.FromBase64String(WebUtility.HtmlDecode(Regex.Match(html, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value));
@@ -86,6 +93,7 @@ namespace Bbs.Tests
 			int board = NewBoard();
 			int before = int.Parse(Sql1("select TopicCount from Operator where LoginName='member'"));
 			var c = As("member", "member123");
+			Assert.Contains("欢迎登录member", c.Html);
 			var list = "bbs/forum/TopList.aspx?id=" + board;
 			Assert.Contains($"href=\"newTopic.aspx?id={board}\">发表新帖", c.Get(list));
 			c.Referer = list;
@@ -98,6 +106,31 @@ namespace Bbs.Tests
 			Assert.Equal((before + 1).ToString(), Sql1("select TopicCount from Operator where LoginName='member'"));
 		}
 
+		// Opened with no referring page, then sent after the session has ended: the text stays in the form and goes in
+		// once the member has logged in again; a new topic then returns to its board.
+		[Fact]
+		public void PostAfterTheSessionEnds()
+		{
+			int board = NewBoard(), topic = NewTopic(board, "等回复");
+			var c = As("member", "member123");
+			var reply = $"bbs/forum/ForumList.aspx?id={board}&TopicID={topic}";
+			foreach (var (url, back) in new[] { ("bbs/forum/newTopic.aspx?id=" + board, "bbs/forum/TopList.aspx?id=" + board), (reply, reply) })
+			{
+				Assert.Contains("name=\"txtCaption\"", c.Get(url));
+				foreach (Cookie k in c.Cookies.GetAllCookies()) k.Expired = true;
+				c.Postback(url, new() { ["txtCaption"] = "迟到", ["message"] = "正文", ["Miange"] = "平静" }, "btnSubmit");
+				Assert.Contains("alert(\"登录已过期,请重新登录后再提交\")", c.Html);
+				Assert.Contains("value=\"迟到\"", c.Html);
+				var form = c.Html;
+				c.Get("bbs/WebForm2.aspx");
+				c.Postback("bbs/WebForm2.aspx", new() { ["txtLoginName"] = "member", ["txtPWD"] = "member123" }, "btnLogin");
+				c.Html = form;
+				c.Postback(url, new() { ["txtCaption"] = "迟到", ["message"] = "正文", ["Miange"] = "平静" }, "btnSubmit");
+				Assert.EndsWith("/" + back, c.Location);
+			}
+			Assert.Equal("2|1", Sql1($"select (select count(*) from bbs_Topic where FunctionID={board}),(select count(*) from bbs_Forum where FatherID={topic})"));
+		}
+
 		[Fact]
 		public void OpenATopicAndReply()
 		{
@@ -105,11 +138,11 @@ namespace Bbs.Tests
 			var c = As("member", "member123");
 			var url = $"bbs/forum/ForumList.aspx?id={board}&TopicID={topic}";
 			Assert.Contains("点击：0　回复：0", c.Get(url));
-			c.Postback(url, new() { ["txtCaption"] = "回复", ["message"] = "[b]粗[/b]<i>" }, "btnSubmit");
-			Assert.Matches("<h3>读我</h3>[\\s\\S]*<h3>回复</h3>\\s*<p>作者：member[^<]*</p>\\s*<p><b>粗</b>&lt;i&gt;</p>", c.Html);
+			c.Postback(url, new() { ["txtCaption"] = "回复", ["message"] = "[b]粗[/b]<i>[url=http://example.com/]甲[/url][url=javascript:void(0)]乙[/url]" }, "btnSubmit");
+			Assert.Matches("<h3>读我</h3>[\\s\\S]*<h3>回复</h3>\\s*<p>作者：member[^<]*</p>\\s*<p><b>粗</b>&lt;i&gt;<a href=\"http://example.com/\" target=\"_blank\">甲</a>\\[url=javascript:void\\(0\\)\\]乙\\[/url\\]</p>", c.Html);
 			Assert.Contains("点击：1　回复：1", c.Html);
 			Assert.Equal("2|1", Sql1($"select ClickCount,ReplyCount from bbs_Topic where TopicID={topic}"));
-			Assert.Equal("回复|<b>粗</b>&lt;i&gt;|2", Sql1($"select ForumCaption,ForumDetail,OperatorID from bbs_Forum where FatherID={topic}"));
+			Assert.Equal("回复|<b>粗</b>&lt;i&gt;<a href=\"http://example.com/\" target=\"_blank\">甲</a>[url=javascript:void(0)]乙[/url]|2", Sql1($"select ForumCaption,ForumDetail,OperatorID from bbs_Forum where FatherID={topic}"));
 			Assert.Equal("1|member|回复", Sql1($"select ReplyForumCount,LastRePerson,LastReTopic from bbs_function where FunctionID={board}"));
 		}
 
@@ -239,13 +272,17 @@ namespace Bbs.Tests
 			Assert.Contains($"<td>{topic}</td><td>库中帖</td><td>member</td><td>7</td><td>0</td><td>2024/1/1 0:00:00</td>", c.Html);
 		}
 
+		// The code stays on the server and is good for one check only.
 		[Fact]
 		public void WrongCaptchaIsRefused()
 		{
 			var c = new Client(site);
-			c.Get("bbs/forum/gif.aspx");
+			var code = Code(c);
 			c.Get("bbs/forum/Login.aspx");
 			c.Postback("bbs/forum/Login.aspx", new() { ["txtLoginName"] = "member", ["txtPWD"] = "member123", ["txtCOD"] = "x" }, "btnLogin");
+			Assert.Contains("alert(\"登败失败,请重新输入\")", c.Html);
+			Assert.Equal("", Captcha(c.Html));
+			c.Postback("bbs/forum/Login.aspx", new() { ["txtLoginName"] = "member", ["txtPWD"] = "member123", ["txtCOD"] = code }, "btnLogin");
 			Assert.Contains("alert(\"登败失败,请重新输入\")", c.Html);
 			c.Referer = "bbs/forum/TopList.aspx?id=1";
 			c.Get("bbs/forum/newTopic.aspx?id=1");
@@ -255,6 +292,30 @@ namespace Bbs.Tests
 			c.Postback("bbs/forum/WebForm1.aspx", new() { ["LoginName"] = name, ["pwd"] = "pw", ["againpwd"] = "pw", ["qq"] = "1", ["CheckBox1"] = "on", ["txtCOD"] = "x" }, "submit");
 			Assert.Contains("alert(\"注册失败\")", c.Html);
 			Assert.Equal("0", Sql1($"select count(*) from Operator where LoginName='{name}'"));
+		}
+
+		// No code in the session (the image never loaded, or the session ended): right names and passwords are refused.
+		[Fact]
+		public void NoCaptchaInTheSessionIsRefused()
+		{
+			var c = new Client(site);
+			var name = Uniq("u");
+			foreach (var (url, fields, button, alert) in new[] {
+				("bbs/forum/Login.aspx", new Dictionary<string, string> { ["txtLoginName"] = "member", ["txtPWD"] = "member123" }, "btnLogin", "登败失败,请重新输入"),
+				("bbs/Admin/admin_login.aspx", new() { ["txtLoginName"] = "admin", ["txtPWD"] = "admin123" }, "btnLogin", "登陆失败,请重新登陆"),
+				("bbs/forum/WebForm1.aspx", new() { ["LoginName"] = name, ["pwd"] = "pw", ["againpwd"] = "pw", ["qq"] = "1", ["CheckBox1"] = "on" }, "submit", "注册失败") })
+			{
+				c.Get(url);
+				fields["txtCOD"] = "";
+				Assert.Contains($"alert(\"{alert}\")", c.Postback(url, fields, button));
+			}
+			Assert.Equal("0", Sql1($"select count(*) from Operator where LoginName='{name}'"));
+		}
+
+		[Fact]
+		public void WeatherPageShowsTheForecastImage()
+		{
+			Assert.Contains("<img src='http://www.nmc.gov.cn/nmc/images/RegionForecast/", new Client(site).Get("bbs/WebForm1.aspx"));
 		}
 
 		[Fact]

@@ -72,12 +72,13 @@ namespace bbs.Components
 
 		private void btnLogin_Click(object sender, System.EventArgs e) 
 		{
-			ViewState["validatenum"]=Session["validatenum"];
+			string validatenum=(string)Session["validatenum"];
+			Session.Remove("validatenum");
 			if (IsValid)
 			{
 				UsersDB objUsers = new UsersDB();
 				bool li=objUsers.Login(txtLoginName.Text, txtPWD.Text);
-				if (li==true && txtCOD.Text.Trim()== ViewState["validatenum"].ToString())
+				if (li==true && txtCOD.Text.Trim()== validatenum)
 				{
 					//把用户信息保存在Session中
 					Session["UserID"] = objUsers.GetUserID(txtLoginName.Text);

@@ -14,9 +14,9 @@ namespace bbs.Components
 			@"\[i\]([\s\S]*?)\[/i\]","<i>$1</i>",
 			@"\[u\]([\s\S]*?)\[/u\]","<u>$1</u>",
 			@"\[color=([#\w]+)\]([\s\S]*?)\[/color\]","<font color=\"$1\">$2</font>",
-			@"\[url\]([^\[""]+?)\[/url\]","<a href=\"$1\" target=\"_blank\">$1</a>",
-			@"\[url=([^\]""]+)\]([\s\S]*?)\[/url\]","<a href=\"$1\" target=\"_blank\">$2</a>",
-			@"\[img\]([^\[""]+?)\[/img\]","<img src=\"$1\" border=\"0\">",
+			@"\[url\]((?:https?|ftp)://[^\[""]+?)\[/url\]","<a href=\"$1\" target=\"_blank\">$1</a>",
+			@"\[url=((?:https?|ftp)://[^\]""]+)\]([\s\S]*?)\[/url\]","<a href=\"$1\" target=\"_blank\">$2</a>",
+			@"\[img\]((?:https?|ftp)://[^\[""]+?)\[/img\]","<img src=\"$1\" border=\"0\">",
 			@"\[quote\]([\s\S]*?)\[/quote\]","<blockquote>$1</blockquote>",
 			@"\r?\n","<br>"};
 

@@ -70,8 +70,9 @@ namespace bbs.Components
 
 		private void submit_Click(object sender, System.EventArgs e) 
 		{
-			ViewState["validatenum"]=Session["validatenum"];
-			if (IsValid == true &&CheckBox1.Checked==true && txtCOD.Text.Trim()== ViewState["validatenum"].ToString())
+			string validatenum=(string)Session["validatenum"];
+			Session.Remove("validatenum");
+			if (IsValid == true &&CheckBox1.Checked==true && txtCOD.Text.Trim()== validatenum)
 			{
 				UsersDB obj = new UsersDB();
 				obj.AddUser(LoginName.Text, Sex.SelectedItem.Value, email.Value, pwd.Value, myDrop.SelectedItem.Value.ToString(), qq.Value, home.Value);

@@ -28,8 +28,8 @@ namespace bbs.Components
 				{
 					Response.Redirect("Login.aspx");
 				}
-				//取得发出请求的URL,便于返回
-				ViewState["UrlReferrer"]=Request.UrlReferrer.ToString();
+				//取得发出请求的URL,便于返回(没有时返回本版面)
+				ViewState["UrlReferrer"]=Request.UrlReferrer==null ? "TopList.aspx?id="+Request.QueryString["id"] : Request.UrlReferrer.ToString();
 			}
 		}
 
@@ -59,6 +59,11 @@ namespace bbs.Components
 		private void btnSubmit_ServerClick(object sender, System.EventArgs e)
 		{
 			if (!IsValid) return;
+			if (Session["userid"]==null)
+			{
+				JScript.Alert("登录已过期,请重新登录后再提交");
+				return;
+			}
 			int intUserID=Convert.ToInt32(Session["userid"].ToString());
 			string userName=Session["username"].ToString();
 			int intID=Convert.ToInt32(Request.QueryString["id"]);

@@ -72,6 +72,11 @@ namespace bbs.forum
 		private void btnSubmit_ServerClick(object sender, EventArgs e)
 		{
 			if (!IsValid) return;
+			if (Session["userid"]==null)
+			{
+				JScript.Alert("登录已过期,请重新登录后再提交");
+				return;
+			}
 			int intUserID=Convert.ToInt32(Session["userid"].ToString());
 			string userName=Session["username"].ToString();
 			int intTopicID=Convert.ToInt32(Request.QueryString["TopicID"]);

@@ -14,7 +14,7 @@ namespace bbs
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			//执行天气预报
-			Response.Write(Server.HtmlEncode("<img src='http://www.nmc.gov.cn/nmc/images/RegionForecast/2006040820-024-A_Chn.png'>"));
+			Response.Write("<img src='http://www.nmc.gov.cn/nmc/images/RegionForecast/2006040820-024-A_Chn.png'>");
 		}
 
 		#region OnInit(Page 初始化期间使用特定值初始化页的生存期服务器设置。)

@@ -46,11 +46,12 @@ namespace bbs.Admin
 
 		private void btnLogin_Click(object sender, System.EventArgs e)
 		{
-			this.ViewState["validatenum"]=Session["validatenum"];
+			string validatenum=(string)Session["validatenum"];
+			Session.Remove("validatenum");
 
 			bbs.Components.UsersDB udb=new bbs.Components.UsersDB();
 			bool rs=udb.AdLogin(this.txtLoginName.Text,this.txtPWD.Text);
-			if (rs==true && this.txtCOD.Text.Trim()==this.ViewState["validatenum"].ToString())
+			if (rs==true && this.txtCOD.Text.Trim()==validatenum)
 			{
 				Session["UserID"]=udb.GetUserID(this.txtLoginName.Text);
                 Session["UserName"]=this.txtLoginName.Text.ToString();
