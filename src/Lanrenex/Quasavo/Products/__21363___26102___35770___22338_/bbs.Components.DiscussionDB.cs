@@ -336,7 +336,7 @@ namespace bbs.Components {
 			string strConn = System.Configuration.ConfigurationSettings.AppSettings["forumsql"]+Environment.GetEnvironmentVariable("TDS_PORT");
 			SqlConnection objConn = new SqlConnection(strConn);
 						
-			string strSql = "Select articles set replycount=replycount+1 where FatherID=@FatherID";
+			string strSql = "Update bbs_Topic set replycount=replycount+1 where TopicID=@FatherID";
 			SqlCommand myCommand = new SqlCommand(strSql,objConn);
 
 			SqlParameter Parameter1 = new SqlParameter("@FatherID",SqlDbType.VarChar,50);
@@ -344,8 +344,14 @@ namespace bbs.Components {
 			myCommand.Parameters.Add(Parameter1);
 
 			objConn.Open();
-			myCommand.ExecuteNonQuery();
-			objConn.Close();
+			try
+			{
+				myCommand.ExecuteNonQuery();
+			}
+			finally
+			{
+				objConn.Close();
+			}
 		}
 
 		//管理员调整最后回复人与回复版面名称
