@@ -95,6 +95,8 @@ namespace bbs.Components
 				MyReader.Read();
 				if (Convert.ToBoolean(MyReader["IsAdmin"].ToString())==false)
 				{
+					MyReader.Close();
+					MyConn.Close();
 					HttpContext.Current.Response.Redirect("admin_login.aspx");
 				} 
 				MyReader.Close();
@@ -116,6 +118,7 @@ namespace bbs.Components
 			myread.Read();
 			int UserID=Convert.ToInt32(myread["userid"].ToString());
 			myread.Close();
+			MyConnection.Close();
 			return UserID;
 		}
 
@@ -133,6 +136,7 @@ namespace bbs.Components
 			myread.Read();
 			bool IsAdmin=Convert.ToBoolean(myread["isadmin"].ToString());
 			myread.Close();
+			MyConnection.Close();
 			return IsAdmin;
 		}
 
@@ -200,13 +204,21 @@ namespace bbs.Components
 			MyCommand.Parameters.Add(Login);
 			MyConnection.Open();
 			OleDbDataReader MyReader=MyCommand.ExecuteReader();
-			if(MyReader.Read())
+			try
 			{
-				return false;
+				if(MyReader.Read())
+				{
+					return false;
+				}
+				else
+				{
+					return true;
+				}
 			}
-			else
+			finally
 			{
-				return true;
+				MyReader.Close();
+				MyConnection.Close();
 			}
 		}
 

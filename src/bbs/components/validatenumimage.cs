@@ -39,14 +39,17 @@ namespace bbs
 				for(int i=0;i<10;i++)
 					g.DrawLine(Pens.Silver,ran.Next(image.Width),ran.Next(image.Height),ran.Next(image.Width),ran.Next(image.Height));
 			}
-			g.DrawString(num,new Font("Arial",12,FontStyle.Bold),Brushes.Blue,3,2);
+			Font font=new Font("Arial",12,FontStyle.Bold);
+			g.DrawString(num,font,Brushes.Blue,3,2);
 			MemoryStream ms=new MemoryStream();
 			image.Save(ms,ImageFormat.Gif);
+			font.Dispose();
 			g.Dispose();
 			image.Dispose();
 			page.Response.ClearContent();
 			page.Response.ContentType="image/gif";
 			page.Response.BinaryWrite(ms.ToArray());
+			ms.Close();
 		}
 	}
 }

@@ -2,8 +2,8 @@
 -- stand-in; DiscussionDB through the SQL Server stand-in): the SQLite file bbs.mdb is created from this.
 -- Column order matters where pages read ItemArray[n] of "select *": Operator[2]=LoginPwd (admin_main),
 -- bbs_function[1]/[2]=FunctionName/FunctionDesc (editfunction), bbs_link[1]/[2]=LinkDEC/Link_URL (editlink).
--- WAL: a reader the code leaves open (UsersDB.AdminLogin redirects before closing its reader) must not
--- lock out writers, as it does not in Jet.
+-- WAL: a reader the code leaves open (a call that fails before its Close) must not lock out writers, as
+-- it does not in Jet.
 PRAGMA journal_mode=WAL;
 
 CREATE TABLE [Operator] (

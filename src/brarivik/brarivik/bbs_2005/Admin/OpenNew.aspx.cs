@@ -46,6 +46,7 @@ namespace bbs.Admin
 
 		private void submit_Click(object sender, System.EventArgs e)
 		{
+			if (!IsValid) return;
 			bbs.Components.FunctionDB ft=new bbs.Components.FunctionDB();
 			ft.AddFunction(this.FunctionName.Text.ToString(),this.FunctionDesc.Text.ToString());
 			Response.Redirect("FunctionList.aspx");

@@ -58,6 +58,7 @@ namespace bbs.Admin
 		}
 		private void submit_Click(object sender, System.EventArgs e)
 		{
+			if (!IsValid) return;
 			string fnid=Request.QueryString["ID"];
 			FunctionDB fn=new FunctionDB();
 			fn.EditFunction(this.FunctionName.Text.ToString(),this.FunctionDesc.Text.ToString(),fnid);

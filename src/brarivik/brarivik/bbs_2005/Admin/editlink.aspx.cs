@@ -57,6 +57,7 @@ namespace bbs.Admin
 		}
 		private void submit_Click(object sender, System.EventArgs e)
 		{
+			if (!IsValid) return;
 			string fnid=Request.QueryString["ID"];
 			bbs.Components.FriendLink fn=new bbs.Components.FriendLink();
 			fn.EditLink(this.LinkDEC.Text.ToString(),this.Link_URL.Text.ToString(),fnid);

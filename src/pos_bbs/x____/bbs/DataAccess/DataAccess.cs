@@ -39,23 +39,26 @@ namespace bbs
 			objOleDbConnection = new OleDbConnection(strConnection);
 			// open database connection
 			objOleDbConnection.Open();
-			// create database command object and pass initial parameters
-			objOleDbCommand = new OleDbCommand(strSQL, objOleDbConnection);
-			objOleDbCommand.Parameters.AddWithValue("ACCOUNT", (object)account ?? DBNull.Value);
-			objOleDbCommand.Parameters.AddWithValue("PASSWORD", (object)password ?? DBNull.Value);
-			// execute database
-			objOleDbDataReader = objOleDbCommand.ExecuteReader();
-			if (objOleDbDataReader.Read()) {
-				objUserInfo = new UserInfo();
-				// set objUserInfo's attributes 
-				objUserInfo.Account = Microsoft.VisualBasic.CompilerServices.StringType.FromObject(objOleDbDataReader["account"]);
-				objUserInfo.User_Id = Microsoft.VisualBasic.CompilerServices.StringType.FromObject(objOleDbDataReader["user_id"]);
-				objUserInfo.Password = Microsoft.VisualBasic.CompilerServices.StringType.FromObject(objOleDbDataReader["password"]);
-				objUserInfo.Name = Microsoft.VisualBasic.CompilerServices.StringType.FromObject(objOleDbDataReader["name"]);
+			try {
+				// create database command object and pass initial parameters
+				objOleDbCommand = new OleDbCommand(strSQL, objOleDbConnection);
+				objOleDbCommand.Parameters.AddWithValue("ACCOUNT", (object)account ?? DBNull.Value);
+				objOleDbCommand.Parameters.AddWithValue("PASSWORD", (object)password ?? DBNull.Value);
+				// execute database
+				objOleDbDataReader = objOleDbCommand.ExecuteReader();
+				if (objOleDbDataReader.Read()) {
+					objUserInfo = new UserInfo();
+					// set objUserInfo's attributes 
+					objUserInfo.Account = Microsoft.VisualBasic.CompilerServices.StringType.FromObject(objOleDbDataReader["account"]);
+					objUserInfo.User_Id = Microsoft.VisualBasic.CompilerServices.StringType.FromObject(objOleDbDataReader["user_id"]);
+					objUserInfo.Password = Microsoft.VisualBasic.CompilerServices.StringType.FromObject(objOleDbDataReader["password"]);
+					objUserInfo.Name = Microsoft.VisualBasic.CompilerServices.StringType.FromObject(objOleDbDataReader["name"]);
+				}
+				objOleDbDataReader.Close();
+			} finally {
+				// close database connection
+				objOleDbConnection.Close();
 			}
-			objOleDbDataReader.Close();
-			// close database connection
-			objOleDbConnection.Close();
 			// return objUserInfo
 			return objUserInfo;
 		}
