@@ -297,7 +297,7 @@ namespace bbs
 				if(pagenum<=1)
 					sb.Append("搜索结果只有一页");
 				else
-					sb.Append(bic.makepagelink("Search.aspx?keywords=" + Server.UrlEncode(keywords) + "&stype=" + stype + "&swriter=" + ts + "&stopic=" + ps + "&skind=" + sortby + "&sdate=" + days + "&sforum=" + stForum + "&page=",listnum,var.systemvar.BoardPageCount,pagenum,page));
+					sb.Append(bic.makepagelink("Search.aspx?keywords=" + Server.UrlEncode(keywords) + "&stype=" + stype + "&swriter=" + Server.UrlEncode(ts) + "&stopic=" + Server.UrlEncode(ps) + "&skind=" + Server.UrlEncode(sortby) + "&sdate=" + days + "&sforum=" + stForum + "&page=",listnum,var.systemvar.BoardPageCount,pagenum,page));
 				sb.Append("&nbsp;[搜索结果：<b>" + allnum + "</b> 条记录]</td>");
 				sb.Append("<td align=\"right\">\r\n<select language=\"javascript\" onchange=\"if(this.value!=''){location.href='Forums.aspx?forum='+this.value}\">\r\n<option value=\"\" selected>论坛跳转至...</option>" + var.ng_jumpforum + "</select>\r\n</td>\r\n</tr>\r\n</table>"); 
 				showpage.Text=sb.ToString();

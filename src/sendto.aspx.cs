@@ -50,7 +50,7 @@ namespace bbs
 			}	
 			
 			forum=int.Parse(Request.QueryString["forum"]);	
-			forumpage=Request.QueryString["forumpage"];
+			forumpage=Server.UrlEncode(Request.QueryString["forumpage"]);
 			if(!var.ng_boardlist.ContainsKey(forum))		
 				Server.Transfer("Errors.aspx?v=打开论坛&msg=此论坛不存在");	
 			if(!var.ng_opensendmail)		

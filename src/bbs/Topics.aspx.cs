@@ -318,13 +318,13 @@ namespace bbs {
                 int showemail=(int)userrow["showemail"];
                 if(showemail!=1) {
                     if(showemail==0) {
-                        sb.Append("&nbsp;&nbsp;<a ipop=\"电子邮件:"+userrow["email"]+"\" href=\"mailto:"+userrow["email"]+"\"><span style=\"cursor:hand\" class=\"i_email\"></span>邮件</a>");
+                        sb.Append("&nbsp;&nbsp;<a ipop=\"电子邮件:"+Server.HtmlEncode(userrow["email"].ToString())+"\" href=\"mailto:"+Server.HtmlEncode(userrow["email"].ToString())+"\"><span style=\"cursor:hand\" class=\"i_email\"></span>邮件</a>");
                     }else{
-                        sb.Append("&nbsp;&nbsp;<a ipop=\"MSN:"+userrow["email"]+"\" href=\"mailto:"+userrow["email"]+"\"><span style=\"cursor:hand\" class=\"i_msn\"></span>MSN</a>");
+                        sb.Append("&nbsp;&nbsp;<a ipop=\"MSN:"+Server.HtmlEncode(userrow["email"].ToString())+"\" href=\"mailto:"+Server.HtmlEncode(userrow["email"].ToString())+"\"><span style=\"cursor:hand\" class=\"i_msn\"></span>MSN</a>");
                     }
                 }
                 if(userrow["homepage"].ToString()!="") {
-                    sb.Append("&nbsp;&nbsp;<a ipop=\"访问&quot;"+username_+"&quot;的主页 "+userrow["homepage"]+"\" href=\""+userrow["homepage"]+"\" target=\"_blank\"><span style=\"cursor:hand\" class=\"i_homepage\"></span>主页</a>");
+                    sb.Append("&nbsp;&nbsp;<a ipop=\"访问&quot;"+username_+"&quot;的主页 "+Server.HtmlEncode(userrow["homepage"].ToString())+"\" href=\""+Server.HtmlEncode(userrow["homepage"].ToString())+"\" target=\"_blank\"><span style=\"cursor:hand\" class=\"i_homepage\"></span>主页</a>");
                 }
                 string oicq=userrow["oicqnumber"].ToString();
                 if(oicq!="") {
@@ -402,7 +402,7 @@ namespace bbs {
                     +"<span>\r\n");
 
                 string myface=postul["myface"].ToString();
-                msgbuilder.Append("<img ipop=心情 src=../images/posticons/"+(myface=="*" ? parentface : myface)+">"+postul["ng_title"].ToString()+"<br>");
+                msgbuilder.Append("<img ipop=心情 src=../images/posticons/"+(myface=="*" ? parentface : myface)+">"+Server.HtmlEncode(postul["ng_title"].ToString())+"<br>");
 
                 if(usebanautto) {
                     msgbuilder.Append("<br /><p class=\"i_pluscolor\">========================<br />&nbsp;&nbsp;此用户发言已经被屏蔽<br />========================</p>");
@@ -434,6 +434,7 @@ namespace bbs {
                         foreach(string polltemp in polllist) {
                             if(polltemp!="") {
                                 string[] arypoll=polltemp.Split('\t');
+                                arypoll[0]=Server.HtmlEncode(arypoll[0]);
                                 outpoll+="<input type=\""+myinput+"\" name=\"mypoll\" id=\"mypoll"+pollcount+"\" value=\""+pollcount+"\" />&nbsp;<label for=\"mypoll"+pollcount+"\">"+arypoll[0]+"</label><br />";
 
                                 if(pollnum!=0) {

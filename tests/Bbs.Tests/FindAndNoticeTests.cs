@@ -49,6 +49,8 @@ namespace Bbs.Tests
 			Assert.Contains("没有找到任何相匹配的帖子", c.Get("Search.aspx?stype=topic&stopic=both&keywords=" + E("钥匙回收")));
 			Assert.Contains("没有找到任何相匹配的帖子", c.Get("Search.aspx?stype=topic&keywords=" + E("无此钥匙")));
 			Assert.Contains("发帖人关键字太短", c.Get("Search.aspx?stype=writer&keywords=f"));
+			site.Sql(string.Concat(Enumerable.Range(1, 21).Select(i => $"insert into ng_topic(forumid,ng_title,writer,lastposttime,sorttime) values(1,'搜索多页{i}','finder2',datetime('now','localtime'),'20990101000000000');")));
+			Assert.Contains("&swriter=a%22b&stopic=topic&skind=&sdate=all&sforum=all&page=2\">[2]</a>", c.Get("Search.aspx?stype=topic&stopic=topic&swriter=" + E("a\"b") + "&sdate=all&sforum=all&skind=&keywords=" + E("搜索多页")));
 		}
 
 		[Fact]
@@ -97,7 +99,7 @@ namespace Bbs.Tests
 		{
 			var id = AddTopic("邮寄的主题", "mail1");
 			var c = Member("mail1");
-			var url = $"SendTo.aspx?forum=1&forumpage=1&topic={id}";
+			var url = $"SendTo.aspx?forum=1&forumpage=1%22&topic={id}";
 			var f = new Dictionary<string, string> { ["userpassword"] = "pass1234", ["f_name"] = "老王", ["f_email"] = "friend-sendto@example.org", ["e_title"] = "好帖", ["e_text"] = "快来看" };
 			c.Get(url);
 			Assert.Contains("value=\"mail1\"", c.Html);
@@ -106,6 +108,7 @@ namespace Bbs.Tests
 			Assert.Contains("邮件发送失败", c.Postback(url, new Dictionary<string, string>(f) { ["f_email"] = "x@example.com;y" }, "sendnow"));
 			c.Get(url);
 			Assert.Contains("帖子已经发送给您的朋友", c.Postback(url, f, "sendnow"));
+			Assert.Contains($"href=\"Topics.aspx?forum=1&forumpage=1%22&topic={id}\">返回此帖子</a>", c.Html);
 			var mail = site.Mails().Single(m => m.Contains("To: friend-sendto@example.org"));
 			Assert.Contains("Reply-To: mail1@localhost", mail);
 			var body = Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(mail.IndexOf("\n\n") + 2)));

@@ -229,6 +229,29 @@ namespace Bbs.Tests
 			Assert.Contains("您没有编辑帖子的权限", other.Get(edit));
 		}
 
+		// Titles, poll options and the poster's addresses are shown as typed; the page number a vote came from goes back into its links encoded.
+		[Fact]
+		public void TopicPageShowsTitlesOptionsAndAddressesAsText()
+		{
+			var c = new Client(site);
+			var user = Member("tptext");
+			site.Sql($"update ng_user set email='<b>tptext@example.com', homepage='http://example.com/?a=1&b=2' where username='{user}'");
+			c.Login(user, "pass1234");
+			Send(c, "TopicAdd.aspx?action=poll&forum=31&forumpage=1", new() { ["username"] = user, ["userpassword"] = "pass1234", ["inng_title"] = "tp <b>标签</b>", ["polltext"] = "<i>甲</i>\n乙" });
+			var id = Id("tp <b>标签</b>");
+			Assert.Contains("您的回复已经成功发表", Send(c, $"ReTopic.aspx?forum=31&forumpage=1&topic={id}&topicpage=1", new() { ["username"] = user, ["userpassword"] = "pass1234", ["inpost"] = "回复" }));
+			var html = c.Get($"Topics.aspx?forum=31&topic={id}");
+			Assert.Contains(">tp &lt;b&gt;标签&lt;/b&gt;<br>", html);
+			Assert.Contains(">Re:tp&#160;&lt;b&gt;标签&lt;/b&gt;<br>", html);
+			Assert.Contains("<label for=\"mypoll0\">&lt;i&gt;甲&lt;/i&gt;</label>", html);
+			Assert.Contains("href=\"mailto:&lt;b&gt;tptext@example.com\"", html);
+			Assert.Contains("href=\"http://example.com/?a=1&amp;b=2\" target=\"_blank\"", html);
+			html = c.Post("Polls.aspx", new Dictionary<string, string> { ["forumid"] = "31", ["forumpage"] = "1\"", ["pollid"] = id, ["pollpage"] = "1", ["mypoll"] = "0" });
+			Assert.Contains("您的投票已经记录", html);
+			Assert.Contains($"href=\"Topics.aspx?forum=31&forumpage=1%22&topic={id}\">返回此投票</a>", html);
+			Assert.Contains("<td width=\"300\">&lt;i&gt;甲&lt;/i&gt;</td>", c.Get($"Topics.aspx?forum=31&topic={id}"));
+		}
+
 		[Fact]
 		public void PostingFollowsTheBoardTypeTheUserAndTheDisabledWords()
 		{

@@ -198,7 +198,7 @@ namespace bbs
                 myconnection.Dispose();
                 this.Table2.Visible = false;
                 this.showng_title.Text = old_title;
-                this.ng_posttitle.Text = "Re:" + old_title;
+                this.ng_posttitle.Text = "Re:" + Server.HtmlDecode(old_title);
                 this.eshowtime.Text = this.xbv.Can_Emote_Count.ToString();
                 this.newtmodeshow.Attributes.Add("onclick", "page_change()");
                 if (this.xbv.Can_UpFileSize == 0)

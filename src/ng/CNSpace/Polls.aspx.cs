@@ -29,7 +29,7 @@ namespace bbs
 				Server.Transfer("Errors.aspx?v=参与投票&msg=您必须先登录才能参与投票&forum="+forum);
 			}
 
-			string forumpage=Request.Form["forumpage"];	/*保存当前页码*/
+			string forumpage=Server.UrlEncode(Request.Form["forumpage"]);	/*保存当前页码*/
 			int topic=int.Parse(Request.Form["pollid"]);	/*取得选中的.Id的值*/
 			string mypoll=Request.Form["mypoll"];	/*取得选中的.Id的值*/
 			if(mypoll==null || mypoll=="")
@@ -179,7 +179,7 @@ namespace bbs
 				showpage="";
 			}
 			
-			retopiclink.Text="<a id=\"backtopiclink\" href=\"Topics.aspx?forum="+forum+"&forumpage="+forumpage+"&topic="+topic+"\">返回此投票</a>&nbsp;&nbsp;[<a href=\"Topics.aspx?forum="+forum+"&forumpage="+forumpage+"&topic="+topic+"&topicpage="+Request.Form["pollpage"]+"\">来访位置</a>]"+showpage
+			retopiclink.Text="<a id=\"backtopiclink\" href=\"Topics.aspx?forum="+forum+"&forumpage="+forumpage+"&topic="+topic+"\">返回此投票</a>&nbsp;&nbsp;[<a href=\"Topics.aspx?forum="+forum+"&forumpage="+forumpage+"&topic="+topic+"&topicpage="+Server.UrlEncode(Request.Form["pollpage"])+"\">来访位置</a>]"+showpage
 				+"</li><li><a id=\"backforumlink\" href=\"Forums.aspx?forum="+forum+"\">返回来访论坛</a>&nbsp;&nbsp;[<a href=\"Forums.aspx?forum="+forum+"&forumpage="+forumpage+"\">来访位置</a>]";
 		}
 
