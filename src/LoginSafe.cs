@@ -27,7 +27,7 @@ namespace bbs
         private void Page_Load(object sender, System.EventArgs e)
         {
             //转换论坛id参数
-            forum=int.Parse(Request.QueryString["forum"].Trim());
+            int.TryParse(Request.QueryString["forum"],out forum);
 
             //判断论坛数据包是否含有此ID
             if(!var.ng_boardlist.ContainsKey(forum))

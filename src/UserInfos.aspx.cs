@@ -77,7 +77,7 @@ namespace bbs
 				avatar="<img border=\"0\" src=\"../images/ico/"+dr["useravatar"]+"\" />";
 			}
 			int showemail=(int)dr["showemail"];
-			string email=dr["email"].ToString();
+			string email=Server.HtmlEncode(dr["email"].ToString());
 			string born=dr["born_year"].ToString()==""?"保密":dr["born_year"]+"-"+dr["born_other"];
 			bic.Is_Sign=true;
 			bic.Can_Html=var.ng_can_html && (bool)dr["signatureusehtml"];
@@ -97,7 +97,7 @@ namespace bbs
 			Row("注册时间",((DateTime)dr["joineddate"]).AddHours(timespan).ToString());
 			Row("最后登录",((DateTime)dr["lastgone"]).AddHours(timespan)+"&nbsp;&nbsp;共登录 "+dr["visitnum"]+" 次");
 			Row("电子邮件",showemail==1?"保密":"<a href=\"mailto:"+email+"\">"+email+"</a>"+(showemail==2?" (MSN)":""));
-			Row("个人主页",dr["homepage"].ToString()==""?"":"<a href=\""+dr["homepage"]+"\" target=\"_blank\">"+dr["homepage"]+"</a>");
+			Row("个人主页",dr["homepage"].ToString()==""?"":"<a href=\""+Server.HtmlEncode(dr["homepage"].ToString())+"\" target=\"_blank\">"+Server.HtmlEncode(dr["homepage"].ToString())+"</a>");
 			Row("QQ",dr["oicqnumber"].ToString());
 			Row("ICQ",dr["icqnumber"].ToString()==""?"":"<a href=\"javascript:q('"+dr["icqnumber"]+"')\">"+dr["icqnumber"]+"</a>");
 			Row("自我简介",Server.HtmlEncode(dr["interests"].ToString()).Replace("\n","<br />"));

@@ -52,8 +52,8 @@ namespace bbs
 		{
 			if(name=="")
 				return "--------";
-			else//这个地方不能再加Server.HtmlEncode了,因为已经手动编码
-				return "<a href=\"UserInfo.aspx?name=" + name +"\"target=_blank\">" + name + "</a>";
+			else//用户名在这里编码，调用处不要再编码
+				return "<a href=\"UserInfo.aspx?name=" + Server.UrlEncode(name) +"\" target=\"_blank\">" + Server.HtmlEncode(name) + "</a>";
 		}
 		
 		private void Page_Load(object sender, System.EventArgs e)

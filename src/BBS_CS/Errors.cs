@@ -32,7 +32,7 @@ namespace bbs {
 			string v=Request.QueryString["v"];
 			string msg=Request.QueryString["msg"];
 			string forum=Request.QueryString["forum"];
-			v=(v==null)?"非法操作":v.Trim();
+			v=(v==null)?"非法操作":Server.HtmlEncode(v.Trim()).Replace("|","&#124;");
 			string skin;
 			if (forum==null || forum=="") {
 				myheader.logourl=var.ng_logo;
@@ -67,7 +67,7 @@ namespace bbs {
 					errinfo.Text=ds.Tables["body"].Rows[0]["text"].ToString();
 				}
 				else {
-					errinfo.Text=msg.Trim().Replace("{","<u>").Replace("}","</u>");
+					errinfo.Text=Server.HtmlEncode(msg.Trim()).Replace("{","<u>").Replace("}","</u>");
 				}
 			}
 			else {

@@ -123,7 +123,7 @@ namespace bbs {
 					cmd.Parameters["favlist"].Value=topic;
 				}
 				else {
-					cmd.Parameters["favlist"].Value=favlist+","+topic;
+					cmd.Parameters["favlist"].Value=(","+favlist+",").IndexOf(","+topic+",")==-1?favlist+","+topic:favlist;
 				}
 				cmd.Parameters["username"].Value=username;
 				cmd.ExecuteNonQuery();
@@ -250,7 +250,7 @@ namespace bbs {
 			return boardinfo.BoardName;
 		}
 		protected string GetLastPoster(string name) {
-			return name==""?"--------":"<a href=\"UserInfo.aspx?name=" + name + "\"target=_blank\">" + name + "</a>";
+			return name==""?"--------":"<a href=\"UserInfo.aspx?name=" + Server.UrlEncode(name) + "\" target=\"_blank\">" + Server.HtmlEncode(name) + "</a>";
 		}
 
 		#region Web 窗体设计器生成的代码

@@ -186,7 +186,7 @@ namespace bbs
 					}
 					myrow.Cells.Add(mycell[0]);
 					mycell[1]=new TableCell();
-					mycell[1].Text="<a href=\"UserInfo.aspx?name=" + f_name + "\"target=_blank\">" + f_name + "</a>";
+					mycell[1].Text="<a href=\"UserInfo.aspx?name=" + Server.UrlEncode(f_name) + "\" target=\"_blank\">" + Server.HtmlEncode(f_name) + "</a>";
 					myrow.Cells.Add(mycell[1]);
 					mycell[2]=new TableCell();
 					mycell[2].HorizontalAlign=HorizontalAlign.Center;
@@ -201,11 +201,11 @@ namespace bbs
 					}
 					else if (sw==0)
 					{
-						mycell[3].Text="<a ipop=\"电子邮件地址\" href=\"mailto:"+dr["email"]+"\" class=\"i_email\"></a>";
+						mycell[3].Text="<a ipop=\"电子邮件地址\" href=\"mailto:"+Server.HtmlEncode(dr["email"].ToString())+"\" class=\"i_email\"></a>";
 					}
 					else
 					{
-						mycell[3].Text="<a ipop=\"MSN 用户名\" href=\"mailto:" + dr["email"] + "\" class=\"i_msn\"></a>";
+						mycell[3].Text="<a ipop=\"MSN 用户名\" href=\"mailto:" + Server.HtmlEncode(dr["email"].ToString()) + "\" class=\"i_msn\"></a>";
 					}
 					myrow.Cells.Add(mycell[3]);
 					mycell[4]=new TableCell();
@@ -235,7 +235,7 @@ namespace bbs
 					mycell[6].HorizontalAlign=HorizontalAlign.Center;
 					if (homepage!="")
 					{
-						mycell[6].Text="<a class=\"i_homepage\" target=\"_blank\" href=\""+homepage+"\"></a>";
+						mycell[6].Text="<a class=\"i_homepage\" target=\"_blank\" href=\""+Server.HtmlEncode(homepage)+"\"></a>";
 					}
 					else
 					{

@@ -437,18 +437,18 @@ namespace bbs
 			}
         
 			string qq = this.oicqnumber.Text.Trim();
-			r = new Regex(@"[0-9]{5,10}");
+			r = new Regex(@"^[0-9]{5,10}$");
 			if (!r.IsMatch(qq))
 			{
 				qq = "";
 			}
 			string icq = this.icqnumber.Text.Trim();
-			r = new Regex(@"[0-9]{5,15}");
+			r = new Regex(@"^[0-9]{5,15}$");
 			if (!r.IsMatch(icq))
 			{
 				icq = "";
 			}
-			r = new Regex(@"(http://[A-Za-z0-9\./=\?%\-&_~`@':+!]+)$");
+			r = new Regex(@"^(http://[A-Za-z0-9\./=\?%\-&_~`@':+!]+)$");
 			string zy = this.homeurl.Text.Trim();
 			if (!r.IsMatch(zy))
 			{
@@ -518,7 +518,7 @@ namespace bbs
 					{
 						Server.Transfer("Errors.aspx?v=用户注册&msg=输入的自定义头像地址不是一个有效的Internet地址");
 					}
-					string filee = icou.Substring(icou.LastIndexOf("."));
+					string filee = icou.LastIndexOf(".")==-1 ? "" : icou.Substring(icou.LastIndexOf("."));
 					if (filee != ".gif" && filee != ".jpg" && filee != ".jpeg" && filee != ".bmp" && filee != ".png")
 					{
 						Server.Transfer("Errors.aspx?v=用户注册&msg=指定地址的自定义头像的格式只能是gif，jpg，png和bmp");

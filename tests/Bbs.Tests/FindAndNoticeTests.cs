@@ -70,9 +70,11 @@ namespace Bbs.Tests
 		{
 			var id = AddTopic("收藏的主题", "fav1");
 			var c = Member("fav1");
+			site.Sql($"update ng_topic set lastposter='fav two' where id={id}");
 			Assert.Contains("已经成功收藏此帖子", c.Get($"Favorites.aspx?forum=1&topic={id}&action=add"));
 			Assert.Equal(id, site.Sql("select favlist from ng_user where username='fav1'")[0]);
 			Assert.Contains(">收藏的主题</a>", c.Get("Favorites.aspx"));
+			Assert.Contains("<a href=\"UserInfo.aspx?name=fav+two\" target=\"_blank\">fav two</a>", c.Html);
 			Assert.Contains($"Favorites.aspx?forum=1&topic={id}&action=delete", c.Html);
 			Assert.Contains("不存在该帖子", c.Get("Favorites.aspx?forum=1&topic=999999&action=add"));
 			Assert.Contains("已经成功删除收藏的帖子", c.Get($"Favorites.aspx?forum=1&topic={id}&action=delete"));

@@ -23,6 +23,10 @@ namespace Bbs.Tests
 			var html = new Client(site).Get("Errors.aspx?v=" + System.Uri.EscapeDataString("发表主题") + "&msg=" + System.Uri.EscapeDataString("标题不能为{空}"));
 			Assert.Contains("错误：发表主题", html);
 			Assert.Contains("标题不能为<u>空</u>", html);
+			// the action and the reason are text: a tag in either shows as typed
+			html = new Client(site).Get("Errors.aspx?v=" + System.Uri.EscapeDataString("发表<b>主题</b>") + "&msg=" + System.Uri.EscapeDataString("标题含有<i>{标签}</i>"));
+			Assert.Contains("<span id=\"v1\">错误：发表&lt;b&gt;主题&lt;/b&gt;</span>", html);
+			Assert.Contains("标题含有&lt;i&gt;<u>标签</u>&lt;/i&gt;", html);
 		}
 
 		[Fact]

@@ -31,12 +31,12 @@ namespace Bbs.Tests
 
 		static readonly Dictionary<string, (string, string)> NoFile = new() { ["upico"] = ("", "") };
 
-		string Register(string name, string email, string again = "pass1234", Client c = null)
+		string Register(string name, string email, string again = "pass1234", Client c = null, string homeurl = "")
 		{
 			c ??= new Client(site);
 			c.Get("Reg.aspx");
 			c.Postback("Reg.aspx", F(), "agree");
-			return c.Postback("Reg.aspx", F("reg_username", name, "reg_password", "pass1234", "reg_passwordagain", again, "email", email, "ico", "1.gif"), "regnow", NoFile);
+			return c.Postback("Reg.aspx", F("reg_username", name, "reg_password", "pass1234", "reg_passwordagain", again, "email", email, "ico", "1.gif", "homeurl", homeurl), "regnow", NoFile);
 		}
 
 		[Fact]
@@ -79,9 +79,9 @@ namespace Bbs.Tests
 		public void RegisterLogsInAndMailsTheWelcome()
 		{
 			var c = new Client(site);
-			Assert.Contains("注册成功", Register("reg1", "reg1@example.com", c: c));
+			Assert.Contains("注册成功", Register("reg1", "reg1@example.com", c: c, homeurl: "<b>主页</b>http://example.com/"));
 			Assert.Contains("class=\"i_seccolor\">reg1</span>", c.Html);
-			Assert.Equal("reg1@example.com|1.gif", site.Sql("select email,useravatar from ng_user where username='reg1'")[0]);
+			Assert.Equal("reg1@example.com|1.gif|", site.Sql("select email,useravatar,homepage from ng_user where username='reg1'")[0]);
 			Assert.Contains("密　码： pass1234", MailTo("reg1@example.com"));
 		}
 
@@ -102,15 +102,21 @@ namespace Bbs.Tests
 			var c = new Client(site);
 			c.Login("info1", "pass1234");
 			c.Get("Infos.aspx");
-			Assert.Contains("资料修改成功", c.Postback("Infos.aspx", F("email", "info1@example.com", "sex", "美女", "myin", "上海", "edit_password", "newpass1", "edit_passwordagain", "newpass1", "ico", "2.gif"), "editnow", NoFile));
-			Assert.Equal("info1@example.com|美女|上海|2.gif", site.Sql("select email,sex,location,useravatar from ng_user where username='info1'")[0]);
+			Assert.Contains("资料修改成功", c.Postback("Infos.aspx", F("email", "info1@example.com", "sex", "美女", "myin", "上海", "edit_password", "newpass1", "edit_passwordagain", "newpass1", "ico", "2.gif", "homeurl", "http://example.com/?a=1&b=2"), "editnow", NoFile));
+			Assert.Equal("info1@example.com|美女|上海|2.gif|http://example.com/?a=1&b=2", site.Sql("select email,sex,location,useravatar,homepage from ng_user where username='info1'")[0]);
 			Assert.Contains("你的密码不正确", new Client(site).Login("info1", "pass1234"));
 			var html = new Client(site).Get("UserInfo.aspx?name=info1");
 			Assert.Contains("<td>美女</td>", html);
 			Assert.Contains("上海", html);
+			Assert.Contains("<a href=\"http://example.com/?a=1&amp;b=2\" target=\"_blank\">http://example.com/?a=1&amp;b=2</a>", html);
 			Assert.Contains("该用户不存在", c.Get("UserInfo.aspx?name=nobody3"));
 			c.Get("Infos.aspx");
 			Assert.Contains("电子邮件地址无效", c.Postback("Infos.aspx", F("email", "bad", "ico", "2.gif"), "editnow", NoFile));
+			c.Get("Infos.aspx");
+			Assert.Contains("资料修改成功", c.Postback("Infos.aspx", F("email", "info1@example.com", "ico", "2.gif", "myin", "R&D", "homeurl", "<i>我的</i>http://example.com/"), "editnow", NoFile));
+			c.Get("Infos.aspx");
+			Assert.Contains("资料修改成功", c.Postback("Infos.aspx", F("email", "info1@example.com", "ico", "2.gif"), "editnow", NoFile));
+			Assert.Equal("R&amp;D|", site.Sql("select location,homepage from ng_user where username='info1'")[0]);
 			c.Get("Infos.aspx");
 			Assert.Contains("资料修改成功", c.Postback("Infos.aspx", F("email", "info1@example.com", "ico", "2.gif", "icowidth", "40", "icoheight", "40"), "editnow", new() { ["upico"] = ("a.png", "png") }));
 			Assert.Equal("<upicopath><userid>.png", site.Sql("select upavatar from ng_user where username='info1'")[0]);
@@ -161,6 +167,13 @@ namespace Bbs.Tests
 			Assert.Contains("javascript:sendmsg('fr2')", c.Get("Friends.aspx?action=add&name=fr2"));
 			Assert.Equal("fr2", site.Sql("select friendlist from ng_user where username='fr1'")[0]);
 			Assert.Contains("不能添加自己为好友", c.Get("Friends.aspx?action=add&name=fr1"));
+			site.Sql("update ng_user set email='<b>fr2@example.com', homepage='http://example.com/?a=1&b=2' where username='fr2'");
+			var html = c.Get("Friends.aspx");
+			Assert.Contains("href=\"mailto:&lt;b&gt;fr2@example.com\"", html);
+			Assert.Contains("href=\"http://example.com/?a=1&amp;b=2\"", html);
+			html = c.Get("UserInfo.aspx?name=fr2");
+			Assert.Contains("<a href=\"mailto:&lt;b&gt;fr2@example.com\">&lt;b&gt;fr2@example.com</a>", html);
+			Assert.Contains("<a href=\"http://example.com/?a=1&amp;b=2\" target=\"_blank\">", html);
 		}
 
 		[Fact]

@@ -33,11 +33,11 @@ namespace bbs
 			}
 			else if(showemail==0)
 			{
-				return "<a ipop=\"电子邮件地址\" href=\"mailto:"+email+"\" class=\"i_email\"></a>";
+				return "<a ipop=\"电子邮件地址\" href=\"mailto:"+Server.HtmlEncode(email)+"\" class=\"i_email\"></a>";
 			}
 			else
 			{
-				return "<a ipop=\"MSN 用户名\" href=\"mailto:"+email+"\" class=\"i_msn\"></a>";
+				return "<a ipop=\"MSN 用户名\" href=\"mailto:"+Server.HtmlEncode(email)+"\" class=\"i_msn\"></a>";
 			}
 		}
 
@@ -45,7 +45,7 @@ namespace bbs
 		{
 			if(v!="")
 			{
-				return basestr1+v+basestr2;
+				return basestr1+Server.HtmlEncode(v)+basestr2;
 			}
 			else
 			{
@@ -136,10 +136,16 @@ namespace bbs
 					break;
 			}
 
-			objAdapter.Fill(objDataSet,(pg-1)*PageSize,PageSize,"reguser");
-			objAdapter.Dispose();
-			objConn.Close();
-			objConn.Dispose();
+			try
+			{
+				objAdapter.Fill(objDataSet,Math.Max(pg-1,0)*PageSize,PageSize,"reguser");
+			}
+			finally
+			{
+				objAdapter.Dispose();
+				objConn.Close();
+				objConn.Dispose();
+			}
 
 			showlist.DataSource=objDataSet.Tables["reguser"].DefaultView;
 			showlist.DataBind();

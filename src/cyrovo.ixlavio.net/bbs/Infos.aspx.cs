@@ -182,18 +182,18 @@ namespace bbs
 				if (!@var.ng_canmembertitle) {
 					Table2.Rows[8].Visible=false; //不可用之行为 隐藏
 				} else {
-					membertitle.Text=myread["membertitle"].ToString(); //头衔
+					membertitle.Text=Server.HtmlDecode(myread["membertitle"].ToString()); //头衔
 				}
 				if (!@var.ng_canjhmp) {
 					Table2.Rows[9].Visible=false; //不可用之行为 隐藏
 				} else {
-					jhmp.Text=myread["jhmp"].ToString(); //江湖门派
+					jhmp.Text=Server.HtmlDecode(myread["jhmp"].ToString()); //江湖门派
 				}
 				if (myread["homepage"].ToString()!="") homeurl.Text=myread["homepage"].ToString(); //联系 个人主页
 				oicqnumber.Text=myread["oicqnumber"].ToString(); //oicq
 				icqnumber.Text=myread["icqnumber"].ToString(); //icq
 				bic.SetSelected(usergj,myread["userflag"].ToString(),true); //国籍
-				myin.Text=myread["location"].ToString(); //来自地区
+				myin.Text=Server.HtmlDecode(myread["location"].ToString()); //来自地区
 				bic.SetSelected(timespan,myread["timespan"].ToString(),true); //个人显示时区
 				mymemo.Text=myread["interests"].ToString(); //兴趣爱好
 				myshowtext.Text=myread["signature"].ToString(); //签名
@@ -366,16 +366,16 @@ namespace bbs
 			}
 			//联系方式
 			string oicqnumberNg=oicqnumber.Text.Trim();
-			r=new Regex(@"[0-9]{5,10}");
+			r=new Regex(@"^[0-9]{5,10}$");
 			if (!r.IsMatch(oicqnumberNg)) {
 				oicqnumberNg="";
 			}
 			string icqnumberNg=icqnumber.Text.Trim();
-			r=new Regex(@"[0-9]{5,15}");
+			r=new Regex(@"^[0-9]{5,15}$");
 			if (!r.IsMatch(icqnumberNg)) {
 				icqnumberNg="";
 			}
-			r=new Regex(@"(http://[A-Za-z0-9\./=\?%\-&_~`@':+!]+)$");
+			r=new Regex(@"^(http://[A-Za-z0-9\./=\?%\-&_~`@':+!]+)$");
 			string homeurlNg=homeurl.Text.Trim();
 			if (!r.IsMatch(homeurlNg)) {
 				homeurlNg="";
@@ -433,7 +433,7 @@ namespace bbs
 				if (!r.IsMatch(userupicoNg)) {
 					Server.Transfer("Errors.aspx?v=修改资料&msg=输入的自定义头像地址不是一个有效的Internet地址");
 				}
-				string pic_endStr=userupicoNg.Substring(userupicoNg.LastIndexOf("."));
+				string pic_endStr=userupicoNg.LastIndexOf(".")==-1?"":userupicoNg.Substring(userupicoNg.LastIndexOf("."));
 				if (pic_endStr!=".gif" && pic_endStr!=".jpg" && pic_endStr!=".jpeg" && pic_endStr!=".bmp" && pic_endStr!=".png") {
 					Server.Transfer("Errors.aspx?v=修改资料&msg=指定地址的自定义头像的格式只能是gif，jpg，png和bmp");
 				}
