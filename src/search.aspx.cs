@@ -52,8 +52,8 @@ namespace bbs
 		{
 			if(name=="")
 				return "--------";
-			else//这个地方不能再加Server.HtmlEncode了,因为已经手动编码
-				return "<a href=\"UserInfo.aspx?name=" + name +"\"target=_blank\">" + name + "</a>";
+			else//用户名在这里编码，调用处不要再编码
+				return "<a href=\"UserInfo.aspx?name=" + Server.UrlEncode(name) +"\" target=\"_blank\">" + Server.HtmlEncode(name) + "</a>";
 		}
 		
 		private void Page_Load(object sender, System.EventArgs e)
@@ -297,7 +297,7 @@ namespace bbs
 				if(pagenum<=1)
 					sb.Append("搜索结果只有一页");
 				else
-					sb.Append(bic.makepagelink("Search.aspx?keywords=" + Server.UrlEncode(keywords) + "&stype=" + stype + "&swriter=" + ts + "&stopic=" + ps + "&skind=" + sortby + "&sdate=" + days + "&sforum=" + stForum + "&page=",listnum,var.systemvar.BoardPageCount,pagenum,page));
+					sb.Append(bic.makepagelink("Search.aspx?keywords=" + Server.UrlEncode(keywords) + "&stype=" + stype + "&swriter=" + Server.UrlEncode(ts) + "&stopic=" + Server.UrlEncode(ps) + "&skind=" + Server.UrlEncode(sortby) + "&sdate=" + days + "&sforum=" + stForum + "&page=",listnum,var.systemvar.BoardPageCount,pagenum,page));
 				sb.Append("&nbsp;[搜索结果：<b>" + allnum + "</b> 条记录]</td>");
 				sb.Append("<td align=\"right\">\r\n<select language=\"javascript\" onchange=\"if(this.value!=''){location.href='Forums.aspx?forum='+this.value}\">\r\n<option value=\"\" selected>论坛跳转至...</option>" + var.ng_jumpforum + "</select>\r\n</td>\r\n</tr>\r\n</table>"); 
 				showpage.Text=sb.ToString();
