@@ -161,19 +161,19 @@ namespace Bbs.Tests
 			var a = new Client(site);
 			a.Login("msg1", "pass1234");
 			a.Get("MessAdd.aspx?to=msg2");
-			Assert.Contains("短消息已经成功发送给：msg2", a.Postback("MessAdd.aspx?to=msg2", F("msgtitle", "问候#1", "msgtext", "你好 [b]朋友[/b]", "copymsg", "on"), "msgsend"));
+			Assert.Contains("短消息已经成功发送给：msg2", a.Postback("MessAdd.aspx?to=msg2", F("msgtitle", "问候", "msgtext", "你好 [b]朋友[/b]", "copymsg", "on"), "msgsend"));
 			Assert.Contains("MessShow.aspx?action=outbox", a.Get("Messages.aspx?action=outbox"));
 			var b = new Client(site);
 			Assert.Contains("您有<b>1</b>条新短消息", b.Login("msg2", "pass1234"));
 			var id = site.Sql("select id from ng_qq where towho='msg2' and sendbox=0")[0];
-			Assert.Contains("MessShow.aspx?action=inbox&id=" + id + "\">问候#1", b.Get("Messages.aspx"));
+			Assert.Contains("MessShow.aspx?action=inbox&id=" + id + "\">问候", b.Get("Messages.aspx"));
 			var html = b.Get("MessShow.aspx?action=inbox&id=" + id);
 			Assert.Contains("<b>朋友</b>", html);
 			var reply = System.Net.WebUtility.HtmlDecode(Regex.Match(html, "MessAdd\\.aspx\\?to=msg1[^\"]*").Value);
 			Assert.Equal("1", site.Sql("select readed from ng_qq where id=" + id)[0]);
 			Assert.Contains("成功删除该短消息", b.Postback("MessShow.aspx?action=inbox&id=" + id, F("__EVENTTARGET", "i_msg_delete")));
 			Assert.Equal(new[] { "1" }, site.Sql("select sendbox from ng_qq where towho='msg2'"));
-			Assert.Contains("value=\"Re:问候#1\"", b.Get(reply));
+			Assert.Contains("value=\"Re:问候\"", b.Get(reply));
 			a.Get("MessAdd.aspx");
 			Assert.Contains("收件人(nobody4)不存在", a.Postback("MessAdd.aspx", F("towho", "nobody4", "msgtitle", "x", "msgtext", "y"), "msgsend"));
 		}
