@@ -215,20 +215,20 @@ namespace bbs
 		{
 			//用户名的服务器端验证
 			string username=login_username.Text.Trim();
-			string mailkey;
-			mailkey=bic.CheckUserName(username,false);
-			if(mailkey!="")
+			string checkresult;
+			checkresult=bic.CheckUserName(username,false);
+			if(checkresult!="")
 			{
-				Server.Transfer("Errors.aspx?v=用户登录&msg="+mailkey);
+				Server.Transfer("Errors.aspx?v=用户登录&msg="+checkresult);
 			}
 			
 			//密码的服务器端验证
 			string pwd=login_password.Text.Trim();
 			if(pwd=="" && logined) pwd=info.PassWord;
-			mailkey=bic.CheckPassWord(pwd,false);
-			if(mailkey!="")
+			checkresult=bic.CheckPassWord(pwd,false);
+			if(checkresult!="")
 			{
-				Server.Transfer("Errors.aspx?v=用户登录&msg="+mailkey);
+				Server.Transfer("Errors.aspx?v=用户登录&msg="+checkresult);
 			}
 			
 			//打开数据库
