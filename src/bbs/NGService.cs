@@ -310,10 +310,10 @@ namespace bbs
 
 			lock(typeof(var))
 			{
-				DataSet shadow=new DataSet("Board");
-				shadow.ReadXmlSchema(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.xsd");
-				shadow.ReadXml(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.config");
-				DataRow login=shadow.Tables["log"].NewRow();
+				DataSet ds=new DataSet("Board");
+				ds.ReadXmlSchema(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.xsd");
+				ds.ReadXml(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.config");
+				DataRow login=ds.Tables["log"].NewRow();
 				login.BeginEdit();
 				login["username"]=username;
 				login["password"]="(密码隐藏)";
@@ -321,9 +321,9 @@ namespace bbs
 				login["loginip"]=HttpContext.Current.Request.UserHostAddress;
 				login["demo"]=demo;
 				login.EndEdit();
-				shadow.Tables["log"].Rows.Add(login);
-				shadow.WriteXml(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.config",XmlWriteMode.IgnoreSchema);			
-				shadow.Dispose();
+				ds.Tables["log"].Rows.Add(login);
+				ds.WriteXml(var.ng_apppath+"images\\xml\\systemlog\\adminlogin.config",XmlWriteMode.IgnoreSchema);			
+				ds.Dispose();
 			}
 
 			return msg;
