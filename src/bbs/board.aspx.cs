@@ -133,7 +133,7 @@ namespace bbs
 			string action  = this.Request.QueryString["action"];
 			if(action != null && action != "" && bbs.action.ActionIndex[action] != null)
 			{
-				switch((int)((Object)bbs.action.ActionIndex[action]))
+				switch((int)bbs.action.ActionIndex[action])
 				{
 					case 0://隐藏所有版块
 						hideedcatlog = "|";
