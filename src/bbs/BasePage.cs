@@ -33,9 +33,8 @@ namespace bbs
 				// redirect to login screen
 				Response.Redirect("login.aspx");
 			} else {
-				UserInfo objLocalUserInfo = (UserInfo) Session["UserInfo"];
 				// set UserInfo for this method return
-				objUserInfo = objLocalUserInfo;
+				objUserInfo = (UserInfo) Session["UserInfo"];
 			}
 			// return UserInfo
 			return objUserInfo;
