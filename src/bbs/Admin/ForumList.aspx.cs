@@ -19,7 +19,7 @@ namespace bbs.Admin
 			if (!IsPostBack) 
 			{
 				bbs.Components.FunctionDB fn=new bbs.Components.FunctionDB();
-				System.Data.OleDb.OleDbDataReader dr=fn.ReaderetFunctionList();
+				System.Data.OleDb.OleDbDataReader dr=fn.ReaderGetFunctionList();
 				fnlist.DataSource=dr;
 				fnlist.DataTextField="FunctionDesc";
 				fnlist.DataValueField="FunctionID";

@@ -20,7 +20,7 @@ namespace bbs.Components
 		/// <summary>
 		/// 以 DataReader 获取版面目录(读完时关闭连接)
 		/// </summary>
-		public OleDbDataReader ReaderetFunctionList()
+		public OleDbDataReader ReaderGetFunctionList()
 		{
 			string ConnectionStr=ArticleDB.ConnectionStr;
 			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
