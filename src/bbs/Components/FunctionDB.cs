@@ -22,8 +22,7 @@ namespace bbs.Components
 		/// </summary>
 		public OleDbDataReader ReaderGetFunctionList()
 		{
-			string ConnectionStr=ArticleDB.ConnectionStr;
-			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
+			OleDbConnection MyConnection=new OleDbConnection(ArticleDB.ConnectionStr);
 			OleDbCommand MyCommand=new OleDbCommand("select * from bbs_function",MyConnection);
 			MyConnection.Open();
 			return (OleDbDataReader)MyCommand.ExecuteReader(CommandBehavior.CloseConnection);
