@@ -82,8 +82,8 @@ namespace bbs.Components
 			}  
 			else
 			{
-				string mmppath=HttpContext.Current.Server.MapPath("../database/bbs.mdb");
-				string ConnectionStr=ConfigurationSettings.AppSettings["forum"]+mmppath;
+				string mdbpath=HttpContext.Current.Server.MapPath("../database/bbs.mdb");
+				string ConnectionStr=ConfigurationSettings.AppSettings["forum"]+mdbpath;
 				OleDbConnection MyConn = new OleDbConnection(ConnectionStr);
 				string sql="Select IsAdmin from Operator Where LoginName=@User_Name";
 				OleDbCommand MyCommand=new OleDbCommand(sql,MyConn);
@@ -250,12 +250,12 @@ namespace bbs.Components
 			mysql="Update Operator Set LoginPwd=@TopicCaption ";
 			mysql=mysql+"Where UserID=@OperatorID";
 			OleDbCommand MyCommand=new OleDbCommand(mysql,MyConnection);
-			OleDbParameter TopicCaption=new OleDbParameter("@TopicCaption",OleDbType.VarChar,50);
-			TopicCaption.Value=Pwd;
-			MyCommand.Parameters.Add(TopicCaption);	
-			OleDbParameter Topicid=new OleDbParameter("@TopicID",OleDbType.VarChar,50);
-			Topicid.Value=UserID;
-			MyCommand.Parameters.Add(Topicid);	
+			OleDbParameter LoginPwd=new OleDbParameter("@TopicCaption",OleDbType.VarChar,50);
+			LoginPwd.Value=Pwd;
+			MyCommand.Parameters.Add(LoginPwd);	
+			OleDbParameter UserIDParam=new OleDbParameter("@TopicID",OleDbType.VarChar,50);
+			UserIDParam.Value=UserID;
+			MyCommand.Parameters.Add(UserIDParam);	
 			MyConnection.Open();
 			MyCommand.ExecuteNonQuery();
 			MyConnection.Close();
@@ -270,9 +270,9 @@ namespace bbs.Components
 			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
 			string mysql="Delete from Operator Where userID=@ID";
 			OleDbCommand MyCommand=new OleDbCommand(mysql,MyConnection);
-			OleDbParameter TopicCaption=new OleDbParameter("@ID",OleDbType.VarChar,50);
-			TopicCaption.Value=ID;
-			MyCommand.Parameters.Add(TopicCaption);	
+			OleDbParameter UserIDParam=new OleDbParameter("@ID",OleDbType.VarChar,50);
+			UserIDParam.Value=ID;
+			MyCommand.Parameters.Add(UserIDParam);	
 			MyConnection.Open();
 			MyCommand.ExecuteNonQuery();
 			MyConnection.Close();
@@ -285,12 +285,12 @@ namespace bbs.Components
 			string mysql;
 			mysql="Update Operator Set IsAdmin=@IsTop Where UserID=@TopicID";
 			OleDbCommand MyCommand=new OleDbCommand(mysql,MyConnection);
-			OleDbParameter myato=new OleDbParameter("@IsTop",OleDbType.Boolean,50);
-			myato.Value=IsAdmin;
-			MyCommand.Parameters.Add(myato);
-			OleDbParameter author=new OleDbParameter("@TopicID",OleDbType.VarChar,50);
-			author.Value=ID; 
-			MyCommand.Parameters.Add(author);  
+			OleDbParameter IsAdminParam=new OleDbParameter("@IsTop",OleDbType.Boolean,50);
+			IsAdminParam.Value=IsAdmin;
+			MyCommand.Parameters.Add(IsAdminParam);
+			OleDbParameter UserIDParam=new OleDbParameter("@TopicID",OleDbType.VarChar,50);
+			UserIDParam.Value=ID; 
+			MyCommand.Parameters.Add(UserIDParam);  
 			MyConnection.Open();
 			MyCommand.ExecuteNonQuery();
 			MyConnection.Close();
