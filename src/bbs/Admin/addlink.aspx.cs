@@ -47,8 +47,8 @@ namespace bbs.Admin
 		private void submit_Click(object sender, System.EventArgs e)
 		{
 			if (!IsValid) return;
-			bbs.Components.FriendLink fn=new bbs.Components.FriendLink();
-			fn.AddLink(this.LinkDEC.Text,this.Link_URL.Text); 
+			bbs.Components.FriendLink fl=new bbs.Components.FriendLink();
+			fl.AddLink(this.LinkDEC.Text,this.Link_URL.Text); 
 			Response.Redirect("link.aspx");
 		}
 

@@ -49,18 +49,18 @@ namespace bbs.Admin
 		public void DataList()
 		{	
 			DataSet ds;
-			string fnid=Request.QueryString["ID"];
-		    bbs.Components.FriendLink fn=new bbs.Components.FriendLink();
-			ds=fn.GetOneLink(fnid);
+			string linkid=Request.QueryString["ID"];
+		    bbs.Components.FriendLink fl=new bbs.Components.FriendLink();
+			ds=fl.GetOneLink(linkid);
 			this.LinkDEC.Text=ds.Tables[0].Rows[0].ItemArray[1].ToString();
 			this.Link_URL.Text=ds.Tables[0].Rows[0].ItemArray[2].ToString();
 		}
 		private void submit_Click(object sender, System.EventArgs e)
 		{
 			if (!IsValid) return;
-			string fnid=Request.QueryString["ID"];
-			bbs.Components.FriendLink fn=new bbs.Components.FriendLink();
-			fn.EditLink(this.LinkDEC.Text.ToString(),this.Link_URL.Text.ToString(),fnid);
+			string linkid=Request.QueryString["ID"];
+			bbs.Components.FriendLink fl=new bbs.Components.FriendLink();
+			fl.EditLink(this.LinkDEC.Text.ToString(),this.Link_URL.Text.ToString(),linkid);
 			Response.Redirect("link.aspx");
 		}
 
