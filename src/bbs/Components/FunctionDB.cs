@@ -20,10 +20,9 @@ namespace bbs.Components
 		/// <summary>
 		/// 以 DataReader 获取版面目录(读完时关闭连接)
 		/// </summary>
-		public OleDbDataReader ReaderetFunctionList()
+		public OleDbDataReader ReaderGetFunctionList()
 		{
-			string ConnectionStr=ArticleDB.ConnectionStr;
-			OleDbConnection MyConnection=new OleDbConnection(ConnectionStr);
+			OleDbConnection MyConnection=new OleDbConnection(ArticleDB.ConnectionStr);
 			OleDbCommand MyCommand=new OleDbCommand("select * from bbs_function",MyConnection);
 			MyConnection.Open();
 			return (OleDbDataReader)MyCommand.ExecuteReader(CommandBehavior.CloseConnection);
