@@ -212,15 +212,15 @@ namespace bbs
 
 					if(pollmore==0)
 					{
-						((TableRow)Table1.Rows[6]).Visible=false;
+						Table1.Rows[6].Visible=false;
 						
 						if(xbv.Can_UpFileSize==0)
 						{
-							((TableRow)Table1.Rows[5]).Visible=false;
+							Table1.Rows[5].Visible=false;
 						}
 						else
 						{
-							((TableRow)Table1.Rows[5]).Visible=true;
+							Table1.Rows[5].Visible=true;
 							upmax.Text=xbv.Can_UpFileSize.ToString();
 							if(xbv.Can_UpFileTypes!="")
 							{
@@ -233,8 +233,8 @@ namespace bbs
 					}
 					else
 					{
-						((TableRow)Table1.Rows[5]).Visible=false;
-						((TableRow)Table1.Rows[6]).Visible=true;
+						Table1.Rows[5].Visible=false;
+						Table1.Rows[6].Visible=true;
 						pollmax.Text=xbv.Can_PollCount.ToString();
 						canselectmore.Checked=(pollmore==1? false : true);
 						canselectmore.Enabled=false;
@@ -248,15 +248,15 @@ namespace bbs
 					this.ViewState["ist"]=false;
 					nowface=MyData["myface"].ToString();
                     
-					((TableRow)Table1.Rows[1]).Visible=false;
-					((TableRow)Table1.Rows[6]).Visible=false;
+					Table1.Rows[1].Visible=false;
+					Table1.Rows[6].Visible=false;
 					if(xbv.Can_UpFileSize==0)
 					{
-						((TableRow)Table1.Rows[5]).Visible=false;
+						Table1.Rows[5].Visible=false;
 					}
 					else
 					{
-						((TableRow)Table1.Rows[5]).Visible=true;
+						Table1.Rows[5].Visible=true;
 						upmax.Text=xbv.Can_UpFileSize.ToString();
 						if(xbv.Can_UpFileTypes!="")
 						{
@@ -350,7 +350,7 @@ namespace bbs
 						newtmodeshow.Text="高级模式";
 						gj1.Visible=false;
 						gj2.Visible=false;
-						((TableRow)Table1.Rows[8]).Visible=false;
+						Table1.Rows[8].Visible=false;
 					}
 				}
 				else
@@ -365,7 +365,7 @@ namespace bbs
 						newtmodeshow.Text="高级模式";
 						gj1.Visible=false;
 						gj2.Visible=false;
-						((TableRow)Table1.Rows[8]).Visible=false;
+						Table1.Rows[8].Visible=false;
 					}
 				}
 				//显示表情文件列表
@@ -938,7 +938,7 @@ namespace bbs
 				newtmodeshow.Text="简单模式";
 				gj1.Visible=true;
 				gj2.Visible=true;
-				((TableRow)Table1.Rows[8]).Visible=true;
+				Table1.Rows[8].Visible=true;
 				showemoteimg();
 			}
 			else
@@ -947,7 +947,7 @@ namespace bbs
 				newtmodeshow.Text="高级模式";
 				gj1.Visible=false;
 				gj2.Visible=false;
-				((TableRow)Table1.Rows[8]).Visible=false;
+				Table1.Rows[8].Visible=false;
 			}
 			myheader.user=info.UserName;
 			myheader.CheckMsg();
@@ -1006,7 +1006,7 @@ namespace bbs
 			}
 			else
 			{
-				((TableRow)Table1.Rows[8]).Visible=false;
+				Table1.Rows[8].Visible=false;
 			}
 		}
 
