@@ -537,14 +537,14 @@ namespace bbs
 				redir("此帖子不存在，可能已经被删除",ispreview);
 			}
 			int pollmore=(int)MyData2["pollmore"];
-			bool ist;
+			bool havepoll;
 			if(pollmore==0)
 			{
-				ist=false;
+				havepoll=false;
 			}
 			else
 			{
-				ist=true;
+				havepoll=true;
 			}
 
 			string emaillist=MyData2["emaillist"].ToString();
@@ -556,8 +556,8 @@ namespace bbs
 			bool isdeleted=(bool)MyData2["isdeleted"];
 			MyData2.Close();
 
-			bool nowist=(bool)this.ViewState["ist"];
-			if(!ist || !nowist)
+			bool istopic=(bool)this.ViewState["ist"];
+			if(!havepoll || !istopic)
 			{
 				if(posttext=="")
 				{
@@ -567,15 +567,15 @@ namespace bbs
 			}
 			bool isupfile=false;
 			
-			string tpolle1="";
+			string upfiletype="";
 			string tupfilename="";
-			string showinfo="";
+			string upfilenamenew="";
             
-			string ued=Request.Form["cuico"];
+			string cuico=Request.Form["cuico"];
 			HttpPostedFile upf=upfile.PostedFile;
 			
 			int temp_filesize;
-			if(ist && nowist!=false || xbv.Can_UpFileSize==0)
+			if(havepoll && istopic!=false || xbv.Can_UpFileSize==0)
 			{
 				temp_filesize=0;
 			}
@@ -586,23 +586,23 @@ namespace bbs
 
 			if(xbv.Can_UpFileSize!=0)
 			{
-				if(!ist || !nowist)
+				if(!havepoll || !istopic)
 				{
 					if(temp_filesize!=0)
 					{
 						isupfile=true;
 						tupfilename=upf.FileName;
-						tpolle1=tupfilename.Substring(tupfilename.LastIndexOf(".")+1);
-						if(tupfilename==tpolle1)
+						upfiletype=tupfilename.Substring(tupfilename.LastIndexOf(".")+1);
+						if(tupfilename==upfiletype)
 						{
 							MyConn.Close();
 							redir("上传的文件必须有扩展名",ispreview);
 						}
                         
-						tpolle1=tpolle1.Replace(",","").ToLower();
+						upfiletype=upfiletype.Replace(",","").ToLower();
                         
 						//判断
-						if(("," + xbv.Can_UpFileTypes + ",").IndexOf("," + tpolle1 + ",")==-1)
+						if(("," + xbv.Can_UpFileTypes + ",").IndexOf("," + upfiletype + ",")==-1)
 						{
 							MyConn.Close();
 							redir("本分论坛不允许上传该类型的文件",ispreview);
@@ -614,22 +614,22 @@ namespace bbs
                             
 							redir("本分论坛上传的文件不能超过" + xbv.Can_UpFileSize + "KB",ispreview);
 						}
-						tupfilename=bic.GetRanFileName() + topic + "." + tpolle1;
-						showinfo=tupfilename;
+						tupfilename=bic.GetRanFileName() + topic + "." + upfiletype;
+						upfilenamenew=tupfilename;
 					}
 				}
 			}
 
-			if(ist && nowist!=false)
+			if(havepoll && istopic!=false)
 			{
-				tpolle1=viewafterpoll.Checked.ToString();
+				upfiletype=viewafterpoll.Checked.ToString();
 			}
 			else if(tupfilename=="")
 			{
-				if(ued=="on")
+				if(cuico=="on")
 				{
-					showinfo="old";
-					tpolle1=upfileendname1;
+					upfilenamenew="old";
+					upfiletype=upfileendname1;
 				}
 				else
 				{
@@ -685,9 +685,9 @@ namespace bbs
 				}
 				bic.QuoteCssClass=1;
 				
-				if(ist)
+				if(havepoll)
 				{
-					if(nowist)
+					if(istopic)
 					{
 						string polltypes;
 						if(pollmore==1)
@@ -725,7 +725,7 @@ namespace bbs
 
 				if(temp_filesize==0)
 				{
-					if(ued=="on")
+					if(cuico=="on")
 					{
 						NowTopicEdit.InnerHtml="<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\">" + addfile(var.ng_uptop.Replace("\\","/") + forum + "\\" + ViewState["uf"].ToString()) + bic.Code_Format(posttext) + "</td></tr></table>";
 					}
@@ -767,13 +767,13 @@ namespace bbs
 			}
 			//检查是否为  管理员 或者   本人修改 End
 
-			string upfileendname2=MyData2["upfilename"].ToString();
+			string oldfile=MyData2["upfilename"].ToString();
 
-			if(showinfo=="old")
+			if(upfilenamenew=="old")
 			{
-				showinfo=upfileendname2;
+				upfilenamenew=oldfile;
 			}
-			if(upfileendname2=="" || upfileendname2==null)
+			if(oldfile=="" || oldfile==null)
 			{
 				isupfile=false;
 			}
@@ -787,7 +787,7 @@ namespace bbs
 				showtitletemp=titletm;
 				topicfacetemp=Server.HtmlEncode(mys.SelectedValue.Trim().Replace("*",""));
 				nowface="*";
-				upfileendnametemp=tpolle1;
+				upfileendnametemp=upfiletype;
 			}
 			else
 			{
@@ -803,7 +803,7 @@ namespace bbs
 			{
 				try
 				{
-					File.Delete(var.ng_apppath + var.ng_uptop + forum + "\\" + upfileendname2);
+					File.Delete(var.ng_apppath + var.ng_uptop + forum + "\\" + oldfile);
 				}
 				catch
 				{
@@ -823,7 +823,7 @@ namespace bbs
 			MyCmd.Parameters.Add(new OleDbParameter("usehtml",OleDbType.Boolean,2,"usehtml"));
 			MyCmd.Parameters.Add(new OleDbParameter("usenb",OleDbType.Boolean,2,"usenb"));
 			MyCmd.Parameters.Add(new OleDbParameter("usesmilie",OleDbType.Boolean,2,"usesmilie"));
-			MyCmd.Parameters["upfilename"].Value=showinfo;
+			MyCmd.Parameters["upfilename"].Value=upfilenamenew;
 			MyCmd.Parameters["ip"].Value=nowIP;
 			MyCmd.Parameters["myface"].Value=nowface;
 			MyCmd.Parameters["signflag"].Value=showsignature.Checked;
@@ -887,7 +887,7 @@ namespace bbs
 				Server.Transfer("NowError.aspx?v=发表新帖&msg=对数据库进行数据更新时发生意外&forum="+forum);
 			}
 			
-			if(nowist && !isdeleted)
+			if(istopic && !isdeleted)
 			{
 				lock(typeof(var))
 				{

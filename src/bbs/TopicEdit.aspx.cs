@@ -529,9 +529,9 @@ namespace bbs
 			tmainreader.Close();
 
 			//检测投票是否存在问题
-			bool noedit = (bool)ViewState["ist"];
+			bool istopic = (bool)ViewState["ist"];
 
-			if((!havepoll || !noedit) && ng_content=="")
+			if((!havepoll || !istopic) && ng_content=="")
 			{
 				conn.Close();
 				conn.Dispose();
@@ -548,7 +548,7 @@ namespace bbs
 			HttpPostedFile myfile = this.upfile.PostedFile;        //获取文件信息
 
 			int myfilelength;
-			if(havepoll && noedit || xbv.Can_UpFileSize==0 ) myfilelength=0;		//如果投票则自动为0																  
+			if(havepoll && istopic || xbv.Can_UpFileSize==0 ) myfilelength=0;		//如果投票则自动为0																  
 			else myfilelength = myfile.ContentLength;	
 
 
@@ -589,7 +589,7 @@ namespace bbs
 			}
 
 			//投票帖则保存投票后查看的设置
-			else if(havepoll && noedit) upfiletype = viewafterpoll.Checked.ToString();
+			else if(havepoll && istopic) upfiletype = viewafterpoll.Checked.ToString();
 
 			//如果用户没有上传新的文件，则继续使用原始的文件
 			else if(cuico=="on")
@@ -636,7 +636,7 @@ namespace bbs
 				bic.QuoteCssClass=1;
 
 				//投票信息处理
-				if(havepoll && noedit)
+				if(havepoll && istopic)
 				{
 					string thetype;
 					if(pollmore==1) thetype = "radio"; else thetype = "checkbox";
@@ -791,9 +791,9 @@ namespace bbs
 			//更新主题的最后跟贴
 			cmd.CommandText="select top 1 [ng_subject],[writer],[writetime] from [ng_post] where [parentid]="+topic + " order by [writetime] desc";
 			OleDbDataReader lreader=cmd.ExecuteReader();
-			string mydate;
-			if(lreader.Read())	mydate = bic.GetLastPostText(lreader["ng_subject"].ToString());
-			else mydate = "此帖子已经损坏，请删除";
+			string lastposttext;
+			if(lreader.Read())	lastposttext = bic.GetLastPostText(lreader["ng_subject"].ToString());
+			else lastposttext = "此帖子已经损坏，请删除";
 			lreader.Close();
 
 			cmd.Parameters.Clear();
@@ -811,7 +811,7 @@ namespace bbs
 			if(this.emailtell.Checked && mymail!="")  cmd.Parameters["emaillist"].Value=emaillist.Replace("," + mymail + ",",",") + mymail + ",";
 			else  cmd.Parameters["emaillist"].Value=emaillist.Replace("," + mymail + ",",",");
 
-			cmd.Parameters["lastposttext"].Value=mydate;
+			cmd.Parameters["lastposttext"].Value=lastposttext;
 			if(this.msgtell.Checked && username!="访客") cmd.Parameters["msglist"].Value=msglist.Replace("," + username + ",",",") + username + ",";
 			else  cmd.Parameters["msglist"].Value=msglist.Replace("," + username + ",",",");
 
@@ -828,7 +828,7 @@ namespace bbs
 			}
 
 			//如果主题为未删除，则更新信息
-			if(noedit && !isdeleted)
+			if(istopic && !isdeleted)
 			{
 				lock(typeof(@var))
 				{
