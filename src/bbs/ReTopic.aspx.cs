@@ -156,30 +156,30 @@ namespace bbs
                     thiscommand.CommandText = "select [ng_subject],[writer],[writetime] from [ng_post] where [forumid]=" + forum + " and [parentid]=" + topic + " and [id]=" + quote;
                     mydr = thiscommand.ExecuteReader();
                     if (mydr.Read()) {
-                        string quote_title = mydr["ng_subject"].ToString();
-                        quote_title = quote_title.Replace("\r", "");
-                        quote_title = quote_title.Replace("\n", "[zbd_br}");
-                        quote_title = System.Text.RegularExpressions.Regex.Replace(quote_title, @"\[quote\](.*)\[quote\](.*)\[\/quote](.*)\[\/quote\]", "", System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                        quote_title = System.Text.RegularExpressions.Regex.Replace(quote_title, @"\[quote\](.*)\[\/quote\]", "", System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                        quote_title = System.Text.RegularExpressions.Regex.Replace(quote_title, @"\[hide\](.*)\[\/hide\]", "[这是隐藏内容]", System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                        quote_title = quote_title.Replace("[zbd_br}", "\n");
+                        string quote_text = mydr["ng_subject"].ToString();
+                        quote_text = quote_text.Replace("\r", "");
+                        quote_text = quote_text.Replace("\n", "[zbd_br}");
+                        quote_text = System.Text.RegularExpressions.Regex.Replace(quote_text, @"\[quote\](.*)\[quote\](.*)\[\/quote](.*)\[\/quote\]", "", System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                        quote_text = System.Text.RegularExpressions.Regex.Replace(quote_text, @"\[quote\](.*)\[\/quote\]", "", System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                        quote_text = System.Text.RegularExpressions.Regex.Replace(quote_text, @"\[hide\](.*)\[\/hide\]", "[这是隐藏内容]", System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                        quote_text = quote_text.Replace("[zbd_br}", "\n");
                         bool quote_isdelete = false;
-                        if (quote_title.Length > 120)
+                        if (quote_text.Length > 120)
                         {
-                            quote_title = quote_title.Substring(0, 120);
+                            quote_text = quote_text.Substring(0, 120);
                             quote_isdelete = true;
                         }
-                        string[] quote_title_space = quote_title.Split('\n');
-                        if (quote_title_space.Length > 4)
+                        string[] quote_lines = quote_text.Split('\n');
+                        if (quote_lines.Length > 4)
                         {
-                            quote_title = quote_title_space[0] + "\n" + quote_title_space[1] + "\n" + quote_title_space[2] + "\n" + quote_title_space[3] + "\n" + quote_title_space[4];
+                            quote_text = quote_lines[0] + "\n" + quote_lines[1] + "\n" + quote_lines[2] + "\n" + quote_lines[3] + "\n" + quote_lines[4];
                             quote_isdelete = true;
                         }
                         if (quote_isdelete)
                         {
-                            quote_title += " ......";
+                            quote_text += " ......";
                         }
-                         this.inpost.Text = "[quote][b]下面引用由[u]" + mydr["writer"] + "[/u]在 [i]" + mydr["writetime"] + "[/i] 发表的内容：[/b]\n" + quote_title + "[/quote]";
+                         this.inpost.Text = "[quote][b]下面引用由[u]" + mydr["writer"] + "[/u]在 [i]" + mydr["writetime"] + "[/i] 发表的内容：[/b]\n" + quote_text + "[/quote]";
             }
                     mydr.Close();
                 }
@@ -278,12 +278,11 @@ namespace bbs
                     this.gj2.Visible = false;
                     this.Table1.Rows[7].Visible = false;
                 }
-                foreach (string info in @var.ng_smilielist)
+                foreach (string smilie in @var.ng_smilielist)
                 {
-                    this.mys.Items.Add(new System.Web.UI.WebControls.ListItem("<img src=\"../images/posticons/" + info + "\" border=\"0\" style=\"" + @var.ng_emotestyle + "\" /></label> <label>", info));
+                    this.mys.Items.Add(new System.Web.UI.WebControls.ListItem("<img src=\"../images/posticons/" + smilie + "\" border=\"0\" style=\"" + @var.ng_emotestyle + "\" /></label> <label>", smilie));
                 }
-                int info_id = @var.ng_smilielist.Count;
-                if (info_id != 0)
+                if (@var.ng_smilielist.Count != 0)
                 {
                     this.mys.SelectedIndex = 0;
 
@@ -320,7 +319,7 @@ namespace bbs
         private void submitok_Click(object sender, System.EventArgs e)
         {
             string my_viewpage = Request.QueryString["topicpage"];
-            int forumpage = ((null == my_viewpage) || ("" == my_viewpage)) ? 1 : int.Parse(my_viewpage);
+            int topicpage = ((null == my_viewpage) || ("" == my_viewpage)) ? 1 : int.Parse(my_viewpage);
             bool ispreview = this.previewfirst.Items[0].Selected;
             bool can_guest = bic.CheckGuestCan(bi.BoardType);
             string title = this.ng_posttitle.Text.Trim();
@@ -337,8 +336,8 @@ namespace bbs
             {
                 this.redir(tmp_err, ispreview);
             }
-            string old_post = this.inpost.Text.Trim();
-            if (old_post == "")
+            string posttext = this.inpost.Text.Trim();
+            if (posttext == "")
             {
                 this.redir("帖子的内容不能为空", ispreview);
             }
@@ -348,7 +347,7 @@ namespace bbs
                 string[] disableword_list = disableword.Split(',');
                 foreach (string one_disableword in disableword_list)
                 {
-                    if (one_disableword != "" && old_post.IndexOf(one_disableword) != -1)
+                    if (one_disableword != "" && posttext.IndexOf(one_disableword) != -1)
                     {
                         this.redir("帖子的内容包含有一些禁止使用的字眼，请检查您输入的内容", ispreview);
                     }
@@ -497,7 +496,7 @@ namespace bbs
                 }
                 this.bic.Can_Smilie = (this.xbv.Can_Smilie && this.c_usesmilie.Checked);
                 this.bic.QuoteCssClass = 1;
-                this.TopicRe.InnerHtml = "<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\">" + this.addfile(postedFile.FileName) + bic.Code_Format(old_post) + "</td></tr></table>";
+                this.TopicRe.InnerHtml = "<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\">" + this.addfile(postedFile.FileName) + bic.Code_Format(posttext) + "</td></tr></table>";
                 return;
             }
             thiscommand.CommandText = "select [ng_title],[renum],[relist],[emaillist],[msglist],[sorttime],[islock] from [ng_topic] where [forumid]=" + forum + " and [isdeleted]<>? and [id]=" + topic;
@@ -559,7 +558,7 @@ namespace bbs
             thiscommand.Parameters["myface"].Value = base.Server.HtmlEncode(this.mys.SelectedValue.Trim().Replace("*", ""));
             thiscommand.Parameters["parentid"].Value = topic;
             thiscommand.Parameters["signflag"].Value = this.showsignature.Checked;
-            thiscommand.Parameters["ng_subject"].Value = old_post;
+            thiscommand.Parameters["ng_subject"].Value = posttext;
             thiscommand.Parameters["useemote"].Value = this.c_useemote.Checked;
             thiscommand.Parameters["usehtml"].Value = this.c_usehtml.Checked;
             thiscommand.Parameters["useng"].Value = this.c_useng.Checked;
@@ -598,13 +597,13 @@ namespace bbs
                 @var.ng_boardlist[forum] = boardinfo;
                 @var.ng_topic_bnum++;
             }
-            if (forumpage < 1)
+            if (topicpage < 1)
             {
-                forumpage = 1;
+                topicpage = 1;
             }
-            else if (mustpageend > 0 && forumpage > mustpageend)
+            else if (mustpageend > 0 && topicpage > mustpageend)
             {
-                forumpage = mustpageend;
+                topicpage = mustpageend;
             }
             string old_updatepage;
             if (mustpageend > 1)
@@ -620,8 +619,7 @@ namespace bbs
             {
                 old_updatepage = "";
             }
-            System.Data.OleDb.OleDbCommand thiscommand2 = thiscommand;
-            thiscommand2.CommandText = "update [ng_topic] set [renum]=[renum]+1,[relist]=?,[lastposter]=?,[lastposttime]=?,[lastposttext]=?,[sorttime]=? where [forumid]=" + forum + " and [isdeleted]<>? and [id]=" + topic;
+            thiscommand.CommandText = "update [ng_topic] set [renum]=[renum]+1,[relist]=?,[lastposter]=?,[lastposttime]=?,[lastposttext]=?,[sorttime]=? where [forumid]=" + forum + " and [isdeleted]<>? and [id]=" + topic;
             thiscommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("relist", System.Data.OleDb.OleDbType.VarWChar, 0, "relist"));
             thiscommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("lastposter", System.Data.OleDb.OleDbType.VarWChar, 12, "lastposter"));
             thiscommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("lastposttime", System.Data.OleDb.OleDbType.VarWChar, 20, "lastposttime"));
@@ -647,8 +645,7 @@ namespace bbs
             {
                 @var.UserValue uservaluelist = (@var.UserValue)@var.ng_uservalue["retopic"];
                 thiscommand.Parameters.Clear();
-                System.Data.OleDb.OleDbCommand thiscommand3 = thiscommand;
-                thiscommand3.CommandText = "update [ng_user] set [mymoney]=[mymoney]+" + uservaluelist.money + ",[addjy]=[addjy]+" + uservaluelist.jy + ",[meili]=[meili]+" + uservaluelist.ml + ",[postnum]=[postnum]+1,[lastpostdate]=?,[lastposttopic]=? where [username]=?";
+                thiscommand.CommandText = "update [ng_user] set [mymoney]=[mymoney]+" + uservaluelist.money + ",[addjy]=[addjy]+" + uservaluelist.jy + ",[meili]=[meili]+" + uservaluelist.ml + ",[postnum]=[postnum]+1,[lastpostdate]=?,[lastposttopic]=? where [username]=?";
                 thiscommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("lastpostdate", System.Data.OleDb.OleDbType.VarWChar, 20, "lastpostdate"));
                 thiscommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("lastposttopic", System.Data.OleDb.OleDbType.VarWChar, 255, "lastposttopic"));
                 thiscommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("username", System.Data.OleDb.OleDbType.VarWChar, 12, "username"));
@@ -699,7 +696,7 @@ namespace bbs
             this.Table2.Visible = true;
             this.addokname.Text = username;
 
-            this.retopiclink.Text = "<a id=\"backtopiclink\" href=\"Topics.aspx?forum=" + forum + "&forumpage=" + this.forumpage + "&topic=" + topic + "&topicpage=" + forumpage + "\">返回来访主题</a>&nbsp;&nbsp;[<a href=\"Topics.aspx?forum=" + forum + "&forumpage=" + this.forumpage + "&topic=" + topic + "&topicpage=" + forumpage + "\">来访位置</a>]" + old_updatepage + "</li><li><a id=\"backforumlink\" href=\"Forums.aspx?forum=" + forum + "\">返回来访论坛</a>&nbsp;&nbsp;[<a href=\"Forums.aspx?forum=" + forum + "&forumpage=" + this.forumpage + "\">来访位置</a>]";
+            this.retopiclink.Text = "<a id=\"backtopiclink\" href=\"Topics.aspx?forum=" + forum + "&forumpage=" + this.forumpage + "&topic=" + topic + "&topicpage=" + topicpage + "\">返回来访主题</a>&nbsp;&nbsp;[<a href=\"Topics.aspx?forum=" + forum + "&forumpage=" + this.forumpage + "&topic=" + topic + "&topicpage=" + topicpage + "\">来访位置</a>]" + old_updatepage + "</li><li><a id=\"backforumlink\" href=\"Forums.aspx?forum=" + forum + "\">返回来访论坛</a>&nbsp;&nbsp;[<a href=\"Forums.aspx?forum=" + forum + "&forumpage=" + this.forumpage + "\">来访位置</a>]";
         }
         private void redir(string msg, bool ispreview)
         {
@@ -761,13 +758,13 @@ namespace bbs
             {
                 if (null == this.ViewState["loaded"])
                 {
-                    string old = "";
-                    System.Collections.ArrayList info = @var.ng_emotelist;
-                    foreach (string emoteimg in info)
+                    string emotelist = "";
+                    System.Collections.ArrayList mylist = @var.ng_emotelist;
+                    foreach (string emoteimg in mylist)
                     {
-                        old = old + " <img language=\"javascript\" onclick=\"emote('" + emoteimg + "')\" style=\"CURSOR: hand\" src=\"../images/emot/" + emoteimg + ".gif\" border=\"0\" />";
+                        emotelist = emotelist + " <img language=\"javascript\" onclick=\"emote('" + emoteimg + "')\" style=\"CURSOR: hand\" src=\"../images/emot/" + emoteimg + ".gif\" border=\"0\" />";
                     }
-                    this.eimgs.Text = old;
+                    this.eimgs.Text = emotelist;
                     this.ViewState["loaded"] = "ok";
                 }
             }
