@@ -285,19 +285,19 @@ namespace bbs
 		{
 			bool abpreview = previewfirst.Items[0].Selected;
 //// 用户名和密码的处理
-			bool autoseccess = bic.CheckGuestCan( bi.BoardType );
+			bool guestcan = bic.CheckGuestCan( bi.BoardType );
 			string username = now_username.Text.Trim();
-			string inputmassage = bic.CheckUserName(username, autoseccess);
+			string inputmassage = bic.CheckUserName(username, guestcan);
 			if (inputmassage != "")
 				redir(inputmassage, abpreview );
 			string userpass = now_password.Text.Trim();
 			if (userpass == "" && logined) userpass = info.PassWord;
-			inputmassage = bic.CheckPassWord(userpass, autoseccess);
+			inputmassage = bic.CheckPassWord(userpass, guestcan);
 			if (inputmassage != "")
 				redir(inputmassage, abpreview );
 //// 判断帖子的标题和内容的处理
 			string abtopictitle = intopictitle.Text.Trim().Replace("\r","").Replace("\n","");
-			string abpost = inpost.Text.Trim();
+			string posttext = inpost.Text.Trim();
 			if (abtopictitle.Replace("\u3000","") == "")
 				redir("帖子的标题不能为空", abpreview );
 			if (bic.GetLength(abtopictitle) > 80)
@@ -339,17 +339,17 @@ namespace bbs
 			{
 				outpolltext = "";
 				inpollmore = 0;
-				if (abpost == "")
+				if (posttext == "")
 					redir("帖子的内容不能为空", abpreview );
 			}
-			string[] strarray = xbv.DisableWord.Split(',');
-			foreach(string abctemp in strarray)
+			string[] disablewords = xbv.DisableWord.Split(',');
+			foreach(string disableword in disablewords)
 			{
-				if (abctemp != "")
+				if (disableword != "")
 				{
-					if (abtopictitle.IndexOf(abctemp) != -1)
+					if (abtopictitle.IndexOf(disableword) != -1)
 						redir("帖子的标题包含有一些禁止使用的字眼，请检查你输入的内容", abpreview );
-					if (abpost != "" && abpost.IndexOf(abctemp) != -1)
+					if (posttext != "" && posttext.IndexOf(disableword) != -1)
 						redir("帖子的内容包含有一些禁止使用的字眼，请检查你输入的内容", abpreview );
 				}
 			}
@@ -559,7 +559,7 @@ namespace bbs
 					"<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\"><table align=\"center\" border=\"0\" cellpadding=\"6\" cellspacing=\"1\" class=\"i_table\" style=\"width: 95%; TABLE-LAYOUT: fixed\"><tr><form onsubmit=\"return false\"><td class=\"i_topic_color2\" id=\"viewpoll\" style=\"WORD-WRAP: break-word\">"
 						+ pollmessage
 						+ "<hr class=\"i_topic_hr\" /><div align=\"center\"><input type=\"button\" value=\"参加投票\" language=\"javascript\" onclick=\"alert('这是预览，不能投票！')\" /> <input type=\"reset\" value=\"重新选择\"></div></td></form></tr></table>"
-						+ ( abpost == "" ? "" : bic.Code_Format(abpost) )
+						+ ( posttext == "" ? "" : bic.Code_Format(posttext) )
 						+ "</td></tr></table>";
 				}
 				else
@@ -567,7 +567,7 @@ namespace bbs
 				NowTopicAdd.InnerHtml =
 					"<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\">"
 					+ addfile(upfileStream.FileName)
-					+  bic.Code_Format(abpost)
+					+  bic.Code_Format(posttext)
 					+ "</td></tr></table>";
 				}
 				return;
@@ -606,7 +606,7 @@ namespace bbs
 			adoCmd.Parameters["isgood"].Value = false;
 			adoCmd.Parameters["islock"].Value = false;
 			adoCmd.Parameters["lastposter"].Value = "";
-			adoCmd.Parameters["lastposttext"].Value = bic.GetLastPostText(abpost);
+			adoCmd.Parameters["lastposttext"].Value = bic.GetLastPostText(posttext);
 			adoCmd.Parameters["lastposttime"].Value = JustDoing;
 			if ( msgtell.Checked && username != "客人")
 				adoCmd.Parameters["msglist"].Value = "," + username + ",";
@@ -664,7 +664,7 @@ namespace bbs
 			adoCmd.Parameters["myface"].Value = "*";
 			adoCmd.Parameters["parentid"].Value = intopicid;
 			adoCmd.Parameters["signflag"].Value = showsignature.Checked;
-			adoCmd.Parameters["topictext"].Value = abpost;
+			adoCmd.Parameters["topictext"].Value = posttext;
 			adoCmd.Parameters["useemote"].Value = c_useemote.Checked;
 			adoCmd.Parameters["usehtml"].Value = c_usehtml.Checked;
 			adoCmd.Parameters["usenb"].Value = c_usenb.Checked;

@@ -73,8 +73,7 @@ namespace bbs
 			}
 			else
 			{
-				int p = int.Parse(forumpage);
-				forumpage = p.ToString();
+				forumpage = int.Parse(forumpage).ToString();
 			}
 			if( !var.ng_boardlist.ContainsKey( forum ) )
 			{
@@ -297,8 +296,7 @@ namespace bbs
 				{
 					mys.Items.Add( new ListItem("<img src=\"../images/posticons/" + pic + "\" border=\"0\" style=\"" + var.ng_emotestyle + "\" /></label> <label>", pic));
 				}
-				int eislength=var.ng_smilielist.Count;
-				if( eislength != 0)
+				if( var.ng_smilielist.Count != 0)
 				{
 					mys.SelectedIndex = 0;
 				}
@@ -330,16 +328,16 @@ namespace bbs
 		private void submitok_Click(object sender, System.EventArgs e)
 		{
 			bool bispreview = previewfirst.Items[0].Selected;
-			bool c1 = bic.CheckGuestCan(bi.BoardType);
+			bool guestcan = bic.CheckGuestCan(bi.BoardType);
 			string n = username.Text.Trim();
-			string mystr = bic.CheckUserName(n , c1);
+			string mystr = bic.CheckUserName(n , guestcan);
 			if( mystr != "" ) redir( mystr , bispreview );
 			string p = userpassword.Text.Trim();
 			if (p == "" && logined) p = info.PassWord;
-			mystr = bic.CheckPassWord(p , c1);
+			mystr = bic.CheckPassWord(p , guestcan);
 			if( mystr != "" ) redir( mystr , bispreview );
 			string t = inng_title.Text.Trim().Replace("\r","").Replace("\n","");
-			string sss = inpost.Text.Trim();
+			string posttext = inpost.Text.Trim();
 			if( t.Replace("　","") == "")
 			{
 				redir( "帖子的标题不能为空" , bispreview );
@@ -389,21 +387,21 @@ namespace bbs
 			{
 				ptext="";
 				pmore=0;
-				if(sss=="")
+				if(posttext=="")
 				{
 					redir( "帖子内容不能为空" , bispreview );
 				}
 			}
-			string[] aw = xbv.DisableWord.Split(',');
-			foreach(string cahh in aw)
+			string[] disablewords = xbv.DisableWord.Split(',');
+			foreach(string disableword in disablewords)
 			{
-				if(cahh != "")
+				if(disableword != "")
 				{
-					if( t.IndexOf( cahh ) != -1 )
+					if( t.IndexOf( disableword ) != -1 )
 					{
 						redir( "帖子的标题包含有禁止使用的字符，请检查您输入的内容" , bispreview );
 					}
-					if( sss != "" && sss.IndexOf(cahh) != -1 )
+					if( posttext != "" && posttext.IndexOf(disableword) != -1 )
 					{
 						redir( "帖子的内容包含有禁止使用的字符，请检查您输入的内容" , bispreview );
 					}
@@ -626,12 +624,12 @@ namespace bbs
 					ReTopic.InnerHtml = "<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\"><table align=\"center\" border=\"0\" cellpadding=\"6\" cellspacing=\"1\" class=\"i_table\" style=\"width: 95%; TABLE-LAYOUT: fixed\"><tr><form onsubmit=\"return false\"><td class=\"i_topic_color2\" id=\"viewpoll\" style=\"WORD-WRAP: break-word\">"
 													+ pao
 													+ "<hr class=\"i_topic_hr\" /><div align=\"center\"><input type=\"button\" value=\"参加投票\" language=\"javascript\" onclick=\"alert('这是预览，不能投票！')\" /> <input type=\"reset\" value=\"重新选择\"></div></td></form></tr></table>"
-											+ (sss == "" ? "" : bic.Code_Format(sss))
+											+ (posttext == "" ? "" : bic.Code_Format(posttext))
 											+ "</td></tr></table>";
 				}
 				else
 				{
-					ReTopic.InnerHtml = "<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\">" + addfile(myFile.FileName) + bic.Code_Format(sss) + "</td></tr></table>";
+					ReTopic.InnerHtml = "<table align=\"center\" id=\"viewbody\" class=\"i_topic_color2\" border=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse\" width=\"100%\" height=\"100%\" cellpadding=\"0\"><tr><td width=\"100%\" valign=\"top\">" + addfile(myFile.FileName) + bic.Code_Format(posttext) + "</td></tr></table>";
 				}
 			}
 			else 
@@ -673,7 +671,7 @@ namespace bbs
 				mycomm.Parameters["isgood"].Value = false;
 				mycomm.Parameters["islock"].Value = false;
 				mycomm.Parameters["lastposter"].Value = "";
-				mycomm.Parameters["lastposttext"].Value = bic.GetLastPostText(sss);
+				mycomm.Parameters["lastposttext"].Value = bic.GetLastPostText(posttext);
 				mycomm.Parameters["lastposttime"].Value = dt;
 				if( msgtell.Checked && n != "访客" )
 				{
@@ -739,7 +737,7 @@ namespace bbs
 				mycomm.Parameters["myface"].Value = "*";
 				mycomm.Parameters["parentid"].Value = rtid;
 				mycomm.Parameters["signflag"].Value = showsignature.Checked;
-				mycomm.Parameters["ng_subject"].Value = sss;
+				mycomm.Parameters["ng_subject"].Value = posttext;
 				mycomm.Parameters["useemote"].Value = c_useemote.Checked;
 				mycomm.Parameters["usehtml"].Value = c_usehtml.Checked;
 				mycomm.Parameters["useng"].Value = c_useng.Checked;
