@@ -82,8 +82,8 @@ namespace bbs {
                     + "&forum=" + forum);
             }
             string[] disablewords = boardvar.DisableWord.Split(',');
-            foreach (string vaildword in disablewords) {
-                if (vaildword != "" && inpost.IndexOf(vaildword) != -1) {
+            foreach (string disableword in disablewords) {
+                if (disableword != "" && inpost.IndexOf(disableword) != -1) {
                     Server.Transfer("Errors.aspx?v=发表回复" 
                         + "&msg=帖子的内容包含有一些禁止使用的字眼"
                         + "，请检查您输入的内容"
@@ -235,7 +235,7 @@ namespace bbs {
             string cometotitle = msgReader["ng_title"].ToString();
             int post_renum = (int)msgReader["renum"] + 2;
             DateTime thistime = DateTime.Now;
-            string t2 = int.Parse(msgReader["sorttime"].ToString().Substring(0, 4))>5000 ?
+            string sorttime = int.Parse(msgReader["sorttime"].ToString().Substring(0, 4))>5000 ?
                         (thistime.Year + 4000).ToString() + thistime.ToString("MMddHHmmss") + aspnetforum.FormatMillSec(thistime.Millisecond) : 
                         thistime.ToString("yyyyMMddHHmmss") + aspnetforum.FormatMillSec(thistime.Millisecond);
             msgReader.Close();
@@ -385,7 +385,7 @@ namespace bbs {
             msgComm.Parameters["lastposter"].Value = username;
             msgComm.Parameters["lastposttime"].Value = thistime;
             msgComm.Parameters["lastposttext"].Value = aspnetforum.GetLastPostText(posttitle);
-            msgComm.Parameters["sorttime"].Value = t2;
+            msgComm.Parameters["sorttime"].Value = sorttime;
             msgComm.Parameters["isdeleted"].Value = true;
 
             msgComm.ExecuteNonQuery();
