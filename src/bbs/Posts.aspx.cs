@@ -46,8 +46,6 @@ namespace bbs
 					Server.Transfer("Login.aspx?forum="+forum);
 				if(boardinfo.BoardType=="认证论坛" || boardvar.MustLogin)
 					Server.Transfer("Login.aspx?forum="+forum);
-				//如果是未登陆,并且版面是公开的，则判断为不是副版面管理用户
-				bool IsManager=false;
 			}
 			else
 			{
