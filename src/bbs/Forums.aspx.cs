@@ -302,7 +302,7 @@ viewstr.Text = _viewstr;
 				xx.SetCookie_UserConfig("onlineview","False");
 			}
 
-			int countguest;
+			int countreguser;
 
 			
 {
@@ -359,8 +359,8 @@ int countall = @var.ng_onlineinfo.Select("Forum="+_forum).Length;
 			}
 			else
 			{
-				countguest = @var.ng_onlineinfo.Select("Forum="+_forum+" and HeadGrade<>-1").Length;
-				showonlineview.Rows[0].Cells[0].Text="目前论坛总在线 <a href=\"OnlineList.aspx\"><b>"+@var.ng_onlineinfo.Rows.Count+"</b></a> 人，本分论坛共有 <b>"+countall+"</b> 人在线。其中注册用户 <b>"+countguest+"</b> 人，访客 <b>"+(countall-countguest)+"</b> 人。&nbsp;&nbsp;&nbsp;[<a href=\"Forums.aspx?forum="+_forum+"&forumpage="+_forumpagenum+_viewstr+"&action=show0\">显示详细列表</a>]";
+				countreguser = @var.ng_onlineinfo.Select("Forum="+_forum+" and HeadGrade<>-1").Length;
+				showonlineview.Rows[0].Cells[0].Text="目前论坛总在线 <a href=\"OnlineList.aspx\"><b>"+@var.ng_onlineinfo.Rows.Count+"</b></a> 人，本分论坛共有 <b>"+countall+"</b> 人在线。其中注册用户 <b>"+countreguser+"</b> 人，访客 <b>"+(countall-countreguser)+"</b> 人。&nbsp;&nbsp;&nbsp;[<a href=\"Forums.aspx?forum="+_forum+"&forumpage="+_forumpagenum+_viewstr+"&action=show0\">显示详细列表</a>]";
 				showonlineview.Rows[1].Visible=false;
 			}
 }
@@ -454,8 +454,7 @@ int topicnum=-1;
 			
 			
 
-			OleDbCommand dbComm2=dadp.SelectCommand;
-			dbComm2.CommandText="select top "+(_forumpagenum*_boardpagesize)+" [id],[ng_title],[writer],[hits],[renum],[myface],[lastposter],[lastposttext],[lastposttime],[pollmore],[pollnum],[islock],[isgood],[upfileendname],[writetime],[sorttime] from [ng_topic] where [forumid]="+_forum+" and [isdeleted]=?"+temp+" order by [sorttime] desc";
+			dadp.SelectCommand.CommandText="select top "+(_forumpagenum*_boardpagesize)+" [id],[ng_title],[writer],[hits],[renum],[myface],[lastposter],[lastposttext],[lastposttime],[pollmore],[pollnum],[islock],[isgood],[upfileendname],[writetime],[sorttime] from [ng_topic] where [forumid]="+_forum+" and [isdeleted]=?"+temp+" order by [sorttime] desc";
 			dadp.SelectCommand.Parameters.Add(new OleDbParameter("isdeleted",OleDbType.Boolean,2,"isdeleted"));
 			dadp.SelectCommand.Parameters["isdeleted"].Value=(_isview=="isdelete");
       
@@ -496,15 +495,15 @@ int topicnum=-1;
 			{
 				i_addxzb.NavigateUrl="TopMessAdd.aspx?forum="+_forum+"&forumpage="+_forumpagenum;
 
-				int testCount1=myds.Tables["smsg"].Rows.Count;
-				if(testCount1==0)
+				int smsgcount=myds.Tables["smsg"].Rows.Count;
+				if(smsgcount==0)
 				{
 					showxzb.Visible=false;
 				}
 				else
 				{
 					Random r=new Random();
-					DataRow drb=myds.Tables["smsg"].Rows[r.Next(0,testCount1)];
+					DataRow drb=myds.Tables["smsg"].Rows[r.Next(0,smsgcount)];
 					string smsgwriter=Server.HtmlEncode(drb["smsgwriter"].ToString());
 					showxzb.Text+= " <a href=\"javascript:w('TopMess.aspx?forum="+_forum+"&id="+drb["id"]+"','smsg','height=320,width=420')\"><b>"+Server.HtmlEncode(xx.CutString(drb["smsgtitle"].ToString(),20,16)).Replace(" ","&nbsp;")+"</b></a> (<a href=\"UserInfo.aspx?name="+smsgwriter+"\"target=_blank\">"+smsgwriter+"</a>)";
 				}
@@ -528,7 +527,7 @@ int topicnum=-1;
 				int _topicnum=(int)dr["renum"] + 1;
                 
 				htmlstr.Append("<tr height=\"40\">\r\n<td align=\"center\" class=\"i_forum_color1\">\r\n<a target=\"_blank\" href=\"Topics.aspx?forum="+_forum+"&forumpage="+_forumpagenum+"&topic="+_id+_viewstr+"\" class=\"i_");
-				bool isactive=(bool)dr["islock"];
+				bool islock=(bool)dr["islock"];
 
 				bool _isvotetopic;
 				bool _istoptopic;
@@ -555,7 +554,7 @@ int topicnum=-1;
 				{
 					_istoptopic=false;
 					_isvotetopic=false;
-					if(isactive)
+					if(islock)
 					{
 						htmlstr.Append("topiclocked");
 					}
@@ -575,7 +574,7 @@ int topicnum=-1;
 				{
 					_istoptopic=false;
 					_isvotetopic=true;
-					if(isactive)
+					if(islock)
 					{
 						htmlstr.Append("votelocked");
 					}
@@ -594,8 +593,8 @@ int topicnum=-1;
 
 	
 				
-				bool istop=(bool)dr["isgood"];
-				if(istop)
+				bool isgood=(bool)dr["isgood"];
+				if(isgood)
 					htmlstr.Append("&nbsp;<span class=\"i_goodtopic\" ipop=\"此帖子为精华帖子\"></span>");
 
 				if(_topicpage>1)
@@ -642,7 +641,7 @@ int topicnum=-1;
 						{
 							htmlstr.Append("<div align=\"right\" class=\"i_forum_managemenu\"><a href=\"TopicAdmin.aspx?forum="+_forum+"&forumpage="+_forumpagenum+"&topic="+_id+_viewstr+"&action=top\">置顶</a>");
 						}
-						if(istop)
+						if(isgood)
 						{
 							htmlstr.Append("|<a href=\"TopicAdmin.aspx?forum="+_forum+"&forumpage="+_forumpagenum+"&topic="+_id+_viewstr+"&action=ungood\">消精</a>");
 						}
@@ -651,7 +650,7 @@ int topicnum=-1;
 							htmlstr.Append("|<a href=\"TopicAdmin.aspx?forum="+_forum+"&forumpage="+_forumpagenum+"&topic="+_id+_viewstr+"&action=good\">精华</a>");
 						}
 						htmlstr.Append("|<a href=\"TopicAdmin.aspx?forum="+_forum+"&forumpage="+_forumpagenum+"&topic="+_id+_viewstr+"&action=tttt\">提升</a>");
-						if(isactive)
+						if(islock)
 						{
 							htmlstr.Append("|<a href=\"TopicAdmin.aspx?forum="+_forum+"&forumpage="+_forumpagenum+"&topic="+_id+_viewstr+"&action=unlock\">解锁</a>");
 						}
