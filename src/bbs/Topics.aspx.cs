@@ -199,11 +199,11 @@ namespace bbs {
             myheader.ads=board.Ads_Header;
             myfooter.ads=board.Ads_Footer;
 
-            int topicnum=(int)Math.Floor((double)(forummsgnumber/forumtopicnumber))+(forummsgnumber%forumtopicnumber==0 ? 0 : 1);
+            int totalpage=(int)Math.Floor((double)(forummsgnumber/forumtopicnumber))+(forummsgnumber%forumtopicnumber==0 ? 0 : 1);
             if(topicp<1) {
                 topicp=1;
-            }else if(topicnum>0 && topicp>topicnum) {
-                topicp=topicnum;
+            }else if(totalpage>0 && topicp>totalpage) {
+                topicp=totalpage;
             }
 
             i_addtopic.NavigateUrl="TopicAdd.aspx?forum="+forum+"&forumpage="+forump;
@@ -280,12 +280,12 @@ namespace bbs {
 
             //重组用户资料,为帖子服务
             int TopicNumber=1;
-            Hashtable user_sql=new Hashtable();
+            Hashtable user_info=new Hashtable();
             foreach(DataRow userrow in Ds.Tables["reguser"].Rows) {
                 string username_=userrow["username"].ToString();
                 sisinfo si=new sisinfo();
 
-                si.leftinfo=rl(
+                si.leftinfo=getleftinfo(
                     disableico,
                     username_,
                     userrow["sex"].ToString(),
@@ -340,7 +340,7 @@ namespace bbs {
                 si.s_html=(bool)userrow["signatureusehtml"];
                 si.s_formated=false;
 
-                user_sql.Add(username_,si);
+                user_info.Add(username_,si);
             }
 
 
@@ -356,8 +356,8 @@ namespace bbs {
                     si.s_formated=false;
                     si.s_ng=true;
                     si.s_html=false;
-                }else if(user_sql.ContainsKey(_writer)) {
-                    si=(sisinfo)user_sql[_writer];
+                }else if(user_info.ContainsKey(_writer)) {
+                    si=(sisinfo)user_info[_writer];
                 }else{
                     si.leftinfo="<table><tr><td style=\"width:30px\"><span ipop=\"该用户不存在,可能已经被管理员删除\" class=\"i_isonline_false\"></span></td><td class=\"i_user_guest\">"+_writer+"</td></tr></table><font class=\"i_pluscolor\">该用户不存在</font>";
                     si.topinfo="<a ipop=\"搜索&quot;"+_writer+"&quot;在本分论坛的全部贴子\" href=\"javascript:s('"+_writer+"',"+forum+")\"><span style=\"cursor:hand\" class=\"i_find\"></span>搜索</a>";
@@ -366,7 +366,7 @@ namespace bbs {
                     si.s_ng=true;
                     si.s_html=false;
                 }
-                bool usebanautto=("," + var.list_disall.ToLower() + ",").IndexOf("," + _writer.ToLower() + ",")!=-1;
+                bool writerbanned=("," + var.list_disall.ToLower() + ",").IndexOf("," + _writer.ToLower() + ",")!=-1;
 
                 msgbuilder.Append("<a name=\"f"+TopicNumber+"\"></a>\r\n"
                     +"<table align=\"center\" cellSpacing=\"1\" cellPadding=\"6\" class=\"i_table\" border=\"0\" style=\"border-top-width:0; border-collapse:collapse\">\r\n"
@@ -404,7 +404,7 @@ namespace bbs {
                 string myface=postul["myface"].ToString();
                 msgbuilder.Append("<img ipop=心情 src=../images/posticons/"+(myface=="*" ? parentface : myface)+">"+Server.HtmlEncode(postul["ng_title"].ToString())+"<br>");
 
-                if(usebanautto) {
+                if(writerbanned) {
                     msgbuilder.Append("<br /><p class=\"i_pluscolor\">========================<br />&nbsp;&nbsp;此用户发言已经被屏蔽<br />========================</p>");
                 }else{
                     bic.Is_Sign=false;
@@ -510,7 +510,7 @@ namespace bbs {
                     si.signature=bic.Code_Format(si.signature);
                     msgbuilder.Append("<br /><br /><br /><span class=\"i_signature\"></span><br />\n" + si.signature);
                     si.s_formated=true;
-                    user_sql[_writer]=si;
+                    user_info[_writer]=si;
                 }
 
                 msgbuilder.Append("</td>\r\n"
@@ -524,15 +524,15 @@ namespace bbs {
                     msgbuilder.Append("<a ipop=\"删除这个贴子\" href=\"TopicAdmin.aspx?forum="+forum+"&forumpage="+forump+"&topic="+strid+"&reid="+_msgid+viewlink+"&action=deletere\"><span style=\"cursor:hand\" class=\"i_del\"></span>删除</a>");
                 }
 
-                string straa=(TopicNumber+(topicp-1)*forumtopicnumber).ToString();
-                if(straa=="1") {
-                    straa="<font class=\"i_pluscolor\">楼主</font>";
+                string floorstr=(TopicNumber+(topicp-1)*forumtopicnumber).ToString();
+                if(floorstr=="1") {
+                    floorstr="<font class=\"i_pluscolor\">楼主</font>";
                 }else{
-                    straa="第 <font class=\"i_pluscolor\">" + straa + "</font> 楼";
+                    floorstr="第 <font class=\"i_pluscolor\">" + floorstr + "</font> 楼";
                 }
 
                 msgbuilder.Append("&nbsp;&nbsp;<span class=\"i_posttime\"></span><span ipop=\"发贴时间\">"+((DateTime)postul["writetime"]).AddHours(timespan)+"</span>&nbsp;&nbsp;<span class=\"i_ip\"></span><span ipop=\"发贴者IP\">IP:"+bic.IPSubString(postul["ip"].ToString(),iplen)+"</span>\r\n</td>\r\n"
-                    + "<td align=\"right\" width=\"80\">"+straa+"</td>\r\n</tr>\r\n</table>\r\n</td>\r\n</tr>\r\n</table>\r\n</td>\r\n</tr>\r\n</table>\r\n"
+                    + "<td align=\"right\" width=\"80\">"+floorstr+"</td>\r\n</tr>\r\n</table>\r\n</td>\r\n</tr>\r\n</table>\r\n</td>\r\n</tr>\r\n</table>\r\n"
                     );
 
                 TopicNumber=TopicNumber+1;
@@ -543,10 +543,10 @@ namespace bbs {
 
             msgbuilder.Append("<table align=\"center\" border=\"0\" cellpadding=\"2\" cellspacing=\"2\" style=\"border-collapse: collapse\" class=\"i_hidetable\">\r\n<tr>\r\n<td>"
                 );
-            if(topicnum<=1) {
+            if(totalpage<=1) {
                 msgbuilder.Append("本主题只有一页");
             }else{
-                msgbuilder.Append(bic.makepagelink("Topics.aspx?forum="+forum+"&forumpage="+forump+"&topic="+strid+viewlink+"&topicpage=",forumtopicnumber,usevar.BoardPageCount,topicnum,topicp));
+                msgbuilder.Append(bic.makepagelink("Topics.aspx?forum="+forum+"&forumpage="+forump+"&topic="+strid+viewlink+"&topicpage=",forumtopicnumber,usevar.BoardPageCount,totalpage,topicp));
             }
             msgbuilder.Append("</td>\r\n<td align=\"right\">\r\n<select language=\"javascript\" onchange=\"if(this.value!=''){location.href='Forums.aspx?forum='+this.value}\">\r\n<option value=\"\" selected>论坛跳转至...</option>"
                 + var.ng_jumpforum
@@ -633,7 +633,7 @@ namespace bbs {
                 +" | <a href=\"TopicAdmin.aspx?forum="+forum+"&forumpage="+forump+"&topic="+strid+viewlink+"&action=recount\">修复主题</a>";
         }
         #region 用户头像信息
-        private string rl( 
+        private string getleftinfo( 
             bool DisableIco,
             string UserName,
             string Sex,
