@@ -152,16 +152,16 @@ namespace bbs
 				string ts=Request.QueryString["swriter"];
 				string ps=Request.QueryString["stopic"];
 				string relate="";
-				string difday;
+				string sqltrue;
 				string datepart;
 				if(var.IsSQLServer)
 				{
-					difday="1";
+					sqltrue="1";
 					datepart="day";
 				}
 				else
 				{
-					difday="True";
+					sqltrue="True";
 					datepart="'d'";
 				}
 				string sortby="";
@@ -176,13 +176,13 @@ namespace bbs
 				switch (sortby)
 				{
 					case "good":
-						relate=relate + " and [ng_topic].[isgood]=" + difday;
+						relate=relate + " and [ng_topic].[isgood]=" + sqltrue;
 						break;
 					case "poll":
 						relate=relate + " and [ng_topic].[pollmore]<>0";
 						break;
 					case "lock":
-						relate=relate + " and [ng_topic].[islock]=" + difday;
+						relate=relate + " and [ng_topic].[islock]=" + sqltrue;
 						break;
 					case "hot":
 						relate=relate + " and [ng_topic].[renum]>15";
@@ -204,7 +204,7 @@ namespace bbs
 				}
 
 				//必须在最后将条件总结出来
-				relate=relate + " and [ng_topic].[isdeleted]<>" + difday + " order by [ng_topic].[sorttime] desc";
+				relate=relate + " and [ng_topic].[isdeleted]<>" + sqltrue + " order by [ng_topic].[sorttime] desc";
 				//开始搜索
 				DataSet ds=new DataSet();
 				OleDbConnection myConnection=new OleDbConnection(var.ng_conn);
