@@ -60,10 +60,10 @@ namespace bbs
 			conn.Open();
 			
 			//检查投票是否存在
-			OleDbCommand oconn=new OleDbCommand("select [ng_title],[renum],[upfileendname],[polltext],[pollmore],[pollnum],[sorttime] from [ng_topic] where [forumid]="+forum+" and [isdeleted]<>? and [id]="+topic+" and [pollmore]<>0",conn);
-			oconn.Parameters.Add(new OleDbParameter("isdeleted",OleDbType.Boolean,2,"isdeleted"));
-			oconn.Parameters["isdeleted"].Value=true;
-			OleDbDataReader read=oconn.ExecuteReader();
+			OleDbCommand ocmd=new OleDbCommand("select [ng_title],[renum],[upfileendname],[polltext],[pollmore],[pollnum],[sorttime] from [ng_topic] where [forumid]="+forum+" and [isdeleted]<>? and [id]="+topic+" and [pollmore]<>0",conn);
+			ocmd.Parameters.Add(new OleDbParameter("isdeleted",OleDbType.Boolean,2,"isdeleted"));
+			ocmd.Parameters["isdeleted"].Value=true;
+			OleDbDataReader read=ocmd.ExecuteReader();
 			if(!read.Read())
 			{
 				read.Close();
@@ -128,11 +128,11 @@ namespace bbs
 				polli++;
 			}
 			
-			oconn.Parameters.Clear();
-			oconn.CommandText="update [ng_topic] set [pollnum]="+pollnum+",[polltext]=?,[sorttime]='"+mysorttime+"' where [id]="+topic;
-			oconn.Parameters.Add(new OleDbParameter("polltext",OleDbType.VarWChar,0,"polltext"));
-			oconn.Parameters["polltext"].Value=ppolltext;
-			if(oconn.ExecuteNonQuery()!=1)
+			ocmd.Parameters.Clear();
+			ocmd.CommandText="update [ng_topic] set [pollnum]="+pollnum+",[polltext]=?,[sorttime]='"+mysorttime+"' where [id]="+topic;
+			ocmd.Parameters.Add(new OleDbParameter("polltext",OleDbType.VarWChar,0,"polltext"));
+			ocmd.Parameters["polltext"].Value=ppolltext;
+			if(ocmd.ExecuteNonQuery()!=1)
 			{
 				conn.Close();
 				conn.Dispose();
