@@ -415,7 +415,7 @@ namespace bbs
 			if (IsRegMember && act=="readall") 
 			{ 
 				info.LastRead = n.readall(myconn, info.UserName); 
-				Session["NowBoard"] = (var.UserInfo)info; 
+				Session["NowBoard"] = info; 
 			} 
 			myconn.Close(); 
 			myconn.Dispose(); 
@@ -450,7 +450,7 @@ namespace bbs
 			if (_mod_onlineview) 
 			{ 
 				int showiplen = headgrade==-1?var.systemvar.ShowIPLen[5]:var.systemvar.ShowIPLen[headgrade]; 
-				bool showbody = headgrade==-1?var.systemvar.ShowLocation[5]:var.systemvar.ShowLocation[headgrade]; 
+				bool showlocation = headgrade==-1?var.systemvar.ShowLocation[5]:var.systemvar.ShowLocation[headgrade]; 
 				//显示在线列表 
 				this.c_onlineview.Text = "隐藏在线列表"; 
 				this.c_onlineview.NavigateUrl = "NowBoard.aspx?action=hide3"; 
@@ -461,9 +461,9 @@ namespace bbs
 					if (IsRegMember&&dr["UserName"].ToString() == info.UserName) 
                         sb.Append("s(true,\"" + info.UserName + "\",\"" + dr["HeadGrade"] + "\",\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + dr["IP"] + "\",\"" + dr["Location"] + (((bool)dr["Hidden"])?"{&br}当前状态：<b>隐身</b>\");\n":"\");\n")); 
 					else if ((bool)dr["Hidden"]) 
-						sb.Append((headgrade>=3)?"s(false,\"" + dr["UserName"] + "\",\"" + dr["HeadGrade"] + "\",\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + n.IPSubString(dr["IP"].ToString(), showiplen) + "\",\"" + (showbody?dr["Location"].ToString():"已设置保密") + "{&br}当前状态：<b>隐身</b>\");\n":"s(false,\"隐身人\",\"guest\",\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + n.IPSubString(dr["IP"].ToString(), showiplen) + "\",\"" + (showbody?dr["Location"].ToString():"已设置保密") + "\");\n"); 
+						sb.Append((headgrade>=3)?"s(false,\"" + dr["UserName"] + "\",\"" + dr["HeadGrade"] + "\",\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + n.IPSubString(dr["IP"].ToString(), showiplen) + "\",\"" + (showlocation?dr["Location"].ToString():"已设置保密") + "{&br}当前状态：<b>隐身</b>\");\n":"s(false,\"隐身人\",\"guest\",\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + n.IPSubString(dr["IP"].ToString(), showiplen) + "\",\"" + (showlocation?dr["Location"].ToString():"已设置保密") + "\");\n"); 
 					else 
-						sb.Append("s(false,\"" + dr["UserName"] + "\",\"" + dr["HeadGrade"] + "\",\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + n.IPSubString(dr["IP"].ToString(), showiplen) + "\",\"" + (showbody?dr["Location"].ToString():"已设置保密") + "\");\n"); 
+						sb.Append("s(false,\"" + dr["UserName"] + "\",\"" + dr["HeadGrade"] + "\",\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + n.IPSubString(dr["IP"].ToString(), showiplen) + "\",\"" + (showlocation?dr["Location"].ToString():"已设置保密") + "\");\n"); 
 				} 
 				sb.Append("ed();doit();"); 
 				int reguserline = drs.Length; 
@@ -478,7 +478,7 @@ namespace bbs
 						if (dr["UserName"].ToString() == sessionid) 
                             sb.Append("gs(true,\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + dr["IP"] + "\",\"" + dr["Location"] + "\");\n"); 
 						else 
-                            sb.Append("gs(false,\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + n.IPSubString(dr["IP"].ToString(), showiplen) + "\",\"" + (showbody?dr["Location"].ToString():"已设置保密") + "\");\n"); 
+                            sb.Append("gs(false,\"" + dr["ForumName"] + "\",\"" + dr["DoWhat"] + "\",\"" + ((DateTime)dr["LoginedTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + ((DateTime)dr["UseTime"]).AddHours(timespan).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"" + dr["OS"] + "\",\"" + dr["Browser"] + "\",\"" + n.IPSubString(dr["IP"].ToString(), showiplen) + "\",\"" + (showlocation?dr["Location"].ToString():"已设置保密") + "\");\n"); 
 					} 
 					sb.Append("ed();doit();"); 
 				} 
