@@ -92,7 +92,7 @@ namespace bbs
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			forum=int.Parse(Request.QueryString["forum"].Trim());
-			topic=CleanIdList(Request["topic"].Trim().ToString());
+			topic=CleanIdList(Request["topic"].Trim());
 			reid=Request.QueryString["reid"];
 			if(reid==null)
 			{
