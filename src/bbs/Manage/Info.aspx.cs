@@ -21,12 +21,12 @@ namespace bbs.Manage
             {
                 title.Text = "操作信息";
             }
-            string sqlS = Request.QueryString["msg"];
-            if (sqlS == null || sqlS == "")
+            string msgtext = Request.QueryString["msg"];
+            if (msgtext == null || msgtext == "")
             {
-                sqlS = "非法操作，导致系统内部错误";
+                msgtext = "非法操作，导致系统内部错误";
             }
-            msg.Text = Server.HtmlEncode(sqlS);
+            msg.Text = Server.HtmlEncode(msgtext);
         }
 
         override protected void OnInit(EventArgs e)
