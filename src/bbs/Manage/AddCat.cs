@@ -46,13 +46,13 @@ namespace bbs.Manage {
 		private void addok_Click(object sender, System.EventArgs e) {
 			// 验证输入是否合法
 			// 商品大类名称
-			string forumName = cataname.Text;
-			if (forumName.Trim() == "") {
+			string cataName = cataname.Text;
+			if (cataName.Trim() == "") {
 				Server.Transfer("Info.aspx?v=err&msg=商品大类名称必须填写");
 			}
 			// 商品小类名称
-			string catName = forumname.Text;
-			if (catName.Trim() == "") {
+			string boardName = forumname.Text;
+			if (boardName.Trim() == "") {
 				Server.Transfer("Info.aspx?v=err&msg=商品小类名称必须填写");
 			}
 			// 验证名称不能重名 
@@ -66,11 +66,11 @@ namespace bbs.Manage {
 					if (kindBy >= newKindBy) { // 得到最大的排序 
 						newKindBy = kindBy + 1;
 					}
-					if (info.BBSName == forumName) {
+					if (info.BBSName == cataName) {
 						Server.Transfer("Info.aspx?v=err&msg=已经有同名商品大类存在");
 					}
 				}
-				if (info.BoardName == catName) {
+				if (info.BoardName == boardName) {
 					Server.Transfer("Info.aspx?v=err&msg=已经有同名商品小类存在");
 				}
 			}
@@ -122,11 +122,11 @@ namespace bbs.Manage {
 			sqlCommand.Parameters["ng_intro"].Value = catDemo;
 			sqlCommand.Parameters["ng_manager"].Value = catManager;
 			sqlCommand.Parameters["ng_logo"].Value = catLogo;
-			sqlCommand.Parameters["ng_bbsname"].Value = forumName;
+			sqlCommand.Parameters["ng_bbsname"].Value = cataName;
 			sqlCommand.Parameters["ng_bbsby"].Value = newKindBy;
 			sqlCommand.Parameters["ng_icon"].Value = indeximgStr;
 			sqlCommand.Parameters["ng_boardtype"].Value = type;
-			sqlCommand.Parameters["ng_boardname"].Value = catName;
+			sqlCommand.Parameters["ng_boardname"].Value = boardName;
 			sqlCommand.Parameters["ng_boardby"].Value = 0;
 			sqlCommand.Parameters["ng_ads_header"].Value = adheaderStr;
 			sqlCommand.Parameters["ng_ads_footer"].Value = adfooterStr;
@@ -143,7 +143,7 @@ namespace bbs.Manage {
 				conn.Dispose();
 			}
 			// 添加日志
-			bmm.AddLog_Manage("添加商城大类(<font class=\"plus\">" + forumName + "</font>)和商城小类(<font class=\"plus\">" + catName + "</font>)");
+			bmm.AddLog_Manage("添加商城大类(<font class=\"plus\">" + cataName + "</font>)和商城小类(<font class=\"plus\">" + boardName + "</font>)");
 			Server.Transfer("Info.aspx?msg=成功添加商城分类");
 		}
 	}
