@@ -55,11 +55,11 @@ namespace bbs.Manage {
 		private void addok_Click(object sender, System.EventArgs e) {
 			// 验证输入是否合法
 			// 所属分类
-			string cataName = cataname.SelectedItem.Value;
-			if (cataName.Trim() == "") {
+			string cataid = cataname.SelectedItem.Value;
+			if (cataid.Trim() == "") {
 				Server.Transfer("Info.aspx?v=err&msg=所属分类必须选择");
 			}
-			int bBSBy = int.Parse(cataName);
+			int bbsby = int.Parse(cataid);
 			// 分类名称
 			string catName = forumname.Text;
 			if (catName.Trim() == "") {
@@ -72,7 +72,7 @@ namespace bbs.Manage {
 				var.BoardInfo info = (var.BoardInfo) @var.ng_catlist[key];
 				if (info.KindBy != temp) { // 是分类名称
 					temp = info.KindBy;
-					if (temp == cataName) {
+					if (temp == cataid) {
 						bbsname = info.BBSName;
 					}
 				}
@@ -108,7 +108,7 @@ namespace bbs.Manage {
 			// 插入数据库
 			OleDbConnection conn = new OleDbConnection(var.ng_conn);
 			conn.Open();
-			OleDbCommand sqlCommand = new OleDbCommand("select top 1 [ng_boardby] from [ng_cat] where [ng_bbsby]=" + bBSBy + " order by [ng_boardby] desc", conn);
+			OleDbCommand sqlCommand = new OleDbCommand("select top 1 [ng_boardby] from [ng_cat] where [ng_bbsby]=" + bbsby + " order by [ng_boardby] desc", conn);
 			int newBoardBy = (int) sqlCommand.ExecuteScalar();
 			sqlCommand.CommandText = "insert into [ng_cat]([ng_skin], [ng_chkuser], [userpassword], [ng_newvar], [ng_intro], [ng_manager], [ng_logo], [ng_bbsname], [ng_bbsby], [ng_icon], [ng_boardtype], [ng_boardname], [ng_boardby], [ng_ads_header], [ng_ads_footer]) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)";
 			sqlCommand.Parameters.Add(new OleDbParameter("ng_skin", OleDbType.VarWChar, 50, "ng_skin"));
@@ -134,7 +134,7 @@ namespace bbs.Manage {
 			sqlCommand.Parameters["ng_manager"].Value = catManager;
 			sqlCommand.Parameters["ng_logo"].Value = catLogo;
 			sqlCommand.Parameters["ng_bbsname"].Value = bbsname;
-			sqlCommand.Parameters["ng_bbsby"].Value = bBSBy;
+			sqlCommand.Parameters["ng_bbsby"].Value = bbsby;
 			sqlCommand.Parameters["ng_icon"].Value = indeximgStr;
 			sqlCommand.Parameters["ng_boardtype"].Value = type;
 			sqlCommand.Parameters["ng_boardname"].Value = catName;
