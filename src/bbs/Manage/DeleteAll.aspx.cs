@@ -61,7 +61,7 @@ namespace bbs.Manage
 			foreach(DataGridItem di in topiclist.Items){
 				CheckBox chk = (CheckBox)di.Cells[4].FindControl("chkRow");
 				if(chk.Checked){
-					string ID = di.Cells[0].Text.ToString();
+					string ID = di.Cells[0].Text;
 					cmd.Parameters.Clear();
 					cmd.CommandText="Delete from [ng_topic] where [id] = ?";
 					cmd.Parameters.Add(new OleDbParameter("id",OleDbType.Integer,4,"id"));
@@ -130,10 +130,10 @@ namespace bbs.Manage
 
 			
 			if( Request.QueryString["stype"]=="writer" ){
-				int lll = bic.GetLength(keywords);
-				if( lll<2 ){
+				int len = bic.GetLength(keywords);
+				if( len<2 ){
 					Server.Transfer("../Errors.aspx?v=帖子搜索&msg=您所填写的发帖人关键字太短，不能少于2个字符（1个汉字）");
-				}else if( lll>12 ){
+				}else if( len>12 ){
 					Server.Transfer("../Errors.aspx?v=帖子搜索&msg=您所填写的发帖人关键字太长，不能超过12个字符（6个汉字）");
 				}else if( keywords.IndexOf("  ")!=-1 ){
 					Server.Transfer("../Errors.aspx?v=帖子搜索&msg=您所填写的发帖人关键字中不允许使用连续空格");
@@ -192,15 +192,15 @@ namespace bbs.Manage
 					break;
 			}
 
-			int tempversion;
+			int forum;
 			if( f!=null && f!="" && f!="all"){
-				tempversion = int.Parse(f);
+				forum = int.Parse(f);
 
-				if( !var.ng_boardlist.ContainsKey(tempversion) ) {
+				if( !var.ng_boardlist.ContainsKey(forum) ) {
 					Server.Transfer("../Errors.aspx?v=打开论坛&msg=此论坛不存在");
 				}
 
-				more_where+=" and [ng_topic].[forumid]="+tempversion;
+				more_where+=" and [ng_topic].[forumid]="+forum;
 			}
 
 			more_where+=" and [ng_topic].[isdeleted]<>"+checkcp+" order by [ng_topic].[sorttime] desc";
@@ -260,8 +260,8 @@ namespace bbs.Manage
 			DelButton.Visible=true;
 
 			// 总页数
-			int pagecount = var.systemvar.BoardPageSize;
-			int totalpage = (int) Math.Floor( (double)( totrec / pagecount ) ) + ( totrec % pagecount==0 ? 0 : 1 );
+			int pagesize = var.systemvar.BoardPageSize;
+			int totalpage = (int) Math.Floor( (double)( totrec / pagesize ) ) + ( totrec % pagesize==0 ? 0 : 1 );
 			
 			if( page < 1 ){
 				page=1;
@@ -271,7 +271,7 @@ namespace bbs.Manage
 
 			topiclist.DataSource = myds.Tables["topic"].DefaultView;
 			topiclist.AllowPaging=true;
-			topiclist.PageSize = pagecount;
+			topiclist.PageSize = pagesize;
 			topiclist.CurrentPageIndex = page-1;
 
 			topiclist.DataBind();
@@ -289,7 +289,7 @@ namespace bbs.Manage
 				// 当只有一页的时候不须要分页
 				content = content + "搜索结果只有一页";
 			} else {
-				content = content + bic.makepagelink("DeleteAll.aspx?keywords="+Server.UrlEncode(keywords)+"&stype="+Request.QueryString["stype"]+"&swriter="+Server.UrlEncode(swriter)+"&stopic="+Server.UrlEncode(stopic)+"&skind="+Server.UrlEncode(kind)+"&sdate="+sdate+"&sforum="+f+"&page=",pagecount,var.systemvar.BoardPageCount,totalpage,page);
+				content = content + bic.makepagelink("DeleteAll.aspx?keywords="+Server.UrlEncode(keywords)+"&stype="+Request.QueryString["stype"]+"&swriter="+Server.UrlEncode(swriter)+"&stopic="+Server.UrlEncode(stopic)+"&skind="+Server.UrlEncode(kind)+"&sdate="+sdate+"&sforum="+f+"&page=",pagesize,var.systemvar.BoardPageCount,totalpage,page);
 			}
 			content = content + "</td></tr></table>";
 			showpage.Text = content;
