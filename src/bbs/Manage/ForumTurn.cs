@@ -76,7 +76,7 @@ namespace bbs.Manage
 
 				if(var.ng_forumclose==false)
 				{
-					setregclose(true);
+					setforumclose(true);
 				}
 				//记录日志
 				bmm.AddLog_Manage("关闭论坛");
@@ -86,7 +86,7 @@ namespace bbs.Manage
 			{
 				if(var.ng_forumclose==true)
 				{
-					setregclose(false);
+					setforumclose(false);
 				}
 				//记录日志
 				bmm.AddLog_Manage("开启论坛");
@@ -94,7 +94,7 @@ namespace bbs.Manage
 			}
 		}
 
-		private void setregclose(bool isclose)
+		private void setforumclose(bool isclose)
 		{
 			DataSet MyDataSet = new DataSet("NowBoard");
 			MyDataSet.ReadXmlSchema(var.ng_apppath + "bbslib\\xml\\forumconfig.xsd");
