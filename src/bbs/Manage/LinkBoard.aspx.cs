@@ -25,12 +25,12 @@ namespace bbs.Manage
 		}
 
 		private void databind(OleDbConnection MyConn){
-			DataSet xUsers = new DataSet();
+			DataSet MyDataSet = new DataSet();
 			OleDbDataAdapter oda = new OleDbDataAdapter();
 			oda.SelectCommand = new OleDbCommand("select * from [ng_link]", MyConn);
-			oda.Fill(xUsers, "lmforum");
+			oda.Fill(MyDataSet, "lmforum");
 			oda.Dispose();
-			MyDataGrid.DataSource = xUsers.Tables["lmforum"].DefaultView;
+			MyDataGrid.DataSource = MyDataSet.Tables["lmforum"].DefaultView;
 			MyDataGrid.DataBind();
 		}
 		private void databind(){
