@@ -54,7 +54,7 @@ namespace bbs.Manage
 				conn.Dispose();
 				Server.Transfer("Info.aspx?v=err&msg=未找到此分类");
 			}
-			string forumname=objreader["ng_bbsname"].ToString();
+			string cataname=objreader["ng_bbsname"].ToString();
 			objreader.Close();
 			comm.CommandText=sql;
 			objreader=comm.ExecuteReader();
@@ -78,7 +78,7 @@ namespace bbs.Manage
 			bmm.GlobalForum(conn);
 			conn.Close();
 			conn.Dispose();
-			bmm.AddLog_Manage("将分类(<font class=\"plus\">" + forumname + "</font>)" + (isup?"上拉":"下拉"));
+			bmm.AddLog_Manage("将分类(<font class=\"plus\">" + cataname + "</font>)" + (isup?"上拉":"下拉"));
 		}
 
 		#region Web Form 设计器生成的代码
