@@ -214,10 +214,10 @@ namespace bbs.Manage
 			catch {Server.Transfer("Info.aspx?v=err&msg=每个Emote标签最多可同时显示的次数必须为数字");return;}
 			if (emote_count<=0) {Server.Transfer("Info.aspx?v=err&msg=投每个Emote标签最多可同时显示的次数必须大于0");}
 
-			int c_pollcount;
-			try {c_pollcount=int.Parse(this.c_pollcount.Text.Trim());}
+			int pollcount;
+			try {pollcount=int.Parse(this.c_pollcount.Text.Trim());}
 			catch {Server.Transfer("Info.aspx?v=err&msg=投票允许的最大项数必须为数字");return;}
-			if (c_pollcount<=0) {Server.Transfer("Info.aspx?v=err&msg=投票允许的最大项数必须大于0");}
+			if (pollcount<=0) {Server.Transfer("Info.aspx?v=err&msg=投票允许的最大项数必须大于0");}
 
 			int can_upfilesize;
 			if (this.c_upfile.SelectedIndex==0)
@@ -305,7 +305,7 @@ namespace bbs.Manage
 			row["can_ng_img"]=(c_ng_img.SelectedIndex==0?true:false);
 			row["can_ng_media"]=(c_ng_media.SelectedIndex==0?true:false);
 			row["can_ng_sound"]=(c_ng_sound.SelectedIndex==0?true:false);
-			row["can_pollcount"]=c_pollcount;
+			row["can_pollcount"]=pollcount;
 			row["can_smilie"]=(c_smilie.SelectedIndex==0?true:false);
 			row["can_upfilesize"]=can_upfilesize;
 			row["can_upfiletypes"]=this.c_upfiletypes.Value.Trim();
