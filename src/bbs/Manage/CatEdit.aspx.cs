@@ -106,8 +106,8 @@ namespace bbs.Manage
 				Server.Transfer("Info.aspx?v=err&msg=分类说明必须填写");
 			}
 
-			string stricon = logo.Text.Trim();
-			if(stricon == "")
+			string boardlogo = logo.Text.Trim();
+			if(boardlogo == "")
 			{
 				Server.Transfer("Info.aspx?v=err&msg=分类Logo必须填写");
 			}
@@ -116,7 +116,7 @@ namespace bbs.Manage
 
 			string boardimage = indeximg.Text.Trim();
 
-			string isSkin = skin.SelectedItem.Value.Trim();
+			string boardskin = skin.SelectedItem.Value.Trim();
 			
 			string boardstyle = forumtype.SelectedItem.Value.Trim();
 
@@ -124,8 +124,8 @@ namespace bbs.Manage
 
 			string rightuserlist = rightuser.Value.Trim();
 
-			string isAdHeader = adheader.Text.Trim();
-			string isAdFooter = adfooter.Text.Trim();
+			string boardadheader = adheader.Text.Trim();
+			string boardadfooter = adfooter.Text.Trim();
 
 			OleDbConnection cn = new OleDbConnection(var.ng_conn);
 			cn.Open();
@@ -144,17 +144,17 @@ namespace bbs.Manage
 			oleCmd.Parameters.Add(new OleDbParameter("ng_ads_header", OleDbType.VarWChar, 0, "ng_ads_header"));
 			oleCmd.Parameters.Add(new OleDbParameter("ng_ads_footer", OleDbType.VarWChar, 0, "ng_ads_footer"));
 
-			oleCmd.Parameters["ng_skin"].Value = isSkin;
+			oleCmd.Parameters["ng_skin"].Value = boardskin;
 			oleCmd.Parameters["ng_chkuser"].Value = rightuserlist;
 			oleCmd.Parameters["userpassword"].Value = pass;
 			oleCmd.Parameters["ng_intro"].Value = boardmemo;
 			oleCmd.Parameters["ng_manager"].Value = boardmanager;
-			oleCmd.Parameters["ng_logo"].Value = stricon;
+			oleCmd.Parameters["ng_logo"].Value = boardlogo;
 			oleCmd.Parameters["ng_icon"].Value = boardimage;
 			oleCmd.Parameters["ng_boardtype"].Value = boardstyle;
 			oleCmd.Parameters["ng_boardname"].Value = strboardname;
-			oleCmd.Parameters["ng_ads_header"].Value = isAdHeader;
-			oleCmd.Parameters["ng_ads_footer"].Value = isAdFooter;
+			oleCmd.Parameters["ng_ads_header"].Value = boardadheader;
+			oleCmd.Parameters["ng_ads_footer"].Value = boardadfooter;
 
 			if(oleCmd.ExecuteNonQuery() != 1)
 			{
