@@ -56,10 +56,9 @@ namespace bbs.Manage
 		private void getng_Click(Object sender, EventArgs e)
 		{
 			msg.Text = "没有符合条件的用户";
-			string t = usertype.SelectedItem.Value;
 			string strw;
 			ArrayList pars = new ArrayList();
-			switch(t)
+			switch(usertype.SelectedItem.Value)
 			{
 				case "请选择一个分类":
 					msg.Text = "请选择一个分类";
