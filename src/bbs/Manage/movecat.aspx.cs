@@ -41,16 +41,16 @@ namespace bbs.Manage
 				forumname.Enabled = false;
 				oldcataname.Items.Add(Data.BBSName);
 				oldcataname.Enabled = false;
-				string tname = "";
+				string tid = "";
 				foreach(int i in @var.ng_catturn)
 				{
 					Data = (@var.BoardInfo)@var.ng_catlist[i];
-					if (Data.KindBy != tname)
+					if (Data.KindBy != tid)
 					{
-						tname = Data.KindBy;    
-						if(cid != tname)
+						tid = Data.KindBy;    
+						if(cid != tid)
 						{
-							newcataname.Items.Add( new ListItem(Data.BBSName,tname));
+							newcataname.Items.Add( new ListItem(Data.BBSName,tid));
 						}
 					}
 				}
