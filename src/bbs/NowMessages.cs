@@ -69,8 +69,7 @@ namespace bbs
 					Table1.Rows[0].Cells[0].ColumnSpan=3;
 					Table1.Rows[1].Cells[0].ColumnSpan=3;
 					Table1.Rows[3].Cells[0].ColumnSpan=3;
-					TableCell tc=Table1.Rows[2].Cells[2];
-					tc.Visible=false;
+					Table1.Rows[2].Cells[2].Visible=false;
 					Table1.Rows[2].Cells[0].Text="收件人";
 
 					Table1.Rows[0].Cells[0].Text="短消息发件箱";
@@ -218,8 +217,7 @@ namespace bbs
 				}
 				else
 				{
-					Literal l=showpagestr;
-					l.Text=pp+"<br />"+boxname+"中共有<b>"+RecordSum+"</b>条短消息";
+					showpagestr.Text=pp+"<br />"+boxname+"中共有<b>"+RecordSum+"</b>条短消息";
 				}
 			}
 		}
@@ -388,21 +386,18 @@ namespace bbs
 
 			string elv;
 			elv=@var.ng_boardname+"中"+info.UserName+"的短信息"+boxname+"导出内容\n(导出时间："+System.DateTime.Now.AddHours(info.TimeSpan)+")\n----------------------------------------\n\n";
-			object obj;
 			if(isoutbox)
 			{
 				foreach(DataRow dr in objds.Tables["webicq"].Rows)
 				{
-					obj=elv;
-					elv=obj+"[收件对象]："+dr["towho"]+"\n[发送时间]："+((DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"\n[短信标题]："+dr["msgtitle"]+"\n[短信内容]："+dr["msgtext"]+"\n\n";
+					elv=elv+"[收件对象]："+dr["towho"]+"\n[发送时间]："+((DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"\n[短信标题]："+dr["msgtitle"]+"\n[短信内容]："+dr["msgtext"]+"\n\n";
 				}
 			}
 			else
 			{
 				foreach(DataRow dr in objds.Tables["webicq"].Rows)
 				{
-					obj=elv;
-					elv=obj+"[发件对象]："+dr["fromwho"]+"\n[接收时间]："+((DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"\n[短信标题]："+dr["msgtitle"]+"\n[短信内容]："+dr["msgtext"]+"\n\n";
+					elv=elv+"[发件对象]："+dr["fromwho"]+"\n[接收时间]："+((DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"\n[短信标题]："+dr["msgtitle"]+"\n[短信内容]："+dr["msgtext"]+"\n\n";
 				}
 			}
 			elv=elv+"\n本站全体管理人员向您问好\n----------------------------\nNowBoard 由aspxer.example荣誉出品\n官方论坛:http://www.NowBoard.example";
