@@ -205,19 +205,19 @@ namespace bbs
 					}
 				}
 
-				string pp;
+				string showpage;
 				if(PageCount<=1)
-					pp=boxname+"只有一页";
+					showpage=boxname+"只有一页";
 				else
-					pp=bic.makepagelink("NowMessages.aspx?"+urlstr+"page=",MAX,6,PageCount,pagenum);//取得分页字符串
+					showpage=bic.makepagelink("NowMessages.aspx?"+urlstr+"page=",MAX,6,PageCount,pagenum);//取得分页字符串
 					
 				if(RecordSum==0)
 				{
-					showpagestr.Text=pp+"<br />"+boxname+"中还没有任何短消息";
+					showpagestr.Text=showpage+"<br />"+boxname+"中还没有任何短消息";
 				}
 				else
 				{
-					showpagestr.Text=pp+"<br />"+boxname+"中共有<b>"+RecordSum+"</b>条短消息";
+					showpagestr.Text=showpage+"<br />"+boxname+"中共有<b>"+RecordSum+"</b>条短消息";
 				}
 			}
 		}
@@ -256,7 +256,7 @@ namespace bbs
 				Server.Transfer("NowError.aspx?p=false&v=删除短消息&msg=请至少选择一个短消息进行删除");
 			}
 
-			string tstr;
+			string where;
 
 			if(vid.IndexOf(",")!=-1)
 			{
@@ -272,12 +272,12 @@ namespace bbs
 						Server.Transfer("NowError.aspx?p=false&v=删除短消息&msg=请不要使用非法手段攻击论坛");
 					}
 				}
-				tstr=" id in ("+vid+")";
+				where=" id in ("+vid+")";
 			}
 			else
 			{
 				int vid2=int.Parse(vid);
-				tstr=" id="+vid;
+				where=" id="+vid;
 			}
 
 			OleDbConnection oleconn=new OleDbConnection(@var.ng_conn);
@@ -286,7 +286,7 @@ namespace bbs
 			olecmd.Connection=oleconn;
 			if(isoutbox)
 			{
-				olecmd.CommandText="delete from [webicq] where [fromwho]=? and [sendbox]=? and"+tstr;
+				olecmd.CommandText="delete from [webicq] where [fromwho]=? and [sendbox]=? and"+where;
 				olecmd.Parameters.Add(new OleDbParameter("fromwho", OleDbType.VarWChar,20,"fromwho"));
 				olecmd.Parameters.Add(new OleDbParameter("sendbox",OleDbType.Boolean, 2, "sendbox"));
 				olecmd.Parameters["fromwho"].Value=info.UserName;
@@ -294,7 +294,7 @@ namespace bbs
 			}
 			else
 			{
-				olecmd.CommandText="delete from [webicq] where [towho]=? and [sendbox]=? and"+tstr;
+				olecmd.CommandText="delete from [webicq] where [towho]=? and [sendbox]=? and"+where;
 				olecmd.Parameters.Add(new OleDbParameter("towho", OleDbType.VarWChar,20,"towho"));
 				olecmd.Parameters.Add(new OleDbParameter("sendbox",OleDbType.Boolean, 2, "sendbox"));
 				olecmd.Parameters["towho"].Value=info.UserName;
@@ -384,28 +384,28 @@ namespace bbs
 			oleconn.Close();
 			oleconn.Dispose();
 
-			string elv;
-			elv=@var.ng_boardname+"中"+info.UserName+"的短信息"+boxname+"导出内容\n(导出时间："+System.DateTime.Now.AddHours(info.TimeSpan)+")\n----------------------------------------\n\n";
+			string outputstr;
+			outputstr=@var.ng_boardname+"中"+info.UserName+"的短信息"+boxname+"导出内容\n(导出时间："+System.DateTime.Now.AddHours(info.TimeSpan)+")\n----------------------------------------\n\n";
 			if(isoutbox)
 			{
 				foreach(DataRow dr in objds.Tables["webicq"].Rows)
 				{
-					elv=elv+"[收件对象]："+dr["towho"]+"\n[发送时间]："+((DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"\n[短信标题]："+dr["msgtitle"]+"\n[短信内容]："+dr["msgtext"]+"\n\n";
+					outputstr=outputstr+"[收件对象]："+dr["towho"]+"\n[发送时间]："+((DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"\n[短信标题]："+dr["msgtitle"]+"\n[短信内容]："+dr["msgtext"]+"\n\n";
 				}
 			}
 			else
 			{
 				foreach(DataRow dr in objds.Tables["webicq"].Rows)
 				{
-					elv=elv+"[发件对象]："+dr["fromwho"]+"\n[接收时间]："+((DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"\n[短信标题]："+dr["msgtitle"]+"\n[短信内容]："+dr["msgtext"]+"\n\n";
+					outputstr=outputstr+"[发件对象]："+dr["fromwho"]+"\n[接收时间]："+((DateTime)dr["sendtime"]).AddHours(info.TimeSpan)+"\n[短信标题]："+dr["msgtitle"]+"\n[短信内容]："+dr["msgtext"]+"\n\n";
 				}
 			}
-			elv=elv+"\n本站全体管理人员向您问好\n----------------------------\nNowBoard 由aspxer.example荣誉出品\n官方论坛:http://www.NowBoard.example";
+			outputstr=outputstr+"\n本站全体管理人员向您问好\n----------------------------\nNowBoard 由aspxer.example荣誉出品\n官方论坛:http://www.NowBoard.example";
 
 			Table1.Visible=false;
 			Table2.Visible=false;
 			Table3.Visible=true;
-			outputmsg.Text=elv;
+			outputmsg.Text=outputstr;
 		}
 
 		private void doall3_Click(object sender, System.EventArgs e)
