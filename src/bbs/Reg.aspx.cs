@@ -323,14 +323,14 @@ namespace bbs
 				Server.Transfer("Errors.aspx?v=用户注册&msg=填写了密码提示答案则必须填写密码提示问题");
 			}
 
-			string recommenold = recommender.Text.Trim();
-			if (recommenold==regid)
+			string recommender = this.recommender.Text.Trim();
+			if (recommender==regid)
 			{
 				Server.Transfer("Errors.aspx?v=用户注册&msg=推荐人不能为自己");
 			}
         
-			int userxz = this.displayemail.SelectedIndex;
-			if (userxz<0 || userxz>2) userxz = 0;
+			int showemail = this.displayemail.SelectedIndex;
+			if (showemail<0 || showemail>2) showemail = 0;
 
 			string sex= this.sex.SelectedItem.Value.Trim();
 			if (sex!="保密" && sex!="帅哥" && sex!="美女")
@@ -345,7 +345,7 @@ namespace bbs
 			string  month      = Server.HtmlEncode(this.born_month.SelectedItem.Value.Trim());
 			string  day        = Server.HtmlEncode(this.born_day.SelectedItem.Value.Trim());
 			int usersx         = int.Parse(this.usersx.SelectedItem.Value.Trim());
-			int st             = int.Parse(this.userxz.SelectedItem.Value.Trim());
+			int userxz         = int.Parse(this.userxz.SelectedItem.Value.Trim());
 			string bir_other="";
 			string bir_year="";
 			if (year!="" && month!="" && day!="")
@@ -370,43 +370,43 @@ namespace bbs
 					switch(_month)
 					{
 						case 1:
-							st=(((_day>=1) && (_day<=19)))?10:11;
+							userxz=(((_day>=1) && (_day<=19)))?10:11;
 							break;
 						case 2:
-							st=(((_day>=1) && (_day<=18)))?11:12;
+							userxz=(((_day>=1) && (_day<=18)))?11:12;
 							break;
 						case 3:
-							st=(((_day>=1) && (_day<=20)))?12:1;
+							userxz=(((_day>=1) && (_day<=20)))?12:1;
 							break;
 						case 4:
-							st=(((_day>=1) && (_day<=19)))?1:2;
+							userxz=(((_day>=1) && (_day<=19)))?1:2;
 							break;
 						case 5:
-							st=(((_day>=1) && (_day<=20)))?2:3;
+							userxz=(((_day>=1) && (_day<=20)))?2:3;
 							break;
 						case 6:
-							st=(((_day>=1) && (_day<=21)))?3:4;
+							userxz=(((_day>=1) && (_day<=21)))?3:4;
 							break;
 						case 7:
-							st=(((_day>=1) && (_day<=22)))?4:5;
+							userxz=(((_day>=1) && (_day<=22)))?4:5;
 							break;
 						case 8:
-							st=(((_day>=1) && (_day<=22)))?5:6;
+							userxz=(((_day>=1) && (_day<=22)))?5:6;
 							break;
 						case 9:
-							st=(((_day>=1) && (_day<=22)))?6:7;
+							userxz=(((_day>=1) && (_day<=22)))?6:7;
 							break;
 						case 10:
-							st=(((_day>=1) && (_day<=23)))?7:8;
+							userxz=(((_day>=1) && (_day<=23)))?7:8;
 							break;
 						case 11:
-							st=(((_day>=1) && (_day<=21)))?8:9;
+							userxz=(((_day>=1) && (_day<=21)))?8:9;
 							break;
 						case 12:
-							st=(((_day>=1) && (_day<=21)))?9:10;
+							userxz=(((_day>=1) && (_day<=21)))?9:10;
 							break;
 						default:
-							st=0;
+							userxz=0;
 							break;
 					} 
 					bir_year = _year.ToString();
@@ -583,7 +583,7 @@ namespace bbs
 			cmd.Parameters.Add(new OleDbParameter("ng_recommender", OleDbType.VarWChar, 20, "ng_recommender"));
 			cmd.Parameters.Add(new OleDbParameter("email", OleDbType.VarWChar, 50, "email"));
 			cmd.Parameters["username"].Value = regid;
-			cmd.Parameters["ng_recommender"].Value = recommenold;
+			cmd.Parameters["ng_recommender"].Value = recommender;
 			cmd.Parameters["email"].Value = mailreg;
 			bool isfind = false;
 			conn.Open();
@@ -598,7 +598,7 @@ namespace bbs
 					conn.Dispose();
 					Server.Transfer("Errors.aspx?v=用户注册&msg=该帐号已经存在，请选择其他的用户名");
 				}
-				if (dbuid == recommenold.ToLower())
+				if (dbuid == recommender.ToLower())
 				{
 					isfind = true;
 				}
@@ -610,7 +610,7 @@ namespace bbs
 					Server.Transfer("Errors.aspx?v=用户注册&msg=您输入的邮箱地址已经被注册用户 {" + dbuid + "} 使用了");
 				}
 			}
-			if (!isfind && recommenold!="")
+			if (!isfind && recommender!="")
 			{
 				dr.Close();
 				conn.Close();
@@ -703,7 +703,7 @@ namespace bbs
 			cmd.Parameters["username"].Value = regid;
 			cmd.Parameters["rating"].Value = 0;
 			cmd.Parameters["sex"].Value = sex;
-			cmd.Parameters["showemail"].Value = userxz;
+			cmd.Parameters["showemail"].Value = showemail;
 			cmd.Parameters["signature"].Value = showt;
 			cmd.Parameters["signatureusehtml"].Value = this.c_usehtml.Checked;
 			cmd.Parameters["signatureuseng"].Value = this.c_useng.Checked;
@@ -711,7 +711,7 @@ namespace bbs
 			cmd.Parameters["useravatar"].Value = ico;
 			cmd.Parameters["userflag"].Value = flag;
 			cmd.Parameters["usersx"].Value = usersx;
-			cmd.Parameters["userxz"].Value = st;
+			cmd.Parameters["userxz"].Value = userxz;
 			cmd.Parameters["visitnum"].Value = visit;
 			cmd.Parameters["job"].Value = job;
 			cmd.Parameters["userquestion"].Value = ask;
