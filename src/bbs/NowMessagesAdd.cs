@@ -97,16 +97,16 @@ namespace bbs
 
 		private void msgsend_Click(object sender, System.EventArgs e)
 		{
-			string username=towho.Text.Trim();
-			if(username=="")
+			string towho=this.towho.Text.Trim();
+			if(towho=="")
 			{
 				Server.Transfer("NowError.aspx?p=false&v=发送短消息&msg=收件人不能为空");
 			}
-			if(username=="客人")
+			if(towho=="客人")
 			{
 				Server.Transfer("NowError.aspx?p=false&v=发送短消息&msg=收件人不能为客人");
 			}
-			if(bic.GetLength(username)>64)
+			if(bic.GetLength(towho)>64)
 			{
 				Server.Transfer("NowError.aspx?p=false&v=发送短消息&msg=收件人列表的长度超出了最大限度");
 			}
@@ -126,7 +126,7 @@ namespace bbs
 				Server.Transfer("NowError.aspx?p=false&v=发送短消息&msg=短消息内容不能为空");			
 			}
 
-			string[] arr=username.Split(',');
+			string[] arr=towho.Split(',');
 			if(arr.Length>5)
 			{
 				Server.Transfer("NowError.aspx?p=false&v=发送短消息&msg=收件人最多为5个");	
