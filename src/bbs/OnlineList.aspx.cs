@@ -33,7 +33,7 @@ namespace bbs
 				headgrade=-1;
 				viewiplen=var.systemvar.ShowIPLen[5];
 				viewlocation=var.systemvar.ShowLocation[5];
-				bic.OnlineUp(true,(string)Session.SessionID,"查看在线列表",-1,"在线列表");
+				bic.OnlineUp(true,Session.SessionID,"查看在线列表",-1,"在线列表");
 			}
 			else
 			{
