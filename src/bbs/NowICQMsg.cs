@@ -62,7 +62,7 @@ public class NowICQMsg : System.Web.UI.Page{
 
 		if(!Page.IsPostBack){
 			Table2.Visible=false;
-			icqno.Text=icqnum.ToString();
+			icqno.Text=icqnum;
 			if(logined){
 				icq_username.Text=info.UserName;
 			}else{

@@ -70,7 +70,7 @@ namespace bbs
 			if (!Page.IsPostBack) 
 			{
 				Table2.Visible = false;
-				icqno.Text = icqnum.ToString();
+				icqno.Text = icqnum;
 				if(logined) 
 				{
 					icq_username.Text = info.UserName;
